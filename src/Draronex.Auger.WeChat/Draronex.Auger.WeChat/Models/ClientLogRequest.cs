@@ -1,0 +1,6 @@
+namespace RenveDex.Models
+{
+    public class ClientLogRequest : EvmevoModel
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace RenveDex.ViewModels
+{
+    class MenuViewModel : BaseViewModel
+    {
+        #region Constructor
+
+        public MenuViewModel()
+        {
+            
+        }
+
+        #endregion
+    }
+}

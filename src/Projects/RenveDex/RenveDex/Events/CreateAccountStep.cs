@@ -1,0 +1,11 @@
+namespace RenveDex.Events
+{
+    public enum CreateAccountStep
+    {
+        Login,
+        Create,
+        VerifyEmail,
+        Invite,
+        Complete
+    }
+}

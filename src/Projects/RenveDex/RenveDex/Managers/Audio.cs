@@ -1,0 +1,11 @@
+namespace RenveDex.Managers
+{
+    public enum Audio
+    {
+        IncomingCall,
+        OutgoingCall,
+        NewMessage,
+        CallWaiting,
+        RingBack
+    }
+}

@@ -1,0 +1,9 @@
+namespace RenveDex.Managers
+{
+    public enum HorizontalPosition
+    {
+        Default,
+        Center,
+        Right
+    }
+}

@@ -1,0 +1,8 @@
+namespace RenveDex.Managers
+{
+    public interface IAudioManager
+    {
+        void Play(Audio cue, bool repeat);
+        void Stop();
+    }
+}

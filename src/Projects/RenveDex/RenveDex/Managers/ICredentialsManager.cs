@@ -1,0 +1,12 @@
+namespace RenveDex.Managers
+{
+    public interface ICredentialsManager
+    {
+        bool SaveCredentials(Credentials credentials);
+        void ClearPassword();
+
+        Credentials GetCredentials();
+
+        void ResetCredentials();
+    }
+}

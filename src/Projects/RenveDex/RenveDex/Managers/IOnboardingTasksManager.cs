@@ -1,0 +1,11 @@
+using RenveDex.OnBoardingTasks;
+
+namespace RenveDex.Managers
+{
+    public interface IOnboardingTasksManager
+    {
+        void Init();
+        void Add(IOnboardingTask task);
+        void Reset();
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenveDex.Managers.Reachability
+{
+    public interface IJuggernautReachability
+    {
+        JuggernautResult ReachabilityForUrl(string host);
+    }
+}

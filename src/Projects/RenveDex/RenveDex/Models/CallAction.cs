@@ -1,0 +1,7 @@
+namespace RenveDex.Models
+{
+    public enum CallAction
+    {
+        mute_others
+    }
+}

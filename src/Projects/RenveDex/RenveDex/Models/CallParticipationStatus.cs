@@ -1,0 +1,14 @@
+namespace RenveDex.Models
+{
+    public enum CallParticipationStatus
+    {
+        present,
+        checked_in,
+        invited,
+        hung_up,
+        dropped,
+        running_late,
+        declined,
+        inactive
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenveDex.Models
+{
+    public enum EmailAction
+    {
+        primary
+    }
+}

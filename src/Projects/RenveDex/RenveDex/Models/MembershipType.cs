@@ -1,0 +1,8 @@
+namespace RenveDex.Models
+{
+    public enum MembershipType
+    {
+        ConferenceBridgeCaller,
+        Profile
+    }
+}

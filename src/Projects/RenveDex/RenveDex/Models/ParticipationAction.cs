@@ -1,0 +1,9 @@
+namespace RenveDex.Models
+{
+    public enum ParticipationAction
+    {
+        decline,
+        hung_up,
+        mute
+    }
+}

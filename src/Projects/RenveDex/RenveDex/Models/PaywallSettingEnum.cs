@@ -1,0 +1,9 @@
+namespace RenveDex.Models
+{
+    public enum PaywallSettingEnum
+    {
+        InstallPlugin,
+        ScheduleMeeting,
+        VanityUrl
+    }
+}

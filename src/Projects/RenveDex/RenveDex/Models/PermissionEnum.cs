@@ -1,0 +1,13 @@
+namespace RenveDex.Models
+{
+    public enum PermissionEnum
+    {
+        Attachments,
+        Contacts,
+        Hyperlinks,
+        Messaging,
+        ScreenSharing,
+        StartMeeting,
+        VideoSharing
+    }
+}

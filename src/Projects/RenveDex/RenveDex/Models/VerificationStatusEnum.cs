@@ -1,0 +1,10 @@
+namespace RenveDex.Models
+{
+    public enum VerificationStatusEnum
+    {
+        none,
+        verification_pending,
+        unverified,
+        verified
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using RenveDex.Events;
+using RenveDex.Managers;
+using RenveDex.Models;
+using RenveDex.Models.Notifications;
+using RenveDex.ViewModels;
+
+namespace RenveDex.Controls
+{
+	public partial class NewTextNotification : UserControl
+	{
+        public NewTextNotification()
+		{
+            this.InitializeComponent();
+		}
+	}
+}

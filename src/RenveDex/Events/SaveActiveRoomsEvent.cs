@@ -1,0 +1,8 @@
+using RenveDex.Models;
+
+namespace RenveDex.Events
+{
+    public class SaveActiveRoomsEvent : EvmevoBaseEvent
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using RenveDex.Models.Attributes;
+
+namespace RenveDex.Models
+{
+    [ResourceInfo("/present_chat_room_mentions", RemoteType = "all_chat_room_mentions")]
+    public class AllChatRoomMention : ChatRoomMention { }
+}

@@ -1,0 +1,7 @@
+namespace RenveDex.ViewModels
+{
+    public class ScreenSharePausedViewModel : BaseViewModel
+    {
+
+    }
+}

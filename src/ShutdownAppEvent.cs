@@ -1,0 +1,6 @@
+using RenveDex.Events;
+
+namespace RenveDex.Events {
+    public class ShutdownAppEvent : EvmevoBaseEvent {
+    }
+}
