@@ -6,6 +6,7 @@ using System.Net;
 using System.Threading;
 using System.Web;
 using SocketIOClient;
+using Client = SocketIOClient.Client;
 
 namespace RenveDex.Managers.Reachability
 {

@@ -20,9 +20,7 @@ namespace RenveDex.ViewModels
 	using Microsoft.Win32;
 	using System.Windows.Forms;
 	using RenveDex.Properties;
-	using RenveDex.Interop.Application;
 	using System.Windows.Media;
-	using RenveDex.Enums;
 
 	/// <summary>
 	/// State representation of the roster window.

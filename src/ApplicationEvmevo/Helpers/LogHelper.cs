@@ -4,7 +4,6 @@ using System.Linq;
 using System.IO;
 using RenveDex.Managers;
 using System.Text;
-using RenveDex.Stores;
 
 namespace RenveDex.Helpers
 {

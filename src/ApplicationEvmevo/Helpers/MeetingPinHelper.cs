@@ -9,9 +9,7 @@ using RenveDex.Properties;
 using RenveDex.Managers;
 using RenveDex.Events;
 using RenveDex.Models.Repositories;
-using RenveDex.Stores;
 using RenveDex.ViewModels;
-using RenveDex.UserControls;
 using System.Windows.Threading;
 using System.Windows.Forms;
 

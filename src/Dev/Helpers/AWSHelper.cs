@@ -1,5 +1,4 @@
 using Amazon;
-using Amazon.CognitoIdentity;
 using Amazon.Runtime;
 using Amazon.S3;
 using Amazon.S3.IO;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using RenveDex.Events;
 using RenveDex.Managers;
 using RenveDex.Models;
-using RenveDex.Models.Notifications;
 using RenveDex.ViewModels;
 
 namespace RenveDex.Controls

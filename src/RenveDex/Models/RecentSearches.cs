@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using RenveDex.Models.Attributes;
-using GalaSoft.MvvmLight;
 
 namespace RenveDex.Models
 {

@@ -14,7 +14,6 @@ using RenveDex.Helpers;
 using RenveDex.Controls;
 using RenveDex.Screen;
 
-using RenveDex.Exceptions;
 
 namespace RenveDex.ViewModels
 {        

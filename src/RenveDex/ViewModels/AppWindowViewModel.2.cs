@@ -7,12 +7,11 @@ using RenveDex.Controls;
 using RenveDex.Events;
 using RenveDex.Helpers;
 using RenveDex.Managers;
-using RenveDex.Managers.Juggernaut;
+using static RenveDex.Managers.Juggernaut;
 using RenveDex.Managers.Reachability;
 using RenveDex.Models;
 using RenveDex.Models.Repositories;
 using RenveDex.Properties;
-using MahApps.Metro.Controls.Dialogs;
 using WindowsDevice = RenveDex.Models.WindowsDevice;
 
 #endregion

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using RenveDex.Extensions;
-using RenveDex.Factories;
 using RenveDex.Helpers;
 using RenveDex.Managers;
 using RenveDex.Models;
-using RenveDex.Models.Constants;
 using RenveDex.Models.Repositories;
-using RenveDex.Models.Repositories.Errors;
 using RenveDex.Properties;
 using RenveDex.Events;
 

@@ -1,7 +1,6 @@
 using RenveDex.Events;
 using RenveDex.Helpers;
 using RenveDex.Managers;
-using RenveDex.Metrics;
 using RenveDex.Models;
 using RenveDex.Models.Repositories;
 using System.Windows;

@@ -1,6 +1,5 @@
 using RenveDex.Helpers;
 using RenveDex.Managers;
-using RenveDex.Metrics;
 using RenveDex.Models;
 using RenveDex.Models.Repositories;
 using RenveDex.Properties;

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using RenveDex.Events;
 using RenveDex.Helpers;
 using RenveDex.Managers;
-using RenveDex.Metrics;
 using RenveDex.Models;
 using RenveDex.Models.Repositories;
 

@@ -5,7 +5,6 @@ using RenveDex.Models;
 using System.Windows.Input;
 using System.Windows;
 using RenveDex.Managers;
-using RenveDex.Business.Managers;
 using RenveDex.Models.Repositories;
 using RenveDex.Properties;
 using RenveDex.Helpers;

@@ -5,7 +5,6 @@ using RenveDex.Helpers;
 using RenveDex.Managers;
 using RenveDex.Models;
 using RenveDex.Models.Repositories;
-using RenveDex.Models.Events;
 
 namespace RenveDex.ViewModels
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using RenveDex.Validators;
 using System.Security;
 using System.Windows.Input;
 using RenveDex.Helpers;

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using RenveDex.DBAccess;
 using RenveDex.Events;
 using RenveDex.Helpers;
 using RenveDex.Managers;

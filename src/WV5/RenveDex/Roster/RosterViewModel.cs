@@ -18,7 +18,6 @@ using RenveDex.Helpers;
 using RenveDex.Managers;
 using RenveDex.Models;
 using RenveDex.Properties;
-using RenveDex.Rest;
 using RenveDex.Screen;
 using RenveDex.Video;
 using Point = System.Windows.Point;

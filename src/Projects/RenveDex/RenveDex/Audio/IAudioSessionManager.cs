@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using AudioClient;
+using static RenveDex.Audio.AudioClient;
 
 namespace RenveDex.Audio
 {

@@ -4,6 +4,7 @@ using RenveDex.Events;
 using RenveDex.Helpers;
 using RenveDex.Managers;
 using RenveDex.Models;
+using RenveDex.ViewModels;
 
 namespace RenveDex.Notifications {
     internal class NewTextNotificationViewModel : BaseNotificationViewModel {

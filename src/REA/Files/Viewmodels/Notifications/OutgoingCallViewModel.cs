@@ -8,10 +8,10 @@ using RenveDex.Helpers;
 using RenveDex.Managers;
 using RenveDex.Models;
 using RenveDex.Properties;
-using RenveDex.Helpers.Patterns;
 using RenveDex.Events;
 using System.Threading;
 using EventManager = RenveDex.Managers.EventManager;
+using RenveDex.ViewModels;
 
 namespace RenveDex.Notifications {
     public class OutgoingCallViewModel : BaseViewModel, ICallNotificationViewModel {

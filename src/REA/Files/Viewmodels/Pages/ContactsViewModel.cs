@@ -9,7 +9,6 @@ using RenveDex.Managers;
 using RenveDex.Models;
 using RenveDex.Models.Repositories;
 using RenveDex.Helpers;
-using RenveDex.Services;
 using System.Windows.Threading;
 
 namespace RenveDex.ViewModels {

@@ -5,7 +5,6 @@ using System.Windows;
 using MahApps.Metro.Controls;
 using System.Windows.Controls;
 using Hardcodet.Wpf.TaskbarNotification;
-using RenveDex.Views.HotKeys;
 
 namespace RenveDex.Notifications
 {
