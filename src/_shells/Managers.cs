@@ -125,8 +125,6 @@ namespace RenveDex.Managers
     }
     public static partial class Net {
     }
-    public static partial class ScreenClientManager {
-    }
 }
 namespace RenveDex.OnBoardingTasks
 {

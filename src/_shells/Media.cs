@@ -73,3 +73,8 @@ namespace RenveDex.Video
     public struct video_client_track_info_t {
     }
 }
+namespace RenveDex.Managers
+{
+    public static partial class ScreenClientManager {
+    }
+}
