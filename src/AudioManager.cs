@@ -63,7 +63,7 @@ namespace RenveDex.Managers
             }
         }
 
-        public void Play(Audio cue, bool repeat)
+        public void Play(Audio cue, bool repeat = false)
         {
             if (player == null)
             {

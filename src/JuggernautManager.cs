@@ -59,7 +59,7 @@ namespace RenveDex.Managers {
             jugInstance.RemoveDisconnectionAction(handle);
         }
         public object AddChannelAction<T>(string channel, Action<string, T> action) where T : new() {
-            return jugInstance.AddChannelAction<Profile>(channel, (type, className, record, from) => {
+            return jugInstance.AddChannelAction(channel, (type, className, record, from) => {
                 switch(type) {
                     case "create":
                     case "update":

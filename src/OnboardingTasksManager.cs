@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using RenveDex.OnBoardingTasks;
+using RenveDex.OnboardingTasks;
 using RenveDex.Events;
 using Microsoft.Win32;
 using RenveDex.Helpers;

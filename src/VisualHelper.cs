@@ -6,7 +6,7 @@ namespace RenveDex.Helpers
 {
     public static class VisualHelper
     {
-        public static T FindChildOfType<T>(DependencyObject root) where T : DependencyObject
+        public static T FindChildOfType<T>(this DependencyObject root) where T : DependencyObject
         {
             var queue = new Queue<DependencyObject>();
             queue.Enqueue(root);

@@ -13,14 +13,14 @@ namespace RenveDex.Helpers
             {
                 vm = (NetworkDiagnosticViewModel)WindowManager.Instance.ActiveWindows[typeof(NetworkDiagnosticViewModel)].DataContext;
                 vm.SetProperties();
-                WindowManager.Instance.ShowWindow(typeof(NetworkDiagnosticViewModel), null, isAppExiting: true);
+                WindowManager.Instance.ShowWindow(typeof(NetworkDiagnosticViewModel), null);
             }
             else //new window
             {
                 vm = new NetworkDiagnosticViewModel();
                 vm.SetProperties();
                 WindowManager.Instance.CreateWindow(typeof(NetworkDiagnosticViewModel), vm);
-                WindowManager.Instance.ShowWindow(typeof(NetworkDiagnosticViewModel), vm, isAppExiting: true);
+                WindowManager.Instance.ShowWindow(typeof(NetworkDiagnosticViewModel), vm);
             }
         }
     }

@@ -1,6 +1,7 @@
 using RenveDex.Events;
 using RenveDex.Helpers;
 using RenveDex.Managers;
+using EventManager = RenveDex.Managers.EventManager;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;

@@ -8,6 +8,7 @@ using RenveDex.Models.Repositories;
 using RenveDex.Models;
 using System.Collections.Generic;
 using System.Windows.Controls;
+using EventManager = RenveDex.Managers.EventManager;
 
 namespace RenveDex.ViewModels
 {

@@ -13,7 +13,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using TextHelper = RenveDex.Helpers.TextHelper;
+using EventManager = RenveDex.Managers.EventManager;
 
 namespace RenveDex.ViewModels
 {
@@ -54,6 +54,23 @@ namespace RenveDex.ViewModels
             }
         }
 
+        public ICommand SaveAttachmentCommand
+        {
+            get
+            {
+                return new DelegateCommandWithParam((obj) =>
+                {
+                    var attachment = obj as Attachment;
+                    Uri uri;
+                    if (attachment != null && !String.IsNullOrEmpty(attachment.Url) &&
+                        Uri.TryCreate(ConfigManager.AppSettings.relay_url + attachment.Url, UriKind.Absolute, out uri))
+                    {
+                        WindowManager.Instance.ShowWindow(typeof(SaveAttachmentViewModel), new SaveAttachmentViewModel(attachment.FileName, uri, attachment.Size));
+                    }
+                });
+            }
+        }
+
         /// <summary>
         /// Start a Ad hoc Meeting
         /// </summary>
@@ -65,11 +82,11 @@ namespace RenveDex.ViewModels
             AdHocMeeting adhocMeeting = new AdHocMeeting();
             adhocMeeting.Attendees = profiles;
 
-            adhocMeeting.Create(adhocMeeting =>
+            adhocMeeting.Create(createdMeeting =>
             {
                 LogManager.Instance.LogInfo("Created adhoc meeting successfully.");
 
-                EventManager.Instance.Send(new OutgoingCallEvent() { Meeting = adhocMeeting });
+                EventManager.Instance.Send(new OutgoingCallEvent() { Meeting = createdMeeting });
             }, err =>
             {
                 LogManager.Instance.LogError("Error creating adhoc meeting..." + err.Message);

@@ -6,6 +6,12 @@ namespace RenveDex.Audio
 {
     public class AudioDevice : IEquatable<AudioDevice>
     {
+        public enum deviceType
+        {
+            AUDIO_INPUT = (int)(xal_flag_t.XAL_DEVICE_DIRECTION_IN | xal_flag_t.XAL_DEVICE_SYSTEM_DEFAULT),
+            AUDIO_OUTPUT = (int)(xal_flag_t.XAL_DEVICE_DIRECTION_OUT | xal_flag_t.XAL_DEVICE_SYSTEM_DEFAULT)
+        }
+
         int flags;
         string name;
         string id;
@@ -18,6 +24,8 @@ namespace RenveDex.Audio
             
             LogManager.Instance.LogInfo(String.Format("Audio device Name:{0} has flags {1}.", name, flags));
         }
+
+        public AudioDevice(string name, string id, deviceType type) : this(name, id, (int)type) { }
 
         public AudioDevice(xal_device_t deviceStruct, IntPtr device)
         {

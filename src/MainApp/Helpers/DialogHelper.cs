@@ -54,8 +54,8 @@ namespace RenveDex.Helpers
 			Managers.EventManager.Instance.Send<DialogMessage>(message);
 		}
 
-		public void ShowDialogEx(BaseViewModel ownerVm, string title, string header, string maintext, string[] buttons, Icon icon, Action<int> callback,
-		Action<EvmevoCustomDialog> dialogCallback = null, int? defaultButtonIndex = null, double buttonWidth = double.NaN, bool topmost = false)
+		public void ShowDialogEx(BaseViewModel ownerVm, string title, string header, string maintext, string[] buttons, Icon icon, Action<int> callback = null,
+		Action<EvmevoCustomDialog> dialogCallback = null, int? defaultButtonIndex = null, double buttonWidth = double.NaN, bool? topmost = false)
 		{
 			UIRunner.Instance.Invoke(DispatcherPriority.Normal, () =>
 			{
@@ -79,7 +79,7 @@ namespace RenveDex.Helpers
 					Header = header,
 					Icon = icon,
 					Content = maintext,
-					Topmost = topmost,
+					Topmost = topmost == true,
 					Buttons = buttons.Select((string name, int idx) => new EvmevoButton
 					{
 						Name = name,

@@ -22,7 +22,10 @@ namespace RenveDex.Events
     /// </summary>
     public class StartViewScreenEvent : EvmevoBaseEvent {}
 
-    internal class StopScreenSessionReceiverEvent : EvmevoBaseEvent {}
+    internal class StopScreenSessionReceiverEvent : EvmevoBaseEvent
+    {
+        public string Sender { get; set; }
+    }
 
     public class SystemLockedEvent : EvmevoBaseEvent
     {

@@ -7,6 +7,7 @@ using System.IO;
 
 
 using RestSharp;
+using RestSharp.Authenticators;
 using RestSharp.Deserializers;
 using Newtonsoft.Json.Linq;
 using RenveDex.Events;
@@ -138,7 +139,7 @@ namespace RenveDex.Managers
             return new RestClient();
         }
 
-        public void Execute(string resourceUrl, int method, IDictionary<string, string> headers, IDictionary<string, object> urlSegmentParameters, IDictionary<string, object> httpParams, Action<string> success, Action<int, string> failure)
+        public void Execute(string resourceUrl, Method method, IDictionary<string, string> headers, IDictionary<string, object> urlSegmentParameters, IDictionary<string, object> httpParams, Action<string> success, Action<int, string> failure)
         {
             IRestClient restClient = CreateRestClient();
             IRestRequest request = SetupRequest(restClient, method, resourceUrl, headers, urlSegmentParameters);
@@ -163,8 +164,9 @@ namespace RenveDex.Managers
             return new RestRequest(GetRequestMethod(method)) { Resource = resourceUrl };
         }
 
-        public void Execute(string resourceUrl, int method, IDictionary<string, string> headers, IDictionary<string, object> urlSegmentParameters, int requestBodyType, string requestBody, Action<string> success, Action<int, string> failure)
+        public void Execute(string resourceUrl, Method method, IDictionary<string, string> headers, IDictionary<string, object> urlSegmentParameters, int? requestBodyType, string requestBody, Action<string> success, Action<int, string> failure)
         {
+            requestBodyType = requestBodyType ?? REQUEST_TYPE_JSON;
             IRestClient restClient = CreateRestClient();
             IRestRequest request = SetupRequest(restClient, method, resourceUrl, headers, urlSegmentParameters);
             if (requestBodyType != REQUEST_TYPE_JSON && requestBodyType != REQUEST_TYPE_XML)
@@ -178,7 +180,7 @@ namespace RenveDex.Managers
         }
 
 
-        private IRestRequest SetupRequest(IRestClient client, int method, string resourceUrl, IDictionary<string, string> headers, IDictionary<string, object> urlSegmentParameters)
+        private IRestRequest SetupRequest(IRestClient client, Method method, string resourceUrl, IDictionary<string, string> headers, IDictionary<string, object> urlSegmentParameters)
         {
             client.BaseUrl = new Uri(BaseUrl);
             if (_userName != null && _password != null)
@@ -189,7 +191,7 @@ namespace RenveDex.Managers
 
             if (UserAgent != null) { client.UserAgent = UserAgent; }
 
-            RestRequest request = new RestRequest(GetRequestMethod(method));
+            RestRequest request = new RestRequest(method);
             request.Resource = resourceUrl;
             SetRequestHeaders(request, headers);
             SetURLSegmentParameters(request, urlSegmentParameters);

@@ -29,6 +29,7 @@ namespace RenveDex.Managers
         private List<Window> activeNotificationWindows = new List<Window>();
 
         private Hardcodet.Wpf.TaskbarNotification.TaskbarIcon tbIcon;
+        private HwndSource messageWindow;
 
         private JoinByPinViewModel joinByPinVM;
 
@@ -116,12 +117,12 @@ namespace RenveDex.Managers
             }
         }
 
-        public BaseViewModel ShowWindow(Type vmType, BaseViewModel viewModel = null, Type ownerType = null, double top = 0, HorizontalPosition pos = HorizontalPosition.Default, double right = 0, bool flagShowWindowInCaptures = true, bool flagIsValidShareWindow = true, bool needOwnerWindow = true)
+        public BaseViewModel ShowWindow(Type vmType, BaseViewModel viewModel = null, Type owner = null, double top = 0, HorizontalPosition pos = HorizontalPosition.Default, double right = 0, bool flagShowWindowInCaptures = true, bool flagIsValidShareWindow = true, bool needOwnerWindow = true)
         {
-            return ShowModalWindow(vmType, false, viewModel, ownerType, top, pos, right, flagShowWindowInCaptures, flagIsValidShareWindow, needOwnerWindow);
+            return ShowModalWindow(vmType, false, viewModel, owner, top, pos, right, flagShowWindowInCaptures, flagIsValidShareWindow, needOwnerWindow);
         }
 
-        public BaseViewModel ShowModalWindow(Type vmType, bool isModal, BaseViewModel viewModel = null, Type ownerType = null, double top = 0, HorizontalPosition pos = HorizontalPosition.Default, double right = 0, bool flagShowWindowInCaptures = true, bool flagIsValidShareWindow = true, bool needOwnerWindow = true)
+        public BaseViewModel ShowModalWindow(Type vmType, bool isModal = true, BaseViewModel viewModel = null, Type owner = null, double top = 0, HorizontalPosition pos = HorizontalPosition.Default, double right = 0, bool flagShowWindowInCaptures = true, bool flagIsValidShareWindow = true, bool needOwnerWindow = true)
         {
             Type viewType;
             if (!registeredWindows.TryGetValue(vmType, out viewType))
@@ -135,7 +136,7 @@ namespace RenveDex.Managers
                 {
                     // Create the Window
                     Window window = Activator.CreateInstance(viewType) as Window;
-                    window.Owner = GetProperOwnerWindow(ownerType, needOwnerWindow);
+                    window.Owner = GetProperOwnerWindow(owner, needOwnerWindow);
                     int systemAreaTop = 0;
                     if (pos != HorizontalPosition.Default)
                     {
@@ -261,7 +262,7 @@ namespace RenveDex.Managers
             });
         }
 
-        public void ShowNotificationWindow(Type windowType, Action<Window> action, Action<string> err, int timeout = 0, bool modal = false, Type parentVMType = null)
+        public void ShowNotificationWindow(Type windowType, Action<Window> action, Action<string> err = null, int timeout = 0, bool modal = false, Type parentVMType = null)
         {
             UIRunner.Instance.Invoke(DispatcherPriority.Normal, () =>
             {
@@ -334,7 +335,7 @@ namespace RenveDex.Managers
             }
         }
 
-        public void CloseNotificationWindow(Window window, Action<bool> success)
+        public void CloseNotificationWindow(Window window, Action<bool> success = null)
         {
             if (window != null)
             {
@@ -725,8 +726,37 @@ namespace RenveDex.Managers
                         tbIcon.ToolTipText = Properties.Resources.WindowManager_CreateTaskBarIcon_Evmevo_nospace;
                     }
                     tbIcon.ContextMenu = (ContextMenu)((ResourceDictionary)Application.Current.Resources["ContextMenuResource"])["contextmenu"];
+
+                    // A hidden top-level window receives what /Q, /So and a second instance broadcast
+                    messageWindow = new HwndSource(new HwndSourceParameters("EvmevoMessageWindow") { WindowStyle = 0 });
+                    messageWindow.AddHook(HandleBroadcastMessage);
                 });
             }
+        }
+
+        private IntPtr HandleBroadcastMessage(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+        {
+            if (msg == NativeHelper.WM_SHOWMAINWINDOW)
+            {
+                OnClickTaskBarIcon(UserManager.Instance.Session == null);
+            }
+            else if (msg == NativeHelper.WM_SIGN_OUT)
+            {
+                AppWindowViewModel mainVM = GetAppWindowViewModel();
+                if (mainVM != null)
+                {
+                    mainVM.LogoutCommand.Execute(null);
+                }
+            }
+            else if (msg == NativeHelper.WM_QUIT_EVMEVO)
+            {
+                EventManager.Instance.Send(new ShutdownAppEvent());
+            }
+            else if (msg == NativeHelper.WM_QUIT_EVMEVO_FORCE)
+            {
+                HandleForceShutdown();
+            }
+            return IntPtr.Zero;
         }
 
         private void OnClickTaskBarIcon(bool isAnonymous)
@@ -1089,7 +1119,8 @@ namespace RenveDex.Managers
                         Properties.Resources.WindowManager_HandleLoginCompletedEvent_Contacts_Added,
                         contacts.Count + Properties.Resources.WindowManager_HandleLoginCompletedEvent__people_have_been_added_to_your_Evmevo_contacts_,
                         null,
-                        new String[] { Properties.Resources.WindowManager_HandleLoginCompletedEvent_OK });
+                        new String[] { Properties.Resources.WindowManager_HandleLoginCompletedEvent_OK },
+                        System.Drawing.SystemIcons.Information);
                 }, (err) =>
                 {
                     LogManager.Instance.LogError("Error loading contacts...." + err.Message);
@@ -1612,7 +1643,7 @@ namespace RenveDex.Managers
             }
         }
 
-        public void ShowNotificationDialog(BaseViewModel ownerVm, string title, string header, string maintext, string[] buttons, System.Drawing.Icon icon, Action<int> callback, Action<EvmevoCustomDialog> dialogCallback = null, int? defaultButtonIndex = null, double buttonWidth = double.NaN, bool topmost = false)
+        public void ShowNotificationDialog(BaseViewModel ownerVm, string title, string header, string maintext, string[] buttons, System.Drawing.Icon icon, Action<int> callback = null, Action<EvmevoCustomDialog> dialogCallback = null, int? defaultButtonIndex = null, double buttonWidth = double.NaN, bool topmost = false)
         {
             UIRunner.Instance.Invoke(DispatcherPriority.Normal, () =>
             {

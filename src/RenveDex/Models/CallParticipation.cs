@@ -221,7 +221,7 @@ namespace RenveDex.Models
         }
         #endregion
         #region actions
-        public virtual void SendMuteToServer(Action ok, Action<IEvmevoRepositoryError> error)
+        public virtual void SendMuteToServer(Action ok = null, Action<IEvmevoRepositoryError> error = null)
         {
             if (NotMuted && Interlocked.CompareExchange(ref isSendingMuteToServer, 1, 0) == 0)
             {

@@ -4,6 +4,13 @@ using RenveDex.Models.Serialization;
 
 namespace RenveDex.Models
 {
+    public class MatchedContact
+    {
+        public Nullable<long> Id { get; set; }
+
+        public String FullName { get; set; }
+    }
+
     [Serializable]
     public class MatchedItem
     {

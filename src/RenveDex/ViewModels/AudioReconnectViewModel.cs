@@ -1,6 +1,7 @@
 using RenveDex.Events;
 using RenveDex.Helpers;
 using RenveDex.Managers;
+using EventManager = RenveDex.Managers.EventManager;
 using RenveDex.Models;
 using RenveDex.Models.Repositories;
 using System.Windows;

@@ -147,7 +147,7 @@ namespace RenveDex.ViewModels
         private void LoadContacts(List<Profile> excepts, bool onlyRegisteredContacts)
         {
             Contacts.Clear();
-            var localContacts = UserManager.Instance.GetUserContacts();
+            IEnumerable<Contact> localContacts = UserManager.Instance.GetUserContacts();
             if (localContacts != null && localContacts.Count() > 0)
             {
                 if (onlyRegisteredContacts)

@@ -592,7 +592,7 @@ namespace RenveDex.ViewModels
                             {
                                 _unableRetrieveMessagesDialog = dialog;
                             });
-                        }, shouldInvalidateCache: true
+                        }, true
                         );
                 }
             }
@@ -988,7 +988,7 @@ namespace RenveDex.ViewModels
                     LogManager.Instance.LogError(@"Error loading chat room messages...." + err.Message);
                     IsLoadingMessage = false;
                     ErrorHandled(err);
-                }, shouldInvalidateCache: true
+                }, true
                 );
         }
 

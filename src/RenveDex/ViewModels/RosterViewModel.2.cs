@@ -204,7 +204,7 @@ namespace RenveDex.ViewModels
                     }
                 });
 
-            EventManager.Instance.Register<RefreshEvmevoTitleEvent>(this, HandleRefreshEvmevoTitleEvent);
+            EventManager.Instance.Register<RefreshEvmevoTitleEvent>(this, OnRefreshEvmevoTitleEvent);
 
             EventManager.Instance.Register<ViewMeetingChatEvent>(this, arg =>
             {

@@ -23,11 +23,13 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Timer = System.Threading.Timer;
 using ScreenPresenterSwitchNotification = RenveDex.Controls.ScreenPresenterSwitchNotification;
-using Screen = System.Windows.Forms.Screen;
+using LogManager = RenveDex.Managers.LogManager;
 using AppLimit.NetSparkle;
 
 namespace RenveDex.ViewModels
 {
+    using Screen = System.Windows.Forms.Screen;
+
     public partial class RosterViewModel : BaseViewModel, IDisposable
     {
         private void AssignCall(Call call, bool ignoreLockVersion = false, bool forceRemoteMuteCheck = false)

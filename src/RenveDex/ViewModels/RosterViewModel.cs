@@ -236,7 +236,7 @@ namespace RenveDex.ViewModels
         //returns a bool indicating whether or not there are any cameras attached
         public bool CameraExists()
         {
-            var cameras = VideoClient.GetVideoCaptureDevices();
+            var cameras = RenveDex.Video.VideoClient.GetVideoCaptureDevices();
             return cameras.Count > 0;
         }
 

@@ -84,11 +84,11 @@ namespace RenveDex.ViewModels
             {
                 if (WindowManager.Instance.ActiveWindows.ContainsKey(typeof(JoinByPinViewModel)))
                 {
-                    WindowManager.Instance.ShowWindow(typeof(JoinByPinViewModel), showActivated: true, isModal: true);
+                    WindowManager.Instance.ShowWindow(typeof(JoinByPinViewModel));
                 }
                 else if (WindowManager.Instance.ActiveWindows.ContainsKey(typeof(LoginWindowViewModel)))
                 {
-                    WindowManager.Instance.ShowWindow(typeof(LoginWindowViewModel), showActivated: true, isModal: true);
+                    WindowManager.Instance.ShowWindow(typeof(LoginWindowViewModel));
                 }
             }
             else
@@ -136,7 +136,7 @@ namespace RenveDex.ViewModels
             if (isConferenceRoomComputer)
             {
                 PasswordRequiredViewModel passwordRequiredViewModel = new PasswordRequiredViewModel(PasswordRequiredTypeEnum.SignOut);
-                WindowManager.Instance.ShowModalWindow(typeof(PasswordRequiredViewModel), dataContext: passwordRequiredViewModel);
+                WindowManager.Instance.ShowModalWindow(typeof(PasswordRequiredViewModel), viewModel: passwordRequiredViewModel);
             }
             else
             {

@@ -195,17 +195,17 @@ namespace RenveDex.ViewModels
             var meetAtEvmevoEnabled2 = currentUser.IsMeetAtEvmevoEnabled;
             if (meetAtEvmevoEnabled2)
             {
-                WindowManager.Instance.ShowModalWindow(typeof(ScheduleDialogViewModel), true, owner: typeof(AppWindowViewModel), height: 0);
+                WindowManager.Instance.ShowModalWindow(typeof(ScheduleDialogViewModel), true, owner: typeof(AppWindowViewModel));
             }
             else
             {
-                WindowManager.Instance.ShowModalWindow(typeof(EnableMeetAtEvmevoComViewModel), true, owner: typeof(AppWindowViewModel), height: 0);
+                WindowManager.Instance.ShowModalWindow(typeof(EnableMeetAtEvmevoComViewModel), true, owner: typeof(AppWindowViewModel));
                 currentUser = UserManager.Instance.GetUser();
                 if (currentUser == null || !currentUser.IsMeetAtEvmevoEnabled)
                 {
                     return;
                 }
-                WindowManager.Instance.ShowModalWindow(typeof(ScheduleDialogViewModel), true, owner: typeof(AppWindowViewModel), height: 0);
+                WindowManager.Instance.ShowModalWindow(typeof(ScheduleDialogViewModel), true, owner: typeof(AppWindowViewModel));
             }
         }
 
@@ -256,20 +256,20 @@ namespace RenveDex.ViewModels
         {
             var joinMeetingViewModel = new JoinMeetingViewModel();
             EvmevoRepository<UpComingMeetings>.Instance.Load(
-                onInit: null,
-                onLoad: upComingMeetings =>
+                null, null,
+                upComingMeetings =>
                 {
                     joinMeetingViewModel.IsLoading = false;
                     UIRunner.Instance.BeginInvoke(() => joinMeetingViewModel.AddJoinableMeeting(upComingMeetings.ToList()));
                 },
-                onError: err =>
+                err =>
                 {
                     LogManager.Instance.LogError("Error loading all upcoming meetings.");
                     joinMeetingViewModel.IsLoading = false;
                     UIRunner.Instance.BeginInvoke(() => joinMeetingViewModel.AddJoinableMeeting(new List<UpComingMeetings>()));
-                }, refreshFromServer: true);
+                }, true);
 
-            WindowManager.Instance.ShowModalWindow(typeof(JoinMeetingViewModel), true, data: joinMeetingViewModel, owner: typeof(AppWindowViewModel), height: 0);
+            WindowManager.Instance.ShowModalWindow(typeof(JoinMeetingViewModel), true, joinMeetingViewModel, typeof(AppWindowViewModel));
         }
 
         public ICommand CloseMainWindowCommand
@@ -597,7 +597,7 @@ namespace RenveDex.ViewModels
             this.RefreshTotalRoomMessageCount();
         }
 
-        private void HandleProfilePresencEvent(ProfilePresenceEvent arg)
+        private void HandleProfilePresenceEvent(ProfilePresenceEvent arg)
         {
             //update the current user's profiles(this does not propergate to the contacts so need to handle separetly)
             if (CurrentUser != null && arg.ProfilePresenceUpdate.ProfileId == CurrentUser.Id)

@@ -306,6 +306,11 @@ namespace RenveDex.Models
         {
             EvmevoRepository<Meeting>.Instance.LoadById(this, ok, error, true);
         }
+
+        public Object AddUpdateAction(Action<Meeting> action, string channel = null)
+        {
+            return AddUpdateAction<Meeting>(action, channel);
+        }
         #endregion
         #region Overrides
 

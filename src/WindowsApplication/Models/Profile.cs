@@ -24,7 +24,8 @@ namespace RenveDex.Models
             MayBeAway,
             Busy,
             Phone,
-            Private
+            Private,
+            Away
         } ;
 
         public enum ManualAvailabilityEnum
@@ -268,7 +269,7 @@ namespace RenveDex.Models
             }
         }
 
-        public virtual void EnableMeetAtEvmevo(Action<EnableMeetAtEvmevo> ok, Action<IEvmevoRepositoryError> error)
+        public virtual void EnableMeetAtEvmevo(Action<EnableMeetAtEvmevo> ok = null, Action<IEvmevoRepositoryError> error = null)
         {
             LogManager.Instance.LogInfo(string.Format("Profile({0}): Sending enable meet@evmevo to server: ", Id));
             var enableMeetAtEvmevo = new EnableMeetAtEvmevo(this);

@@ -2,6 +2,7 @@ using System.Windows.Input;
 
 using RenveDex.Helpers;
 using RenveDex.Managers;
+using EventManager = RenveDex.Managers.EventManager;
 using RenveDex.Events;
 using System.Windows;
 

@@ -54,7 +54,7 @@ namespace RenveDex.ViewModels
                                     audioReconnectViewModel.window = win;
                                 }
                             });
-                        });
+                        }, null);
                     }).Start();
                     return;
                 case RenveDex.Audio.ConnectionEvent.RECONNECT_OK:

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using RenveDex.Managers;
 using LitJson;
+using RestSharp;
 using System;
 using RenveDex.Properties;
 using RenveDex.Models.Serialization;

@@ -5,6 +5,7 @@ using RenveDex.Models.Repositories;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Input;
+using EventManager = RenveDex.Managers.EventManager;
 
 namespace RenveDex.ViewModels
 {

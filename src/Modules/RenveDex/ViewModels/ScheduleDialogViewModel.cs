@@ -606,7 +606,7 @@ namespace RenveDex.ViewModels
             get
             {
                 return new DelegateCommand(() =>
-                        WindowManager.Instance.ShowModalWindow(typeof(EnableMeetAtEvmevoComViewModel), viewModel: new EnableMeetAtEvmevoComViewModel(true), isTopmost: true, isActivated: true, canBeMovedByUser: true));
+                        WindowManager.Instance.ShowModalWindow(typeof(EnableMeetAtEvmevoComViewModel), true, new EnableMeetAtEvmevoComViewModel(true)));
             }
         }
 

@@ -86,7 +86,7 @@ namespace RenveDex.Managers.Reachability
                     Interupt(e, results);
                     return;
                 }
-                var testResult = NetworkReachability.Instance.Reachability();
+                Result testResult = NetworkReachability.Instance.Reachability();
                 if (!reportErrorsOnly || !testResult.isSuccess)
                 {
                     UIRunner.Instance.Invoke(() => results.Add(testResult));
@@ -197,7 +197,7 @@ namespace RenveDex.Managers.Reachability
 
         public bool executeTestJuggPush()
         {
-            var testResult = RestReachability.Instance.Reachable();
+            Result testResult = RestReachability.Instance.Reachable();
             if (!testResult.isSuccess)
             {
                 return false;

@@ -44,7 +44,7 @@ namespace RenveDex.ViewModels
         private static VideoClient.VideoClientObserverServiceState vcObserverCallback;
         private static VideoClient.VideoClientObserverCameraSendAvailable vcCameraSendAvailableCallback;
         private static VideoClient.VideoClientCaptureDeviceEvents vcCaptureDeviceEventsCallback;
-        private static IntPtr shareSource;
+        private IntPtr shareSource;
         private readonly object callUpdateLock = new object();
         private readonly object gcHandleLock = new object();
         private readonly object assignMeetingLock = new object();
@@ -158,6 +158,7 @@ namespace RenveDex.ViewModels
         private readonly object vcInitializedLock = new object();
         private RenveDex.Video.VideoClient.video_client_service_state_t oldServiceState = RenveDex.Video.VideoClient.video_client_service_state_t.VIDEO_CLIENT_STATE_UNKNOWN;
         private bool _showVideoConnectionFailed;
+        private bool _showNotifications = true;
         private bool callEndedDialogShowed;
         private Window _screenNotificationWindow;
         private Window _screenPresenterSwitchNotificationWindow;
@@ -289,7 +290,7 @@ namespace RenveDex.ViewModels
 
             if (AudioSessionManager.Instance == null)
             {
-                DialogHelper.Instance.ShowDialog(RenveDex.Properties.Resources.RosterViewModel_Refresh_Audio_Error, RenveDex.Properties.Resources.RosterViewModel_Refresh_Failed_to_initialize_Audio__Audio_library_or_one_of_its_dependencies_is_missing__Please_install_Windows_Media_feature_pack_or_contact_Evmevo_support_, MessageBoxButton.OK);
+                DialogHelper.Instance.ShowDialog(RenveDex.Properties.Resources.RosterViewModel_Refresh_Audio_Error, RenveDex.Properties.Resources.RosterViewModel_Refresh_Failed_to_initialize_Audio__Audio_library_or_one_of_its_dependencies_is_missing__Please_install_Windows_Media_feature_pack_or_contact_Evmevo_support_, MessageBoxButton.OK, null);
                 return;
             }
 

@@ -48,6 +48,11 @@ namespace RenveDex.ViewModels
             }
         }
 
+        public bool ShowVideoAlwaysInFront
+        {
+            get { return IsVideoViewVisible && !IsVideoViewDocked; }
+        }
+
         private void SetVideoAlwaysInFront(bool value)
         {
             //Save video always in front setting true/false
@@ -441,7 +446,7 @@ namespace RenveDex.ViewModels
 
             // This needs to be on the screen client thread execution context because CreateScreenClient will start creating threads and running 
             // code on the thread on which it executes
-            ScreenClient.DispatcherThread.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+            RenveDex.Screen.ScreenClient.DispatcherThread.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
             {
                 try
                 {
@@ -528,22 +533,22 @@ namespace RenveDex.ViewModels
             {
                 switch (level)
                 {
-                    case VideoClient.video_client_loglevel_t.VIDEO_CLIENT_LOG_LEVEL_DEBUG:
+                    case RenveDex.Video.VideoClient.video_client_loglevel_t.VIDEO_CLIENT_LOG_LEVEL_DEBUG:
                         LogManager.Instance.LogInfo(message);
                         break;
-                    case VideoClient.video_client_loglevel_t.VIDEO_CLIENT_LOG_LEVEL_INFO:
+                    case RenveDex.Video.VideoClient.video_client_loglevel_t.VIDEO_CLIENT_LOG_LEVEL_INFO:
                         LogManager.Instance.LogInfo(message);
                         break;
-                    case VideoClient.video_client_loglevel_t.VIDEO_CLIENT_LOG_LEVEL_TRACE:
+                    case RenveDex.Video.VideoClient.video_client_loglevel_t.VIDEO_CLIENT_LOG_LEVEL_TRACE:
                         LogManager.Instance.LogInfo(message);
                         break;
-                    case VideoClient.video_client_loglevel_t.VIDEO_CLIENT_LOG_LEVEL_WARNING:
+                    case RenveDex.Video.VideoClient.video_client_loglevel_t.VIDEO_CLIENT_LOG_LEVEL_WARNING:
                         LogManager.Instance.LogWarning(message);
                         break;
-                    case VideoClient.video_client_loglevel_t.VIDEO_CLIENT_LOG_LEVEL_ERROR:
+                    case RenveDex.Video.VideoClient.video_client_loglevel_t.VIDEO_CLIENT_LOG_LEVEL_ERROR:
                         LogManager.Instance.LogError(message);
                         break;
-                    case VideoClient.video_client_loglevel_t.VIDEO_CLIENT_LOG_LEVEL_FATAL:
+                    case RenveDex.Video.VideoClient.video_client_loglevel_t.VIDEO_CLIENT_LOG_LEVEL_FATAL:
                         LogManager.Instance.LogError(message);
                         break;
                     default:
@@ -639,7 +644,7 @@ namespace RenveDex.ViewModels
         {
             if (videoClient == null)
             {
-                return VideoClient.video_client_status_t.VIDEO_CLIENT_SERVICE_STOPPED;
+                return RenveDex.Video.VideoClient.video_client_status_t.VIDEO_CLIENT_SERVICE_STOPPED;
             }
 
             var videoCaptureDevice = (video_capture_device_t)Marshal.PtrToStructure(device, typeof(video_capture_device_t));
@@ -656,7 +661,7 @@ namespace RenveDex.ViewModels
                         VideoCaptureDevice firstCamera = null;
                         try
                         {
-                            firstCamera = VideoClient.GetVideoCaptureDevices().FirstOrDefault();
+                            firstCamera = RenveDex.Video.VideoClient.GetVideoCaptureDevices().FirstOrDefault();
                         }
                         catch (ApplicationException ex)
                         {
@@ -679,7 +684,7 @@ namespace RenveDex.ViewModels
                     break;
             }
 
-            return VideoClient.video_client_status_t.VIDEO_CLIENT_OK;
+            return RenveDex.Video.VideoClient.video_client_status_t.VIDEO_CLIENT_OK;
         }
 
         #endregion

@@ -49,7 +49,7 @@ namespace RenveDex.ViewModels
                     {
                         ShowScreenClientConnectionFailed = true;
                     }
-                }, defaultResult: 0);
+                }, defaultButtonIndex: 0);
 
                 return;
             }
@@ -58,7 +58,7 @@ namespace RenveDex.ViewModels
             DialogHelper.Instance.ShowDialogEx(this, header, content, subcontent2, buttons1, SystemIcons.Error, result =>
             {
                 ShowScreenClientConnectionFailed = true;
-            }, defaultResult: 0);
+            }, defaultButtonIndex: 0);
         }
 
         private void ShowVideoClientConnectIssueDialog()
@@ -68,7 +68,7 @@ namespace RenveDex.ViewModels
                 , Resources.RosterViewModel_ShowVideoClientConnectIssueDialog_Evmevo_was_not_able_to_connect_to_the_Video_Server__A_firewall_may_be_preventing_you_from_connecting__You_will_not_be_able_to_display_your_video_in_this_meeting_, buttons, SystemIcons.Error, result =>
                 {
                     ShowVideoConnectionFailed = true;
-                }, defaultResult: 0);
+                }, defaultButtonIndex: 0);
         }
 
         public bool ShowVideoConnectionFailed
@@ -80,6 +80,18 @@ namespace RenveDex.ViewModels
             set
             {
                 SetValueAndRaiseEvent(ref _showVideoConnectionFailed, value, () => ShowVideoConnectionFailed);
+            }
+        }
+
+        public bool ShowNotifications
+        {
+            get
+            {
+                return _showNotifications;
+            }
+            set
+            {
+                SetValueAndRaiseEvent(ref _showNotifications, value, () => ShowNotifications);
             }
         }
 
@@ -214,7 +226,7 @@ namespace RenveDex.ViewModels
                                     var feedbackVm = new CallFeedbackViewModel(updatedMeeting.Call.Id.ToString());
                                     WindowManager.Instance.ShowWindow(typeof(CallFeedbackViewModel), feedbackVm, null, 0d, HorizontalPosition.Default, 0d, true, true, true);
                                 }
-                            }, defaultResult: 1);
+                            }, defaultButtonIndex: 1);
                         }
                     }
                     else
@@ -311,7 +323,7 @@ namespace RenveDex.ViewModels
                             return;
                         }
                         curMeeting.Call.Roster = roster;
-                        curMeeting.Call.Participations = roster.Participations.ToList();
+                        curMeeting.Call.Participations = roster.Participations.ToList<CallParticipation>();
                         DoRosterMagic(roster, curMeeting);
                     }
                 });

@@ -14,6 +14,7 @@ using RenveDex.Events;
 using RenveDex.Properties;
 using System.Reflection;
 using AudioDeviceUtil;
+using EventManager = RenveDex.Managers.EventManager;
 
 namespace RenveDex.ViewModels
 {
@@ -126,7 +127,7 @@ namespace RenveDex.ViewModels
                     RaisePropertyChanged(() => ShowTips);
                   
 
-                    EvmevoRepository<DialIn>.Instance.Load((IEnumerable<Tuple<string, string>>)null, null, delegate(IList<DialIn> dns)
+                    EvmevoRepository<DialIn>.Instance.Load(null, null, delegate(IList<DialIn> dns)
                     {
                         var tmpDns = new List<DialIn>();
                         foreach (var dn in dns)

@@ -106,7 +106,7 @@ namespace RenveDex.Models
         {
         }
 
-        public virtual void SetAvailable (Action success, Action error, int retryCount = 3)
+        public virtual void SetAvailable (Action success = null, Action error = null, int retryCount = 3)
         {
             EvmevoRepository<WindowsDeviceActionAvailable>.Instance.Create(new WindowsDeviceActionAvailable()
             {
@@ -137,7 +137,7 @@ namespace RenveDex.Models
             });
         }
 
-        public virtual void SetIdle(int seconds, Action success, Action error, int retryCount = 3)
+        public virtual void SetIdle(int seconds, Action success = null, Action error = null, int retryCount = 3)
         {
             EvmevoRepository<WindowsDeviceActionIdle>.Instance.Create(new WindowsDeviceActionIdle()
             {
@@ -169,7 +169,7 @@ namespace RenveDex.Models
             });
         }
 
-        public virtual void SetLocked(Action success, Action error, int retryCount = 3)
+        public virtual void SetLocked(Action success = null, Action error = null, int retryCount = 3)
         {
             EvmevoRepository<WindowsDeviceActionLocked>.Instance.Create(new WindowsDeviceActionLocked()
             {

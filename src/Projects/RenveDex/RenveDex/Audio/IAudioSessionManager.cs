@@ -39,12 +39,31 @@ namespace RenveDex.Audio
     public delegate Int32 Reachable(IntPtr reachability_peer);
 
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    public delegate void Destroy(IntPtr reachability_peer);
+
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    public delegate void AudioClientLogCallback(audio_client_loglevel_t level, string msg, IntPtr ctx);
+
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    public delegate void DeviceDetroy(IntPtr device);
+
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    public delegate Int32 DeviceFlags(IntPtr device);
+
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    public delegate IntPtr DeviceId(IntPtr device);
+
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    public delegate IntPtr DeviceName(IntPtr device);
+
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
     public delegate audio_client_status_t Set_devices_event_callback(
         IntPtr peer, audio_client_event_t type, IntPtr device, IntPtr user_data);
 
     public enum audio_client_status_t
     {
         AUDIO_CLIENT_OK,
+        AUDIO_CLIENT_STATUS_OK = AUDIO_CLIENT_OK,
         AUDIO_CLIENT_ERR,
         AUDIO_CLIENT_ERR_NO_MEM,
         AUDIO_CLIENT_ERR_NULL_PTR,
@@ -139,7 +158,15 @@ namespace RenveDex.Audio
         AUDIO_CLIENT_LOG_LEVEL_INFO,
         AUDIO_CLIENT_LOG_LEVEL_WARNING,
         AUDIO_CLIENT_LOG_LEVEL_ERROR,
-        AUDIO_CLIENT_LOG_LEVEL_FATAL
+        AUDIO_CLIENT_LOG_LEVEL_FATAL,
+        // the same levels under the names Audio/Reachability.cs uses
+        AUDIO_CLIENT_LOGLEVEL_VERBOSE = AUDIO_CLIENT_LOG_LEVEL_TRACE,
+        AUDIO_CLIENT_LOGLEVEL_NOTICE = AUDIO_CLIENT_LOG_LEVEL_DEBUG,
+        AUDIO_CLIENT_LOGLEVEL_INFO = AUDIO_CLIENT_LOG_LEVEL_INFO,
+        AUDIO_CLIENT_LOGLEVEL_WARNING = AUDIO_CLIENT_LOG_LEVEL_WARNING,
+        AUDIO_CLIENT_LOGLEVEL_ERROR = AUDIO_CLIENT_LOG_LEVEL_ERROR,
+        AUDIO_CLIENT_LOGLEVEL_FATAL = AUDIO_CLIENT_LOG_LEVEL_FATAL,
+        AUDIO_CLIENT_LOGLEVEL_CRITICAL
     }
     
     public enum audio_client_transport_mode_t

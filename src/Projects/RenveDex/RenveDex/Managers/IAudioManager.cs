@@ -2,7 +2,7 @@ namespace RenveDex.Managers
 {
     public interface IAudioManager
     {
-        void Play(Audio cue, bool repeat);
+        void Play(Audio cue, bool repeat = false);
         void Stop();
     }
 }

@@ -1,4 +1,4 @@
-using RenveDex.OnBoardingTasks;
+using RenveDex.OnboardingTasks;
 
 namespace RenveDex.Managers
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using RestSharp;
 
 namespace RenveDex.Managers
 {   
@@ -13,8 +14,8 @@ namespace RenveDex.Managers
         void SetAuthToken(string token);
         void UnsetAuthToken();
         
-        void Execute(string resourceUrl, Int32 method, IDictionary<string, string> headers, IDictionary<string, object> urlSegmentParameters, IDictionary<string, object> httpParams, Action<string> success, Action<Int32, string> failure);
-        void Execute(string resourceUrl, Int32 method, IDictionary<string, string> headers, IDictionary<string, object> urlSegmentParameters, Int32 requestBodyType, string requestBody, Action<string> success, Action<Int32, string> failure);
+        void Execute(string resourceUrl, Method method, IDictionary<string, string> headers, IDictionary<string, object> urlSegmentParameters, IDictionary<string, object> httpParams, Action<string> success, Action<Int32, string> failure);
+        void Execute(string resourceUrl, Method method, IDictionary<string, string> headers, IDictionary<string, object> urlSegmentParameters, Int32? requestBodyType, string requestBody, Action<string> success, Action<Int32, string> failure);
         void ExecuteDirect(string resourceUrl, Int32 method, Action<string> success, Action<Int32, string> failure);
         
         IDisposable DownloadData(Uri resourceUrl, Action<long, long, double> process, Action<byte[]> success, Action<bool, Exception> error, TimeSpan interval = default(TimeSpan));

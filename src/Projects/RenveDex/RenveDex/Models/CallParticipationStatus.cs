@@ -9,6 +9,7 @@ namespace RenveDex.Models
         dropped,
         running_late,
         declined,
-        inactive
+        inactive,
+        active
     }
 }

@@ -1,0 +1,7 @@
+namespace RenveDex.Screen
+{
+    public interface IScreenReachability
+    {
+        bool ReachabilityForUrl(string url);
+    }
+}

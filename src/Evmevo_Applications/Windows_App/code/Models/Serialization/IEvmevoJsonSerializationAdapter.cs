@@ -1,0 +1,9 @@
+using LitJson;
+
+namespace RenveDex.Models.Serialization
+{
+    public interface IEvmevoJsonSerializationAdapter
+    {
+        void Write(EvmevoModel m, JsonWriter writer);
+    }
+}

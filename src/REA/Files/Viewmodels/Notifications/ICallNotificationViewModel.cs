@@ -1,0 +1,7 @@
+using RenveDex.Models;
+
+namespace RenveDex.Notifications {
+    public interface ICallNotificationViewModel {
+        Meeting Meeting { get; set; }
+    }
+}

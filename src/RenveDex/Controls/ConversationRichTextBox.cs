@@ -1,0 +1,159 @@
+using System;
+using System.Collections;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Input;
+using RenveDex.Helpers;
+using RenveDex.Models;
+
+namespace RenveDex.Controls
+{
+    /// <summary>
+    /// Shows the messages of the conversation or room on screen. UIHelper sets its text sizes;
+    /// LocalNotToBottom keeps the next refresh from scrolling to the newest message.
+    /// </summary>
+    public class ConversationRichTextBox : RichTextBox
+    {
+        public static ConversationRichTextBox conversationRichTextBox;
+
+        public static readonly DependencyProperty MessagesProperty =
+            DependencyProperty.Register("Messages", typeof(IEnumerable), typeof(ConversationRichTextBox), new PropertyMetadata(null, OnMessagesChanged));
+
+        public static readonly DependencyProperty SaveAttachmentCommandProperty =
+            DependencyProperty.Register("SaveAttachmentCommand", typeof(ICommand), typeof(ConversationRichTextBox));
+
+        public static readonly DependencyProperty ViewImageCommandProperty =
+            DependencyProperty.Register("ViewImageCommand", typeof(ICommand), typeof(ConversationRichTextBox));
+
+        private string messageFontSize = UIHelper.MessageFontSize;
+        private string messageTimeStamp = UIHelper.MessageTimeStamp;
+        private string messageDateStamp = UIHelper.MessageDateStamp;
+
+        public ConversationRichTextBox()
+        {
+            IsReadOnly = true;
+            IsDocumentEnabled = true;
+            VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
+            Loaded += (s, e) => conversationRichTextBox = this;
+            Unloaded += (s, e) =>
+            {
+                if (conversationRichTextBox == this)
+                {
+                    conversationRichTextBox = null;
+                }
+            };
+        }
+
+        public IEnumerable Messages
+        {
+            get { return (IEnumerable)GetValue(MessagesProperty); }
+            set { SetValue(MessagesProperty, value); }
+        }
+
+        public ICommand SaveAttachmentCommand
+        {
+            get { return (ICommand)GetValue(SaveAttachmentCommandProperty); }
+            set { SetValue(SaveAttachmentCommandProperty, value); }
+        }
+
+        public ICommand ViewImageCommand
+        {
+            get { return (ICommand)GetValue(ViewImageCommandProperty); }
+            set { SetValue(ViewImageCommandProperty, value); }
+        }
+
+        public bool LocalNotToBottom { get; set; }
+
+        public string MessageFontSize
+        {
+            get { return messageFontSize; }
+            set { messageFontSize = value; ShowMessages(); }
+        }
+
+        public string MessageTimeStamp
+        {
+            get { return messageTimeStamp; }
+            set { messageTimeStamp = value; ShowMessages(); }
+        }
+
+        public string MessageDateStamp
+        {
+            get { return messageDateStamp; }
+            set { messageDateStamp = value; ShowMessages(); }
+        }
+
+        private static void OnMessagesChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var box = (ConversationRichTextBox)d;
+            var oldMessages = e.OldValue as INotifyCollectionChanged;
+            if (oldMessages != null)
+            {
+                oldMessages.CollectionChanged -= box.Messages_CollectionChanged;
+            }
+            var newMessages = e.NewValue as INotifyCollectionChanged;
+            if (newMessages != null)
+            {
+                newMessages.CollectionChanged += box.Messages_CollectionChanged;
+            }
+            box.ShowMessages();
+        }
+
+        private void Messages_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(ShowMessages));
+        }
+
+        private void ShowMessages()
+        {
+            Document.Blocks.Clear();
+            if (Messages != null)
+            {
+                string date = null;
+                foreach (AbstractMessage message in Messages)
+                {
+                    DateTime sent = message.CreatedAt.ToLocalTime();
+                    if (sent.ToLongDateString() != date)
+                    {
+                        date = sent.ToLongDateString();
+                        Document.Blocks.Add(new Paragraph(new Run(date)) { FontSize = ToSize(messageDateStamp), TextAlignment = TextAlignment.Center });
+                    }
+
+                    string sender = message.IsOwnMessage || message.Profile == null ? Properties.Resources.ConversationRichTextBox_CreateNewTableRowTwo_Me : message.Profile.FullName;
+                    var header = new Paragraph(new Bold(new Run(sender))) { FontSize = ToSize(messageTimeStamp), Margin = new Thickness(0, 4, 0, 0) };
+                    header.Inlines.Add(new Run("  " + string.Format(Properties.Resources.ConversationRichTextBox_CreateNewTableRowTwo_Sent__0__at__1_, sent.ToShortDateString(), sent.ToShortTimeString())));
+                    Document.Blocks.Add(header);
+
+                    var body = new Paragraph(new Run(message.Content)) { FontSize = ToSize(messageFontSize), Margin = new Thickness(0) };
+                    if (message.Attachment != null)
+                    {
+                        body.Inlines.Add(new LineBreak());
+                        body.Inlines.Add(new Hyperlink(new Run(message.Attachment.FileName)) { Command = SaveAttachmentCommand, CommandParameter = message.Attachment });
+                        if (message.Attachment.IsImage)
+                        {
+                            body.Inlines.Add(new Run(" "));
+                            body.Inlines.Add(new Hyperlink(new Run("View")) { Command = ViewImageCommand, CommandParameter = message.Attachment });
+                        }
+                    }
+                    Document.Blocks.Add(body);
+                }
+            }
+
+            if (LocalNotToBottom)
+            {
+                LocalNotToBottom = false;
+            }
+            else
+            {
+                ScrollToEnd();
+            }
+        }
+
+        private static double ToSize(string size)
+        {
+            return double.Parse(size, CultureInfo.CurrentCulture);
+        }
+    }
+}

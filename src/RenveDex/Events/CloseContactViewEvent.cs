@@ -1,0 +1,9 @@
+using RenveDex.Models;
+
+namespace RenveDex.Events
+{
+    public class CloseContactViewEvent : EvmevoBaseEvent
+    {
+        public Contact contact { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenveDex.Events
+{
+    public class JoinMeetingByIdEvent : EvmevoBaseEvent
+    {
+        public long? MeetingId { get; set; }
+    }
+}

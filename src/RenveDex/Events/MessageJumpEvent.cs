@@ -1,0 +1,7 @@
+namespace RenveDex.Events
+{
+    public class MessageJumpEvent : EvmevoBaseEvent
+    {
+        public long? MessageId { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace RenveDex.Events
+{
+    public class NetworkDiagnosticEvent : EvmevoBaseEvent
+    {
+    }
+}

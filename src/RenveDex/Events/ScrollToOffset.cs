@@ -1,0 +1,7 @@
+namespace RenveDex.Events
+{
+    public class ScrollToOffset : EvmevoBaseEvent
+    {
+        public string UniqueId { get; set; }
+    }
+}

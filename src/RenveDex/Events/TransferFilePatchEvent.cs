@@ -1,0 +1,7 @@
+namespace RenveDex.Events
+{
+    public class TransferFilePatchEvent : EvmevoBaseEvent
+    {
+        public string FilePath { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using RenveDex.Video;
+
+namespace RenveDex.Events
+{
+    public class VideoDeviceSetEvent : EvmevoBaseEvent
+    {
+        public VideoCaptureDevice VideoDevice { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace RenveDex.ViewModels
+{
+    public enum DialogType
+    {
+        Call,
+        InviteOthers,
+        Message,
+        Room
+    }
+}

@@ -1,0 +1,9 @@
+namespace RenveDex.ViewModels
+{
+    public enum PasswordRequiredTypeEnum
+    {
+        Quit,
+        SignOut,
+        ViewSettings
+    }
+}

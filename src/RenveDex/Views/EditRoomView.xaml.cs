@@ -1,0 +1,12 @@
+using MahApps.Metro.Controls;
+
+namespace RenveDex.Views
+{
+    public partial class EditRoomView : MetroWindow
+    {
+        public EditRoomView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using RenveDex.Controls;
+
+namespace RenveDex.Views
+{
+    public partial class MeetingWindowView : EvmevoFullScreenWindow
+    {
+        public MeetingWindowView()
+        {
+            InitializeComponent();
+        }
+    }
+}

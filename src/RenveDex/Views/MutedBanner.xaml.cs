@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace RenveDex.Controls
+{
+    public partial class MutedBanner : UserControl
+    {
+        public MutedBanner()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using MahApps.Metro.Controls;
+
+namespace RenveDex.Notifications
+{
+    public partial class OutgoingCallPopup : MetroWindow
+    {
+        public OutgoingCallPopup()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using MahApps.Metro.Controls;
+
+namespace RenveDex.Views
+{
+    public partial class ScheduleDialogView : MetroWindow
+    {
+        public ScheduleDialogView()
+        {
+            InitializeComponent();
+        }
+    }
+}

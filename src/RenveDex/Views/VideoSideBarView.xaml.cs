@@ -1,0 +1,12 @@
+using RenveDex.Controls;
+
+namespace RenveDex.Views
+{
+    public partial class VideoSideBarView : EvmevoFullScreenWindow
+    {
+        public VideoSideBarView()
+        {
+            InitializeComponent();
+        }
+    }
+}
