@@ -331,7 +331,7 @@ namespace RenveDex.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("push.evmevo.com")]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
         public string JuggernautServer {
             get {
                 return ((string)(this["JuggernautServer"]));

@@ -1,0 +1,285 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Windows.Threading;
+using GalaSoft.MvvmLight.Messaging;
+using RenveDex.Helpers;
+using RenveDex.Managers;
+using RenveDex.Models;
+using RenveDex.Properties;
+using Xunit;
+
+// The program's managers are singletons: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace RenveDex.Tests.Support
+{
+    /// <summary>
+    /// A request the fake Evmevo server received.
+    /// </summary>
+    public class ServerRequest
+    {
+        public string Method;
+        public string Path;
+        public NameValueCollection Query;
+        public NameValueCollection Headers;
+        public string ContentType;
+        public string Body;
+    }
+
+    /// <summary>
+    /// The Evmevo REST API, on 127.0.0.1: it keeps what it is sent and answers each request with the
+    /// response set for its verb and path ("*" at the end of a path matches any rest), else 404.
+    /// </summary>
+    public class FakeEvmevoServer : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+        private readonly List<Tuple<string, string, int, string>> routes = new List<Tuple<string, string, int, string>>();
+        public readonly ConcurrentQueue<ServerRequest> Requests = new ConcurrentQueue<ServerRequest>();
+
+        public FakeEvmevoServer()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Url = "http://127.0.0.1:" + port;
+            listener.Prefixes.Add(Url + "/");
+            listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        public string Url { get; private set; }
+
+        public FakeEvmevoServer Respond(string method, string path, int status, string body)
+        {
+            lock (routes)
+            {
+                routes.Insert(0, Tuple.Create(method, path, status, body));
+            }
+            return this;
+        }
+
+        public ServerRequest WaitFor(string method, string path, int timeoutMs = 5000)
+        {
+            ServerRequest found = null;
+            Wait.Until(() => (found = Requests.FirstOrDefault(r => r.Method == method && Matches(path, r.Path))) != null, timeoutMs,
+                method + " " + path + " never reached the server; it got: " + string.Join(", ", Requests.Select(r => r.Method + " " + r.Path)));
+            return found;
+        }
+
+        private static bool Matches(string pattern, string path)
+        {
+            return pattern.EndsWith("*") ? path.StartsWith(pattern.TrimEnd('*')) : pattern == path;
+        }
+
+        private void Serve()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                var request = context.Request;
+                string body;
+                using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                {
+                    body = reader.ReadToEnd();
+                }
+                var path = request.Url.AbsolutePath;
+                Tuple<string, string, int, string> route;
+                lock (routes)
+                {
+                    route = routes.FirstOrDefault(r => r.Item1 == request.HttpMethod && Matches(r.Item2, path));
+                }
+                var bytes = Encoding.UTF8.GetBytes(route == null ? "{}" : route.Item4 ?? "");
+                context.Response.StatusCode = route == null ? 404 : route.Item3;
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+                Requests.Enqueue(new ServerRequest
+                {
+                    Method = request.HttpMethod,
+                    Path = path,
+                    Query = request.QueryString,
+                    Headers = request.Headers,
+                    ContentType = request.ContentType,
+                    Body = body
+                });
+            }
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+    }
+
+    /// <summary>
+    /// Runs what the program hands to the UI thread at once, on the calling thread.
+    /// </summary>
+    public class InlineUIRunner : IUIRunner
+    {
+        public void BeginInvoke(DispatcherPriority priority, Action method) { method(); }
+        public void Invoke(DispatcherPriority priority, Action method) { method(); }
+        public void Invoke(DispatcherPriority priority, TimeSpan timeout, Action method) { method(); }
+        public void BeginInvoke(Action method) { method(); }
+        public void Invoke(Action method) { method(); }
+    }
+
+    /// <summary>
+    /// The program's event manager over a messenger of the test's own, keeping every event sent.
+    /// </summary>
+    public class RecordingEventManager : IEventManager
+    {
+        private readonly Messenger messenger = new Messenger();
+        public readonly ConcurrentQueue<object> Sent = new ConcurrentQueue<object>();
+
+        public void Register<T>(object recipient, Action<T> action) { messenger.Register(recipient, action); }
+        public void Send<T>(T message) { Sent.Enqueue(message); messenger.Send(message); }
+        public void Unregister<T>(object recipient) { messenger.Unregister<T>(recipient); }
+        public void UnregisterAll(object recipient) { messenger.Unregister(recipient); }
+
+        public T WaitFor<T>(Func<T, bool> match = null, int timeoutMs = 5000)
+        {
+            T found = default(T);
+            Wait.Until(() => (found = Sent.OfType<T>().FirstOrDefault(e => match == null || match(e))) != null, timeoutMs,
+                typeof(T).Name + " was never sent");
+            return found;
+        }
+    }
+
+    /// <summary>
+    /// The push connection as JuggernautManager sees it: it keeps the channel actions the program
+    /// registers, and Push hands them a message as the Juggernaut server would.
+    /// </summary>
+    public class FakeJuggernaut : IJuggernaut
+    {
+        private readonly List<Tuple<string, Action<string, string, string, Profile>>> channelActions =
+            new List<Tuple<string, Action<string, string, string, Profile>>>();
+
+        public string Host { get; set; }
+        public int Port { get; set; }
+        public bool Secure { get; set; }
+        public string JuggernautUri { get; set; }
+        public string JuggernautUuid { get; set; }
+        public CookieContainer CookieContainer { get; set; }
+        public NameValueCollection Headers { get; set; }
+        public Juggernaut.JuggernautConnectionState State { get; set; }
+        public string SessionID { get { return JuggernautUuid; } }
+        public string CookieDomain { get { return "127.0.0.1"; } }
+        public int Reconnects { get; private set; }
+
+        public IEnumerable<string> Channels { get { lock (channelActions) return channelActions.Select(a => a.Item1).ToList(); } }
+
+        public void Push(string channel, string type, string className, string record, Profile from = null)
+        {
+            List<Action<string, string, string, Profile>> actions;
+            lock (channelActions)
+            {
+                actions = channelActions.Where(a => a.Item1 == channel).Select(a => a.Item2).ToList();
+            }
+            actions.ForEach(a => a(type, className, record, from));
+        }
+
+        public object AddChannelAction(string channel, Action<string, string, string, Profile> action)
+        {
+            var handle = Tuple.Create(channel, action);
+            lock (channelActions) channelActions.Add(handle);
+            return handle;
+        }
+
+        public void RemoveChannelAction(object handle)
+        {
+            lock (channelActions) channelActions.Remove(handle as Tuple<string, Action<string, string, string, Profile>>);
+        }
+
+        public void RemoveAllActions() { lock (channelActions) channelActions.Clear(); }
+        public void AddEventHandler(IJuggernautEventHandler handler) { }
+        public void RemoveEventHandler(IJuggernautEventHandler handler) { }
+        public void RemoveAllHandlers() { }
+        public object AddConnectionAction(Action action) { return action; }
+        public void RemoveConnectionAction(object handle) { }
+        public object AddDisconnectionAction(Action<int> action) { return action; }
+        public void RemoveDisconnectionAction(object handle) { }
+        public void SendMessage<T>(string channel, string type) { }
+        public void Reconnect() { Reconnects++; }
+        public void DebugPrintStats() { }
+        public void Dispose() { }
+    }
+
+    public static class Wait
+    {
+        public static void Until(Func<bool> condition, int timeoutMs = 5000, string because = "the condition never held")
+        {
+            var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+            while (!condition())
+            {
+                if (DateTime.UtcNow > deadline)
+                {
+                    throw new TimeoutException(because);
+                }
+                Thread.Sleep(10);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The program as the tests run it: its settings point relay_url at a fake Evmevo server on this
+    /// machine, UI work runs inline, events go to a recording event manager, the push connection is a
+    /// FakeJuggernaut, and every manager starts afresh. Windows, dialogs and the native media clients
+    /// can't load under Mono (no WPF there): a test starts below them.
+    /// </summary>
+    public abstract class AppTest : IDisposable
+    {
+        protected readonly FakeEvmevoServer Server = new FakeEvmevoServer();
+        private readonly Settings settings = new Settings();
+        protected readonly RecordingEventManager Events = new RecordingEventManager();
+        protected readonly FakeJuggernaut Push = new FakeJuggernaut();
+
+        protected AppTest()
+        {
+            settings["relay_url"] = Server.Url;
+            ConfigManager.SetMock(settings);
+            UIRunner.SetMock(new InlineUIRunner());
+            EventManager.SetMock(Events);
+            ResetManagers();
+            JuggernautManager.Instance = new JuggernautManager { juggernautInstance = Push };
+        }
+
+        private static void ResetManagers()
+        {
+            RestRequestManager.ResetMock();
+            RestRequestManager.ResetMockRestClient();
+            UserManager.ResetMock();
+            CredentialsManager.ResetMock();
+            TextConversationManager.ResetMock();
+            ChatRoomManager.ResetMock();
+            PresenceManager.ResetMock();
+            ArchivedCallManager.ResetMock();
+        }
+
+        public virtual void Dispose()
+        {
+            ResetManagers();
+            JuggernautManager.Instance = null;
+            EventManager.ResetMock();
+            UIRunner.ResetMock();
+            ConfigManager.ResetMock();
+            Server.Dispose();
+        }
+    }
+}
