@@ -300,6 +300,12 @@ namespace RenveDex.ViewModels
                                                                ContactSelected(arg.Receiver);
                                                              }));
 
+      EventManager.Instance.Register<SendMessageEvent>(this, arg =>
+      {
+        WindowManager.Instance.ShowWindow(typeof (AppWindowViewModel), null, null, 0, HorizontalPosition.Default, 0, true, true, true);
+        GetViewModelForConversation(new TextConversation { Profiles = arg.Profiles }, true);
+      });
+
       EventManager.Instance.Register<CreateGroupMessageEvent>(this,
                                                               (
                                                                 arg =>

@@ -8,6 +8,7 @@ using RenveDex.Events;
 using RenveDex.Helpers;
 using RenveDex.Managers;
 using RenveDex.Models;
+using RenveDex.Models.Repositories;
 using RenveDex.Properties;
 
 namespace RenveDex.ViewModels
@@ -245,26 +246,9 @@ namespace RenveDex.ViewModels
             get { return ActiveRooms.Sum(x => x.UnreadMessageCount); }
         }
 
-        public ICommand CloseConversationCommand
-        {
-            get
-            {
-                return new DelegateCommandWithParam<ConversationViewModel>(viewModel =>
-                    CloseConversation(viewModel, FavoriteActiveConversations.Contains(viewModel)));
-            }
-        }
+        public ICommand CloseConversationCommand => new DelegateCommandWithParam<ConversationViewModel>(viewModel => CloseConversation(viewModel, false));
 
-        public ICommand CloseRoomCommand
-        {
-            get
-            {
-                return new DelegateCommandWithParam<RoomViewModel>(viewModel =>
-                {
-                    ChatRoomManager.Instance.DeleteActiveRoom(viewModel.ChatRoom);
-                    OnCloseRoom(viewModel);
-                });
-            }
-        }
+        public ICommand CloseRoomCommand => new DelegateCommandWithParam<RoomViewModel>(OnCloseRoom);
 
         #endregion
 
@@ -562,6 +546,7 @@ namespace RenveDex.ViewModels
             }
             ActiveRooms.Remove(viewModel);
             viewModel.Unsubscribe();
+            ChatRoomManager.Instance.DeleteActiveRoom(viewModel.ChatRoom);
             SaveActiveRooms();
 
             if (_currentRoomViewModel == viewModel)
@@ -676,6 +661,52 @@ namespace RenveDex.ViewModels
         private void SetVideoAlwaysInFront(bool value)
         {
             RosterViewModel.IsVideoAlwaysInFront = value;
+        }
+
+        #endregion
+
+        #region Windows
+
+        public ICommand LaunchContactsCommand => new DelegateCommand(LaunchContactsWindow);
+
+        public ICommand OpenChatRoomCommand => new DelegateCommand(() =>
+            WindowManager.Instance.ShowModalWindow(typeof(RoomsPickerViewModel), true, null, typeof(AppWindowViewModel)));
+
+        public ICommand StartMeetingCommand => new DelegateCommand(OnStartMeeting);
+
+        private void LaunchContactsWindow()
+        {
+            var contactsViewModel = new ContactsViewModel(Resources.MyContacts, true);
+            WindowManager.Instance.ShowModalWindow(typeof(ContactsViewModel), true, contactsViewModel, typeof(AppWindowViewModel));
+            if (contactsViewModel.SelectedProfile != null)
+            {
+                ContactSelected(contactsViewModel.SelectedProfile);
+            }
+        }
+
+        private void OnStartMeeting()
+        {
+            var startNewMeetingViewModel = new StartNewMeetingViewModel();
+            EvmevoRepository<UpComingMeetings>.Instance.Load(null, null,
+                upComingMeetings => OnInstantMeetingLoaded(startNewMeetingViewModel, upComingMeetings.FirstOrDefault(x => x.IsAdhocMeeting)),
+                err => OnInstantMeetingLoaded(startNewMeetingViewModel, null), true);
+
+            WindowManager.Instance.ShowModalWindow(typeof(StartNewMeetingViewModel), true, startNewMeetingViewModel, typeof(AppWindowViewModel));
+            if (startNewMeetingViewModel.Result == StartNewMeetingViewModel.MeetingType.FullMeeting)
+            {
+                StartNewMeetingWithAddCaller(startNewMeetingViewModel.UsingOneTimePIN);
+            }
+        }
+
+        private static void OnInstantMeetingLoaded(StartNewMeetingViewModel viewModel, UpComingMeetings instantMeeting)
+        {
+            viewModel.InstantMeeting = instantMeeting;
+            viewModel.HasInstantMeeting = instantMeeting != null;
+            viewModel.NeedShowNewMeetingView = instantMeeting == null;
+            viewModel.Title = instantMeeting != null
+                ? Resources.AppWindowViewModel_OnStartMeeting_Upcoming_Meeting
+                : Resources.AppWindowViewModel_OnStartMeeting_Start_Instant_Meeting;
+            viewModel.IsLoadingInstantMeeting = false;
         }
 
         #endregion

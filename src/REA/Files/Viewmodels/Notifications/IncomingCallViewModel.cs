@@ -130,6 +130,12 @@ namespace RenveDex.Notifications {
             }
         }
 
+        public ICommand RunningLateClicked {
+            get {
+                return new DelegateCommandWithParam(RunningLateClick, CanExecute);
+            }
+        }
+
         public ICommand MessageClicked {
             get {
                 return new DelegateCommandWithParam(MessageClick, CanExecute);
@@ -181,6 +187,11 @@ namespace RenveDex.Notifications {
 
         private void DeclineClick(Object obj) {
             EventManager.Instance.Send(new DeclinedCallEvent { Meeting = Meeting });
+            ExitClick(obj);
+        }
+
+        private void RunningLateClick(Object obj) {
+            EventManager.Instance.Send(new RunningLateEvent { Meeting = Meeting, RunningLateSeconds = 300 });
             ExitClick(obj);
         }
 
