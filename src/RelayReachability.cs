@@ -112,7 +112,10 @@ namespace RenveDex.Managers.Reachability
             // wait for up to 60 seconds here or until the callback fires
             lock (o)
             {
-                System.Threading.Monitor.Wait(o, CONNECTION_TEST_TIMEOUT);
+                if (result == null)
+                {
+                    System.Threading.Monitor.Wait(o, CONNECTION_TEST_TIMEOUT);
+                }
             }
 
             if (result == null)

@@ -380,7 +380,7 @@ namespace RenveDex.Managers
                     requestBody.StartsWith("{\"feedback\":")
                 )
                 {
-                    JsonToFormData(request, JObject.Parse(requestBody));
+                    JsonToFormData(request, JObject.Load(new Newtonsoft.Json.JsonTextReader(new StringReader(requestBody)) { DateParseHandling = Newtonsoft.Json.DateParseHandling.None }));
                     return;
                 }
 

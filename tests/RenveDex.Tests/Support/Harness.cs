@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -13,6 +14,7 @@ using GalaSoft.MvvmLight.Messaging;
 using RenveDex.Helpers;
 using RenveDex.Managers;
 using RenveDex.Models;
+using RenveDex.Models.Repositories;
 using RenveDex.Properties;
 using Xunit;
 
@@ -93,32 +95,40 @@ namespace RenveDex.Tests.Support
                 {
                     return;
                 }
-                var request = context.Request;
-                string body;
-                using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                try
                 {
-                    body = reader.ReadToEnd();
+                    var request = context.Request;
+                    string body;
+                    using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                    {
+                        body = reader.ReadToEnd();
+                    }
+                    var path = request.Url.AbsolutePath;
+                    Tuple<string, string, int, string> route;
+                    lock (routes)
+                    {
+                        route = routes.FirstOrDefault(r => r.Item1 == request.HttpMethod && Matches(r.Item2, path));
+                    }
+                    var bytes = Encoding.UTF8.GetBytes(route == null ? "{}" : route.Item4 ?? "");
+                    context.Response.StatusCode = route == null ? 404 : route.Item3;
+                    context.Response.ContentType = "application/json";
+                    context.Response.KeepAlive = false;
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                    Requests.Enqueue(new ServerRequest
+                    {
+                        Method = request.HttpMethod,
+                        Path = path,
+                        Query = request.QueryString,
+                        Headers = request.Headers,
+                        ContentType = request.ContentType,
+                        Body = body
+                    });
                 }
-                var path = request.Url.AbsolutePath;
-                Tuple<string, string, int, string> route;
-                lock (routes)
+                catch (Exception)
                 {
-                    route = routes.FirstOrDefault(r => r.Item1 == request.HttpMethod && Matches(r.Item2, path));
+                    // the test is over and the server closed under the request
                 }
-                var bytes = Encoding.UTF8.GetBytes(route == null ? "{}" : route.Item4 ?? "");
-                context.Response.StatusCode = route == null ? 404 : route.Item3;
-                context.Response.ContentType = "application/json";
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
-                Requests.Enqueue(new ServerRequest
-                {
-                    Method = request.HttpMethod,
-                    Path = path,
-                    Query = request.QueryString,
-                    Headers = request.Headers,
-                    ContentType = request.ContentType,
-                    Body = body
-                });
             }
         }
 
@@ -250,9 +260,16 @@ namespace RenveDex.Tests.Support
         protected readonly RecordingEventManager Events = new RecordingEventManager();
         protected readonly FakeJuggernaut Push = new FakeJuggernaut();
 
+        static AppTest()
+        {
+            // Nothing reaches beyond this machine: a request to any other address goes to a proxy that isn't there.
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9", true);
+        }
+
         protected AppTest()
         {
-            settings["relay_url"] = Server.Url;
+            WpfCalls.FailOnce();
+            MemorySettingsProvider.Use(settings, Server.Url);
             ConfigManager.SetMock(settings);
             UIRunner.SetMock(new InlineUIRunner());
             EventManager.SetMock(Events);
@@ -278,8 +295,92 @@ namespace RenveDex.Tests.Support
             JuggernautManager.Instance = null;
             EventManager.ResetMock();
             UIRunner.ResetMock();
-            ConfigManager.ResetMock();
+            // ConfigManager keeps this test's settings: what the test left running reaches only its closed server.
             Server.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// Keeps a test's settings in memory, fresh for each test: under Mono all Settings share one user.config, which the
+    /// program's callback threads (and those a finished test leaves) save at the same time; a torn file ("Root element
+    /// is missing") then fails every later test.
+    /// </summary>
+    internal class MemorySettingsProvider : SettingsProvider
+    {
+        private readonly Dictionary<string, object> saved = new Dictionary<string, object>();
+
+        public override string ApplicationName { get; set; }
+
+        public static void Use(Settings settings, string relayUrl)
+        {
+            var provider = new MemorySettingsProvider();
+            provider.Initialize("MemorySettingsProvider", null);
+            settings.Providers.Add(provider);
+            foreach (SettingsProperty property in settings.Properties)
+            {
+                property.Provider = provider;
+            }
+            settings.Reload();
+            settings["relay_url"] = relayUrl;
+            settings.Save();
+        }
+
+        public override SettingsPropertyValueCollection GetPropertyValues(SettingsContext context, SettingsPropertyCollection properties)
+        {
+            var values = new SettingsPropertyValueCollection();
+            lock (saved)
+            {
+                foreach (SettingsProperty property in properties)
+                {
+                    var value = new SettingsPropertyValue(property);
+                    object savedValue;
+                    if (saved.TryGetValue(property.Name, out savedValue))
+                    {
+                        value.PropertyValue = savedValue;
+                    }
+                    values.Add(value);
+                }
+            }
+            return values;
+        }
+
+        public override void SetPropertyValues(SettingsContext context, SettingsPropertyValueCollection values)
+        {
+            lock (saved)
+            {
+                foreach (SettingsPropertyValue value in values)
+                {
+                    saved[value.Name] = value.PropertyValue;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Mono refuses the first method it compiles that calls DialogHelper or WindowManager (WPF), and afterwards only that
+    /// call: fail each once, so that the program runs up to its dialog or window call whichever test comes first.
+    /// </summary>
+    internal static class WpfCalls
+    {
+        static WpfCalls()
+        {
+            Fail(() => new EvmevoRestRepositoryError { Code = 422 }.ShowGeneralError());
+            Fail(() => WindowManager.Instance.CloseWindow(typeof(object)));
+        }
+
+        public static void FailOnce()
+        {
+        }
+
+        private static void Fail(Action call)
+        {
+            try
+            {
+                call();
+            }
+            catch (Exception)
+            {
+            }
         }
     }
 }

@@ -1,0 +1,114 @@
+using System.Linq;
+using System.Threading;
+using RenveDex.Events;
+using RenveDex.Helpers;
+using RenveDex.Managers;
+using RenveDex.Models.Repositories;
+using RenveDex.Tests.Support;
+using RenveDex.ViewModels;
+using Xunit;
+
+namespace RenveDex.Tests
+{
+    // Under Mono: TrayIconViewModel loads, but ShowMainWindow, Signout and LaunchAboutCommand run
+    // methods that name WindowManager, and LogoutHelper asks through DialogHelper: neither compiles
+    // without WPF. LaunchHelpCommand would start a browser. Job 62 can't run at all: the roster and
+    // meeting-chat notification view models derive from BaseNotificationViewModel (a Popup field), and
+    // WindowManager raises them. UserManager.Logout's cleanup stops at TextConversationManager and
+    // ChatRoomManager (their view-model lists name WPF types), after the session is cleared locally,
+    // so its ok callback is not observed here.
+    public class TrayAndQuitTests : AppTest
+    {
+        // ConfigManager.Save reloads the settings, which would put relay_url back to its default
+        // (an outside address): point it at the fake server again whenever they load.
+        public TrayAndQuitTests()
+        {
+            ConfigManager.AppSettings.SettingsLoaded += (s, e) => ConfigManager.AppSettings["relay_url"] = Server.Url;
+        }
+
+        private void SignIn()
+        {
+            Server.Respond("POST", "/v2/sessions", 201, "{\"id\":5,\"email\":\"ann@example.com\"," +
+                           "\"paywall_settings\":{\"disable_install_plugin\":true,\"disable_schedule_meeting\":true,\"disable_vanity_url\":true}}")
+                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"device_token\":\"dt\",\"channel\":\"dev-9\"}")
+                  .Respond("POST", "/profiles/5/windows_devices/9/*", 201, "{}");
+            // the session callback saves the settings twice (token, password) on its own thread; a
+            // settings read racing that save empties user.config, so wait for its second reload
+            int reloads = 0;
+            ConfigManager.AppSettings.PropertyChanged += (s, e) => { if (e.PropertyName == "HelpUrl") Interlocked.Increment(ref reloads); };
+            UserManager.Instance.Login("ann@example.com", "secret", s => { }, e => { });
+            Wait.Until(() => UserManager.Instance.GetDevice() != null && reloads >= 2);
+        }
+
+        // Job 61: the tray icon's view model reports the session lock and unlock for the device.
+        [Theory]
+        [InlineData(true, "/profiles/5/windows_devices/9/locked")]
+        [InlineData(false, "/profiles/5/windows_devices/9/available")]
+        public void TrayReportsLockAndUnlock(bool locked, string path)
+        {
+            SignIn();
+            new TrayIconViewModel();
+
+            Events.Send(new SystemLockedEvent { Locked = locked });
+
+            Server.WaitFor("POST", path);
+            // an answer the device did not get would be retried (after the test, past the reset settings)
+            Thread.Sleep(200);
+            Assert.Single(Server.Requests, r => r.Path == path);
+        }
+
+        // Job 63: sign out disables the device, deletes the session and clears the credentials and the local session.
+        [Fact]
+        public void SignOutDisablesTheDeviceAndDeletesTheSession()
+        {
+            SignIn();
+            CredentialsManager.Instance.SaveCredentials(new Credentials { Token = "tok" });
+            Server.Respond("PUT", "/profiles/5/windows_devices/9", 200, "{\"id\":9}")
+                  .Respond("DELETE", "/v2/sessions/5", 200, "{}");
+
+            UserManager.Instance.Logout(() => { }, e => { });
+
+            Assert.False(CredentialsManager.Instance.GetCredentials().AreValid);
+            Assert.Equal("{\"windows_device\":{\"enabled\":false,\"device_token\":\"dt\",\"capabilities\":" + SystemHelper.Instance.GetClientCapabilities() + "}}",
+                         Server.WaitFor("PUT", "/profiles/5/windows_devices/9").Body);
+            Server.WaitFor("DELETE", "/v2/sessions/5");
+            Wait.Until(() => UserManager.Instance.GetUser() == null);
+        }
+
+        // Rule (job 63): a failed device update still clears the local session but leaves the server
+        // session alone; a failed session delete is reported and keeps the user signed in.
+        [Theory]
+        [InlineData(403, 200, false, false)]
+        [InlineData(200, 500, true, true)]
+        public void SignOutErrors(int deviceStatus, int sessionStatus, bool deleteSent, bool stillSignedIn)
+        {
+            SignIn();
+            Server.Respond("PUT", "/profiles/5/windows_devices/9", deviceStatus, "{\"id\":9}")
+                  .Respond("DELETE", "/v2/sessions/5", sessionStatus, "{}");
+            IEvmevoRepositoryError error = null;
+
+            UserManager.Instance.Logout(() => { }, e => error = e);
+
+            if (stillSignedIn)
+            {
+                Wait.Until(() => error != null);
+                Assert.Equal(sessionStatus, error.Code);
+                Assert.NotNull(UserManager.Instance.GetUser());
+            }
+            else
+            {
+                Wait.Until(() => UserManager.Instance.GetUser() == null);
+            }
+            Assert.Equal(deleteSent, Server.Requests.Any(r => r.Method == "DELETE"));
+        }
+
+        // Job 64: Quit in the tray menu asks the app to shut down.
+        [Fact]
+        public void QuitSendsShutdown()
+        {
+            new TrayIconViewModel().QuitClicked.Execute(null);
+
+            Events.WaitFor<ShutdownAppEvent>();
+        }
+    }
+}
