@@ -18,12 +18,6 @@ namespace RenveDex.Tests
     // would die on wininet.dll, so neither is started.
     public class ReachabilityTests : AppTest
     {
-        // ConfigManager.Save reloads the settings, which would put relay_url back to its default
-        // (an outside address): point it at the fake server again whenever they load.
-        public ReachabilityTests()
-        {
-            ConfigManager.AppSettings.SettingsLoaded += (s, e) => ConfigManager.AppSettings["relay_url"] = Server.Url;
-        }
 
         private string PushUrl(string host)
         {

@@ -29,12 +29,6 @@ namespace RenveDex.Tests
         private const string UnpaidAccount =
             "\"paywall_settings\":{\"disable_install_plugin\":true,\"disable_schedule_meeting\":true,\"disable_vanity_url\":true}";
 
-        // ConfigManager.Save reloads the settings, which would put relay_url back to its default
-        // (an outside address): point it at the fake server again whenever they load.
-        public SettingsAndSupportTests()
-        {
-            ConfigManager.AppSettings.SettingsLoaded += (s, e) => ConfigManager.AppSettings["relay_url"] = Server.Url;
-        }
 
         private void SignIn(string profileJson = UnpaidAccount)
         {

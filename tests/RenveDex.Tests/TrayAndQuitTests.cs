@@ -19,12 +19,6 @@ namespace RenveDex.Tests
     // so its ok callback is not observed here.
     public class TrayAndQuitTests : AppTest
     {
-        // ConfigManager.Save reloads the settings, which would put relay_url back to its default
-        // (an outside address): point it at the fake server again whenever they load.
-        public TrayAndQuitTests()
-        {
-            ConfigManager.AppSettings.SettingsLoaded += (s, e) => ConfigManager.AppSettings["relay_url"] = Server.Url;
-        }
 
         private void SignIn()
         {
