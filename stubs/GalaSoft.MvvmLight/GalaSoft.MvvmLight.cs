@@ -80,19 +80,20 @@ namespace GalaSoft.MvvmLight.Messaging
         public DialogMessage(string content, Action<MessageBoxResult> callback)
         {
             Content = content;
-            Callback = callback;
+            this.callback = callback;
         }
 
+        private readonly Action<MessageBoxResult> callback;
+
         public string Content { get; private set; }
-        public Action<MessageBoxResult> Callback { get; private set; }
         public MessageBoxButton Button { get; set; }
         public string Caption { get; set; }
 
         public void ProcessCallback(MessageBoxResult result)
         {
-            if (Callback != null)
+            if (callback != null)
             {
-                Callback(result);
+                callback(result);
             }
         }
     }

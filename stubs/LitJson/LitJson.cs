@@ -14,13 +14,6 @@ using Newtonsoft.Json.Linq;
 
 namespace LitJson
 {
-    public class JsonException : Exception
-    {
-        public JsonException(string message, Exception inner) : base(message, inner)
-        {
-        }
-    }
-
     public class JsonData : IEnumerable
     {
         private readonly JToken token;
@@ -36,21 +29,8 @@ namespace LitJson
         }
 
         public bool IsArray { get { return token.Type == JTokenType.Array; } }
-        public bool IsObject { get { return token.Type == JTokenType.Object; } }
         public bool IsString { get { return token.Type == JTokenType.String; } }
-        public bool IsBoolean { get { return token.Type == JTokenType.Boolean; } }
-        public bool IsDouble { get { return token.Type == JTokenType.Float; } }
         public bool IsInt { get { return token.Type == JTokenType.Integer && IsInRange(int.MinValue, int.MaxValue); } }
-        public bool IsLong { get { return token.Type == JTokenType.Integer && !IsInt; } }
-
-        public int Count
-        {
-            get
-            {
-                if (IsArray) return ((JArray)token).Count;
-                return AsObject().Count;
-            }
-        }
 
         public ICollection<string> Keys
         {
@@ -109,18 +89,8 @@ namespace LitJson
 
         public static explicit operator bool(JsonData data)
         {
-            if (data.IsBoolean) return (bool)data.token;
+            if (data.token.Type == JTokenType.Boolean) return (bool)data.token;
             throw InvalidCast("a boolean");
-        }
-
-        public string ToJson()
-        {
-            return token.ToString(Formatting.None);
-        }
-
-        public override string ToString()
-        {
-            return token.Type == JTokenType.String ? (string)token : ToJson();
         }
 
         private JObject AsObject()
@@ -155,19 +125,9 @@ namespace LitJson
     {
         public static JsonData ToObject(string json)
         {
-            try
+            using (var reader = new JsonTextReader(new StringReader(json)) { DateParseHandling = DateParseHandling.None })
             {
-                using (var reader = new JsonTextReader(new StringReader(json)) { DateParseHandling = DateParseHandling.None })
-                {
-                    var token = JToken.ReadFrom(reader);
-                    if (reader.Read() && reader.TokenType != JsonToken.Comment)
-                        throw new JsonReaderException("Unexpected text after the JSON value.");
-                    return JsonData.Wrap(token);
-                }
-            }
-            catch (JsonReaderException e)
-            {
-                throw new JsonException("Invalid JSON text: " + e.Message, e);
+                return JsonData.Wrap(JToken.ReadFrom(reader));
             }
         }
     }

@@ -40,10 +40,8 @@ namespace AppLimit.NetSparkle
         public Sparkle(string appcastUrl, string channel)
         {
             this.appcastUrl = appcastUrl;
-            Channel = channel;
         }
 
-        public string Channel { get; private set; }
         public bool ShowDiagnosticWindow { get; set; }
         public bool EnableServiceMode { get; set; }
         public bool EnableSilentMode { get; set; }

@@ -1,7 +1,7 @@
 // Stand-in for the customised socket.io client (namespace SocketIOClient) that the Evmevo client
 // was built with, which no registry here serves. Client connects to a socket.io server with the
 // cookies and Juggernaut session it is given, delivers the server's events to the handlers set
-// with On, raises SocketConnectionClosed and Error, and sends with Emit and Send. The protocol is
+// with On, raises SocketConnectionClosed and Error, and sends with Send. The protocol is
 // handed to the served package SocketIoClientDotNet. A proxy can't be passed to that package: the
 // proxy credentials go out as a Proxy-Authorization header, and ClientWebProxy is only kept.
 using System;
@@ -15,35 +15,30 @@ namespace SocketIOClient
 {
     public interface IMessage
     {
-        string Event { get; }
         string MessageText { get; }
     }
 
     public class Message : IMessage
     {
-        public Message(string eventName, object data)
+        public Message(object data)
         {
-            Event = eventName;
             MessageText = data == null ? null : data.ToString();
         }
 
-        public string Event { get; private set; }
         public string MessageText { get; private set; }
     }
 
     public class ErrorEventArgs : EventArgs
     {
-        public ErrorEventArgs(string message, Exception exception)
+        public ErrorEventArgs(string message)
         {
             Message = message;
-            Exception = exception;
         }
 
         public string Message { get; private set; }
-        public Exception Exception { get; private set; }
     }
 
-    public class Client : IDisposable
+    public class Client
     {
         private readonly string url;
         private readonly NameValueCollection cookies;
@@ -61,8 +56,6 @@ namespace SocketIOClient
         public string ProxyUserName { get; set; }
         public string ProxyPassword { get; set; }
         public IWebProxy ClientWebProxy { get; set; }
-
-        public bool IsConnected { get; private set; }
 
         public event EventHandler SocketConnectionClosed;
         public event EventHandler<ErrorEventArgs> Error;
@@ -96,17 +89,15 @@ namespace SocketIOClient
             }
 
             socket = IO.Socket(url, options);
-            socket.On(Socket.EVENT_CONNECT, () => IsConnected = true);
             socket.On(Socket.EVENT_DISCONNECT, () =>
             {
-                IsConnected = false;
                 var closed = SocketConnectionClosed;
                 if (closed != null) closed(this, EventArgs.Empty);
             });
             Action<object> onError = data =>
             {
                 var error = Error;
-                if (error != null) error(this, new ErrorEventArgs(data == null ? null : data.ToString(), data as Exception));
+                if (error != null) error(this, new ErrorEventArgs(data == null ? null : data.ToString()));
             };
             socket.On(Socket.EVENT_ERROR, onError);
             socket.On(Socket.EVENT_CONNECT_ERROR, onError);
@@ -115,11 +106,6 @@ namespace SocketIOClient
                 Subscribe(handler.Key, handler.Value);
             }
             socket.Connect();
-        }
-
-        public void Emit(string eventName, object payload)
-        {
-            if (socket != null) socket.Emit(eventName, payload);
         }
 
         public void Send(string message)
@@ -134,17 +120,11 @@ namespace SocketIOClient
                 socket.Close();
                 socket = null;
             }
-            IsConnected = false;
-        }
-
-        public void Dispose()
-        {
-            Close();
         }
 
         private void Subscribe(string eventName, Action<IMessage> action)
         {
-            socket.On(eventName, data => action(new Message(eventName, data)));
+            socket.On(eventName, data => action(new Message(data)));
         }
     }
 }

@@ -134,34 +134,10 @@ namespace System.Windows.Interactivity
 
     public abstract class TargetedTriggerAction<T> : TriggerAction where T : class
     {
-        public static readonly DependencyProperty TargetNameProperty =
-            DependencyProperty.Register("TargetName", typeof(string), typeof(TargetedTriggerAction<T>));
-
-        public static readonly DependencyProperty TargetObjectProperty =
-            DependencyProperty.Register("TargetObject", typeof(object), typeof(TargetedTriggerAction<T>));
-
-        public string TargetName
-        {
-            get { return (string)GetValue(TargetNameProperty); }
-            set { SetValue(TargetNameProperty, value); }
-        }
-
-        public object TargetObject
-        {
-            get { return GetValue(TargetObjectProperty); }
-            set { SetValue(TargetObjectProperty, value); }
-        }
-
-        // The target: TargetObject, else the element named TargetName, else the associated object.
+        // The target: the element the action is attached to.
         protected T Target
         {
-            get
-            {
-                if (TargetObject != null) return TargetObject as T;
-                var element = AssociatedObject as FrameworkElement;
-                if (!string.IsNullOrEmpty(TargetName) && element != null) return element.FindName(TargetName) as T;
-                return AssociatedObject as T;
-            }
+            get { return AssociatedObject as T; }
         }
     }
 
@@ -234,15 +210,6 @@ namespace System.Windows.Interactivity
     {
         private Delegate handler;
         private System.Reflection.EventInfo eventInfo;
-
-        public EventTrigger()
-        {
-        }
-
-        public EventTrigger(string eventName)
-        {
-            EventName = eventName;
-        }
 
         public string EventName { get; set; }
 

@@ -117,12 +117,12 @@ namespace RenveDex.Managers
             }
         }
 
-        public BaseViewModel ShowWindow(Type vmType, BaseViewModel viewModel = null, Type owner = null, double top = 0, HorizontalPosition pos = HorizontalPosition.Default, double right = 0, bool flagShowWindowInCaptures = true, bool flagIsValidShareWindow = true, bool needOwnerWindow = true)
+        public BaseViewModel ShowWindow(Type vmType, BaseViewModel viewModel = null, Type ownerType = null, double top = 0, HorizontalPosition pos = HorizontalPosition.Default, double right = 0, bool flagShowWindowInCaptures = true, bool flagIsValidShareWindow = true, bool needOwnerWindow = true)
         {
-            return ShowModalWindow(vmType, false, viewModel, owner, top, pos, right, flagShowWindowInCaptures, flagIsValidShareWindow, needOwnerWindow);
+            return ShowModalWindow(vmType, false, viewModel, ownerType, top, pos, right, flagShowWindowInCaptures, flagIsValidShareWindow, needOwnerWindow);
         }
 
-        public BaseViewModel ShowModalWindow(Type vmType, bool isModal = true, BaseViewModel viewModel = null, Type owner = null, double top = 0, HorizontalPosition pos = HorizontalPosition.Default, double right = 0, bool flagShowWindowInCaptures = true, bool flagIsValidShareWindow = true, bool needOwnerWindow = true)
+        public BaseViewModel ShowModalWindow(Type vmType, bool isModal = true, BaseViewModel viewModel = null, Type ownerType = null, double top = 0, HorizontalPosition pos = HorizontalPosition.Default, double right = 0, bool flagShowWindowInCaptures = true, bool flagIsValidShareWindow = true, bool needOwnerWindow = true)
         {
             Type viewType;
             if (!registeredWindows.TryGetValue(vmType, out viewType))
@@ -136,7 +136,7 @@ namespace RenveDex.Managers
                 {
                     // Create the Window
                     Window window = Activator.CreateInstance(viewType) as Window;
-                    window.Owner = GetProperOwnerWindow(owner, needOwnerWindow);
+                    window.Owner = GetProperOwnerWindow(ownerType, needOwnerWindow);
                     int systemAreaTop = 0;
                     if (pos != HorizontalPosition.Default)
                     {
@@ -262,7 +262,7 @@ namespace RenveDex.Managers
             });
         }
 
-        public void ShowNotificationWindow(Type windowType, Action<Window> action, Action<string> err = null, int timeout = 0, bool modal = false, Type parentVMType = null)
+        public void ShowNotificationWindow(Type windowType, Action<Window> action, Action<string> err, int timeout = 0, bool modal = false, Type parentVMType = null)
         {
             UIRunner.Instance.Invoke(DispatcherPriority.Normal, () =>
             {
@@ -1643,7 +1643,7 @@ namespace RenveDex.Managers
             }
         }
 
-        public void ShowNotificationDialog(BaseViewModel ownerVm, string title, string header, string maintext, string[] buttons, System.Drawing.Icon icon, Action<int> callback = null, Action<EvmevoCustomDialog> dialogCallback = null, int? defaultButtonIndex = null, double buttonWidth = double.NaN, bool topmost = false)
+        public void ShowNotificationDialog(BaseViewModel ownerVm, string title, string header, string maintext, string[] buttons, System.Drawing.Icon icon, Action<int> callback, Action<EvmevoCustomDialog> dialogCallback = null, int? defaultButtonIndex = null, double buttonWidth = double.NaN, bool topmost = false)
         {
             UIRunner.Instance.Invoke(DispatcherPriority.Normal, () =>
             {

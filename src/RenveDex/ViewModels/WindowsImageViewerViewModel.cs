@@ -27,8 +27,6 @@ namespace RenveDex.ViewModels
         }
         private string _fileName = string.Empty;
 
-        public Uri ImageUrl { get; set; }
-
         public int Size { get; set; }
 
         public int Progress
@@ -47,7 +45,6 @@ namespace RenveDex.ViewModels
         public WindowsImageViewerViewModel(string fileName, Uri imageUrl, int size)
         {
             this.FileName = fileName;
-            this.ImageUrl = imageUrl;
             this.Size = size;
 
             // Download the image with the session cookies

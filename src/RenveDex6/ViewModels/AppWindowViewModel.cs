@@ -195,17 +195,17 @@ namespace RenveDex.ViewModels
             var meetAtEvmevoEnabled2 = currentUser.IsMeetAtEvmevoEnabled;
             if (meetAtEvmevoEnabled2)
             {
-                WindowManager.Instance.ShowModalWindow(typeof(ScheduleDialogViewModel), true, owner: typeof(AppWindowViewModel));
+                WindowManager.Instance.ShowModalWindow(typeof(ScheduleDialogViewModel), true, ownerType: typeof(AppWindowViewModel));
             }
             else
             {
-                WindowManager.Instance.ShowModalWindow(typeof(EnableMeetAtEvmevoComViewModel), true, owner: typeof(AppWindowViewModel));
+                WindowManager.Instance.ShowModalWindow(typeof(EnableMeetAtEvmevoComViewModel), true, ownerType: typeof(AppWindowViewModel));
                 currentUser = UserManager.Instance.GetUser();
                 if (currentUser == null || !currentUser.IsMeetAtEvmevoEnabled)
                 {
                     return;
                 }
-                WindowManager.Instance.ShowModalWindow(typeof(ScheduleDialogViewModel), true, owner: typeof(AppWindowViewModel));
+                WindowManager.Instance.ShowModalWindow(typeof(ScheduleDialogViewModel), true, ownerType: typeof(AppWindowViewModel));
             }
         }
 

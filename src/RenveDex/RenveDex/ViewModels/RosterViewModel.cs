@@ -158,7 +158,6 @@ namespace RenveDex.ViewModels
         private readonly object vcInitializedLock = new object();
         private RenveDex.Video.VideoClient.video_client_service_state_t oldServiceState = RenveDex.Video.VideoClient.video_client_service_state_t.VIDEO_CLIENT_STATE_UNKNOWN;
         private bool _showVideoConnectionFailed;
-        private bool _showNotifications = true;
         private bool callEndedDialogShowed;
         private Window _screenNotificationWindow;
         private Window _screenPresenterSwitchNotificationWindow;

@@ -83,17 +83,7 @@ namespace RenveDex.ViewModels
             }
         }
 
-        public bool ShowNotifications
-        {
-            get
-            {
-                return _showNotifications;
-            }
-            set
-            {
-                SetValueAndRaiseEvent(ref _showNotifications, value, () => ShowNotifications);
-            }
-        }
+        public bool ShowNotifications { get; set; }
 
         private void VcObserverCallback(IntPtr peer, Video.VideoClient.video_client_service_state_t state, Video.VideoClient.video_client_status_t status, int control_status)
         {
@@ -214,7 +204,7 @@ namespace RenveDex.ViewModels
                         if (externalUser)
                         {
                             WindowManager.Instance.ShowNotificationDialog(this, Resources.RosterViewModel_InitializeJuggHandles_Call_Ended,
-                            body, "", new String[] { Resources.RosterViewModel_ShowJoinByDialin_Close }, SystemIcons.Information);
+                            body, "", new String[] { Resources.RosterViewModel_ShowJoinByDialin_Close }, SystemIcons.Information, null);
                         }
                         else
                         {

@@ -17,17 +17,17 @@ namespace RenveDex.Managers
         void Register(Type viewType, Type vmType);
         void CreateWindow(Type vmType, BaseViewModel viewModel = null);
         BaseViewModel ShowWindow(Type vmType, BaseViewModel viewModel = null,
-            Type owner = null, double top = 0, HorizontalPosition pos = HorizontalPosition.Default, double right = 0,
+            Type ownerType = null, double top = 0, HorizontalPosition pos = HorizontalPosition.Default, double right = 0,
             bool flagShowWindowInCaptures = true, bool flagIsValidShareWindow = true, bool needOwnerWindow = true);
         BaseViewModel ShowModalWindow(Type vmType, bool isModal = true, BaseViewModel viewModel = null,
-            Type owner = null, double top = 0, HorizontalPosition pos = HorizontalPosition.Default, double right = 0,
+            Type ownerType = null, double top = 0, HorizontalPosition pos = HorizontalPosition.Default, double right = 0,
             bool flagShowWindowInCaptures = true, bool flagIsValidShareWindow = true, bool needOwnerWindow = true);
         void HideWindow(Type vmType);
         void MinimizeWindow(Type vmType);
         void CloseWindow(Type vmType);
         void CloseAllWindows();
 
-        void ShowNotificationWindow(Type windowType, Action<Window> action, Action<string> err = null, 
+        void ShowNotificationWindow(Type windowType, Action<Window> action, Action<string> err, 
             int timeout = -1, bool modal = false, Type vmType = null);
         void CloseNotificationWindow(Window window, Action<bool> success = null);
         Window FindNotificationWindow(Predicate<Window> pred);
@@ -60,7 +60,7 @@ namespace RenveDex.Managers
         void CreateTaskBarIcon(bool isAnonymous = true);
         void CloseTaskbarIcon();
 
-        void ShowNotificationDialog(BaseViewModel ownerVm, string title, string header, string maintext, string[] buttons, System.Drawing.Icon icon, Action<int> callback = null, Action<EvmevoCustomDialog> dialogCallback = null, int? defaultButtonIndex = null, double buttonWidth = double.NaN, bool topmost = false);
+        void ShowNotificationDialog(BaseViewModel ownerVm, string title, string header, string maintext, string[] buttons, System.Drawing.Icon icon, Action<int> callback, Action<EvmevoCustomDialog> dialogCallback = null, int? defaultButtonIndex = null, double buttonWidth = double.NaN, bool topmost = false);
 
     }
 }

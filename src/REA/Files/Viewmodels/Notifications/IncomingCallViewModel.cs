@@ -20,7 +20,6 @@ namespace RenveDex.Notifications {
         private string title = Resources.IncomingCallViewModel_title_Starting_Now;
         private string organizer;
         private string alertBody;
-        private bool isChooseAudioDialog;
         private bool showSwitchToDialin;
         private bool isDialInShown;
         private Meeting _meeting;
@@ -48,10 +47,7 @@ namespace RenveDex.Notifications {
 
         public bool IsStartingNewMeeting { get; set; }
 
-        public bool IsChooseAudioDialog {
-            get { return isChooseAudioDialog; }
-            set { SetValueAndRaiseEvent(ref isChooseAudioDialog, value, () => IsChooseAudioDialog); }
-        }
+        public bool IsChooseAudioDialog { get; set; }
 
         public bool ShowSwitchToDialin {
             get { return showSwitchToDialin; }

@@ -78,7 +78,7 @@ namespace RenveDex.Notifications {
                 if (updateMeetingHandle != null) {
                     _meeting.RemoveUpdateAction(updateMeetingHandle);
                 }
-                updateMeetingHandle = value.AddUpdateAction<Meeting>((meeting) => {
+                updateMeetingHandle = value.AddUpdateAction((meeting) => {
                     if (meeting.Call.Participations.Any(p => p.Status == CallParticipationStatus.declined)) {
                         TimedOut = true;
                         timer.Dispose();
@@ -87,7 +87,7 @@ namespace RenveDex.Notifications {
                 if (updateCallHandle != null) {
                     _meeting.Call.RemoveUpdateAction(updateCallHandle);
                 }
-                updateCallHandle = value.Call.AddUpdateAction<Call>((call) => {
+                updateCallHandle = value.Call.AddUpdateAction((call) => {
                     if (call.Participations.Count(p => p.Status == CallParticipationStatus.present) > 0) {
                         UIRunner.Instance.Invoke(DispatcherPriority.Normal, () => {
                             ExitClick(null);
