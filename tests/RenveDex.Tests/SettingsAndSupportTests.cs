@@ -26,22 +26,6 @@ namespace RenveDex.Tests
     // the test host lacks, so an upgrade is never found here.
     public class SettingsAndSupportTests : AppTest
     {
-        private const string UnpaidAccount =
-            "\"paywall_settings\":{\"disable_install_plugin\":true,\"disable_schedule_meeting\":true,\"disable_vanity_url\":true}";
-
-
-        private void SignIn(string profileJson = UnpaidAccount)
-        {
-            Server.Respond("POST", "/v2/sessions", 201, "{\"id\":5,\"email\":\"ann@example.com\"," + profileJson + "}")
-                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"device_token\":\"dt\",\"channel\":\"dev-9\"}");
-            // the session callback saves the settings twice (token, password) on its own thread; a
-            // settings read racing that save empties user.config, so wait for its second reload
-            int reloads = 0;
-            ConfigManager.AppSettings.PropertyChanged += (s, e) => { if (e.PropertyName == "HelpUrl") Interlocked.Increment(ref reloads); };
-            UserManager.Instance.Login("ann@example.com", "secret", s => { }, e => { });
-            Wait.Until(() => UserManager.Instance.GetDevice() != null && reloads >= 2);
-        }
-
         public override void Dispose()
         {
             OnboardingTasksManager.ResetMock();

@@ -19,27 +19,13 @@ namespace RenveDex.Tests
     // so its ok callback is not observed here.
     public class TrayAndQuitTests : AppTest
     {
-
-        private void SignIn()
-        {
-            Server.Respond("POST", "/v2/sessions", 201, "{\"id\":5,\"email\":\"ann@example.com\"," +
-                           "\"paywall_settings\":{\"disable_install_plugin\":true,\"disable_schedule_meeting\":true,\"disable_vanity_url\":true}}")
-                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"device_token\":\"dt\",\"channel\":\"dev-9\"}")
-                  .Respond("POST", "/profiles/5/windows_devices/9/*", 201, "{}");
-            // the session callback saves the settings twice (token, password) on its own thread; a
-            // settings read racing that save empties user.config, so wait for its second reload
-            int reloads = 0;
-            ConfigManager.AppSettings.PropertyChanged += (s, e) => { if (e.PropertyName == "HelpUrl") Interlocked.Increment(ref reloads); };
-            UserManager.Instance.Login("ann@example.com", "secret", s => { }, e => { });
-            Wait.Until(() => UserManager.Instance.GetDevice() != null && reloads >= 2);
-        }
-
         // Job 61: the tray icon's view model reports the session lock and unlock for the device.
         [Theory]
         [InlineData(true, "/profiles/5/windows_devices/9/locked")]
         [InlineData(false, "/profiles/5/windows_devices/9/available")]
         public void TrayReportsLockAndUnlock(bool locked, string path)
         {
+            Server.Respond("POST", "/profiles/5/windows_devices/9/*", 201, "{}");
             SignIn();
             new TrayIconViewModel();
 
@@ -55,6 +41,7 @@ namespace RenveDex.Tests
         [Fact]
         public void SignOutDisablesTheDeviceAndDeletesTheSession()
         {
+            Server.Respond("POST", "/profiles/5/windows_devices/9/*", 201, "{}");
             SignIn();
             CredentialsManager.Instance.SaveCredentials(new Credentials { Token = "tok" });
             Server.Respond("PUT", "/profiles/5/windows_devices/9", 200, "{\"id\":9}")
@@ -76,6 +63,7 @@ namespace RenveDex.Tests
         [InlineData(200, 500, true, true)]
         public void SignOutErrors(int deviceStatus, int sessionStatus, bool deleteSent, bool stillSignedIn)
         {
+            Server.Respond("POST", "/profiles/5/windows_devices/9/*", 201, "{}");
             SignIn();
             Server.Respond("PUT", "/profiles/5/windows_devices/9", deviceStatus, "{\"id\":9}")
                   .Respond("DELETE", "/v2/sessions/5", sessionStatus, "{}");

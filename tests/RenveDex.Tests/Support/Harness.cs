@@ -277,6 +277,23 @@ namespace RenveDex.Tests.Support
             JuggernautManager.Instance = new JuggernautManager { juggernautInstance = Push };
         }
 
+        protected const string UnpaidAccount =
+            "\"paywall_settings\":{\"disable_install_plugin\":true,\"disable_schedule_meeting\":true,\"disable_vanity_url\":true}";
+
+        /// <summary>
+        /// Signs ann@example.com (profile 5, device 9 on channel dev-9) in through UserManager, and waits until the
+        /// sign-in's own thread has saved the settings twice (the token, then the cleared password).
+        /// </summary>
+        protected void SignIn(string profileJson = UnpaidAccount)
+        {
+            Server.Respond("POST", "/v2/sessions", 201, "{\"id\":5,\"email\":\"ann@example.com\"," + profileJson + "}")
+                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"device_token\":\"dt\",\"channel\":\"dev-9\"}");
+            int reloads = 0;
+            ConfigManager.AppSettings.PropertyChanged += (s, e) => { if (e.PropertyName == "HelpUrl") Interlocked.Increment(ref reloads); };
+            UserManager.Instance.Login("ann@example.com", "secret", s => { }, e => { });
+            Wait.Until(() => UserManager.Instance.GetDevice() != null && reloads >= 2);
+        }
+
         private static void ResetManagers()
         {
             RestRequestManager.ResetMock();
