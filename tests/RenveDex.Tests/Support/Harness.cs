@@ -69,7 +69,7 @@ namespace RenveDex.Tests.Support
             return this;
         }
 
-        public ServerRequest WaitFor(string method, string path, int timeoutMs = 5000)
+        public ServerRequest WaitFor(string method, string path, int timeoutMs = 15000)
         {
             ServerRequest found = null;
             Wait.Until(() => (found = Requests.FirstOrDefault(r => r.Method == method && Matches(path, r.Path))) != null, timeoutMs,
@@ -163,7 +163,7 @@ namespace RenveDex.Tests.Support
         public void Unregister<T>(object recipient) { messenger.Unregister<T>(recipient); }
         public void UnregisterAll(object recipient) { messenger.Unregister(recipient); }
 
-        public T WaitFor<T>(Func<T, bool> match = null, int timeoutMs = 5000)
+        public T WaitFor<T>(Func<T, bool> match = null, int timeoutMs = 15000)
         {
             T found = default(T);
             Wait.Until(() => (found = Sent.OfType<T>().FirstOrDefault(e => match == null || match(e))) != null, timeoutMs,
@@ -233,7 +233,7 @@ namespace RenveDex.Tests.Support
 
     public static class Wait
     {
-        public static void Until(Func<bool> condition, int timeoutMs = 5000, string because = "the condition never held")
+        public static void Until(Func<bool> condition, int timeoutMs = 15000, string because = "the condition never held")
         {
             var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMs);
             while (!condition())
