@@ -181,6 +181,7 @@ namespace RenveDex.ViewModels
             set
             {
                 this.SetValueAndRaiseEvent(ref _isJoinByPINVisible, value, () => IsJoinByPINVisible);
+                if (value) this.SetValueAndRaiseEvent(ref _selectedTabIndex, 1, () => SelectedTabIndex); // the Join form is on the Sign In tab
             }
         }
 

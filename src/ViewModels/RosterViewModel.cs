@@ -557,6 +557,7 @@ namespace RenveDex.ViewModels
 
 			audioInitFailureMessagePresented = false;
 
+			WindowManager.Instance.CloseWindow(typeof(ScreenClientViewModel)); // the next meeting's screen view shows its new view model
 			scvm.Cleanup();
 			scvm.Dispose();
 			scvm = new ScreenClientViewModel();

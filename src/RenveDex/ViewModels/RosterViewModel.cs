@@ -223,6 +223,7 @@ namespace RenveDex.ViewModels
                 this.ViewingEnabled = true;
 
                 viewModel.SetProperties(this, false);
+                WindowManager.Instance.ShowWindow(typeof(ScreenClientViewModel), viewModel);
 
                 // start viewing the shared screen
                 screen.View();               
