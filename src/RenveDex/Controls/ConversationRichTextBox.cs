@@ -6,6 +6,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
+using System.Windows.Threading;
+using RenveDex.Events;
 using RenveDex.Helpers;
 using RenveDex.Models;
 
@@ -14,6 +16,8 @@ namespace RenveDex.Controls
     /// <summary>
     /// Shows the messages of the conversation or room on screen. UIHelper sets its text sizes;
     /// LocalNotToBottom keeps the next refresh from scrolling to the newest message.
+    /// While loaded it takes the scroll events: a jumped-to search hit (MessageJumpEvent, ScrollToOffset), the first message
+    /// before a loaded page (ScrollToOffset, ScrollToMessageEvent) and the top of a search (ScrollToHomeEvent).
     /// </summary>
     public class ConversationRichTextBox : RichTextBox
     {
@@ -28,22 +32,43 @@ namespace RenveDex.Controls
         public static readonly DependencyProperty ViewImageCommandProperty =
             DependencyProperty.Register("ViewImageCommand", typeof(ICommand), typeof(ConversationRichTextBox));
 
+        public static readonly DependencyProperty JumpCommandProperty =
+            DependencyProperty.Register("JumpCommand", typeof(ICommand), typeof(ConversationRichTextBox));
+
         private string messageFontSize = UIHelper.MessageFontSize;
         private string messageTimeStamp = UIHelper.MessageTimeStamp;
         private string messageDateStamp = UIHelper.MessageDateStamp;
+        private bool showQueued;
+        private long? jumpMessageId;
+        private bool scrollPending;
+        private string scrollUniqueId;
 
         public ConversationRichTextBox()
         {
             IsReadOnly = true;
             IsDocumentEnabled = true;
             VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
-            Loaded += (s, e) => conversationRichTextBox = this;
+            Loaded += (s, e) =>
+            {
+                conversationRichTextBox = this;
+                Managers.EventManager.Instance.Register<MessageJumpEvent>(this, arg => jumpMessageId = arg.MessageId);
+                Managers.EventManager.Instance.Register<ScrollToOffset>(this, arg => ScrollToMessage(arg.UniqueId));
+                Managers.EventManager.Instance.Register<ScrollToMessageEvent>(this, arg => ScrollToMessage(arg.UniqueId));
+                Managers.EventManager.Instance.Register<ScrollToHomeEvent>(this, arg => Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    if (conversationRichTextBox == this)
+                    {
+                        ScrollToHome();
+                    }
+                })));
+            };
             Unloaded += (s, e) =>
             {
                 if (conversationRichTextBox == this)
                 {
                     conversationRichTextBox = null;
                 }
+                Managers.EventManager.Instance.UnregisterAll(this);
             };
         }
 
@@ -63,6 +88,15 @@ namespace RenveDex.Controls
         {
             get { return (ICommand)GetValue(ViewImageCommandProperty); }
             set { SetValue(ViewImageCommandProperty, value); }
+        }
+
+        /// <summary>
+        /// Set for search results: each hit gets a button that jumps to it (AppWindowViewModel.JumpCommand takes the button).
+        /// </summary>
+        public ICommand JumpCommand
+        {
+            get { return (ICommand)GetValue(JumpCommandProperty); }
+            set { SetValue(JumpCommandProperty, value); }
         }
 
         public bool LocalNotToBottom { get; set; }
@@ -103,11 +137,37 @@ namespace RenveDex.Controls
 
         private void Messages_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            Dispatcher.BeginInvoke(new Action(ShowMessages));
+            // one refresh for the messages added together, so that a scroll asked for after them applies to it
+            if (!showQueued)
+            {
+                showQueued = true;
+                Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    showQueued = false;
+                    ShowMessages();
+                }));
+            }
+        }
+
+        /// <summary>
+        /// The next refresh brings the message with this unique id (or, without one, the jumped-to message) into view.
+        /// </summary>
+        private void ScrollToMessage(string uniqueId)
+        {
+            scrollPending = true;
+            scrollUniqueId = uniqueId;
+        }
+
+        private static string UniqueIdOf(AbstractMessage message)
+        {
+            var textMessage = message as TextMessage;
+            var roomMessage = message as ChatRoomMessage;
+            return (textMessage != null ? textMessage.ClientUuid : roomMessage != null ? roomMessage.ClientUuid : null) ?? message.UUID;
         }
 
         private void ShowMessages()
         {
+            Paragraph target = null;
             Document.Blocks.Clear();
             if (Messages != null)
             {
@@ -125,6 +185,10 @@ namespace RenveDex.Controls
                     var header = new Paragraph(new Bold(new Run(sender))) { FontSize = ToSize(messageTimeStamp), Margin = new Thickness(0, 4, 0, 0) };
                     header.Inlines.Add(new Run("  " + string.Format(Properties.Resources.ConversationRichTextBox_CreateNewTableRowTwo_Sent__0__at__1_, sent.ToShortDateString(), sent.ToShortTimeString())));
                     Document.Blocks.Add(header);
+                    if (scrollPending && (scrollUniqueId != null ? scrollUniqueId == UniqueIdOf(message) : message.Id != null && message.Id == jumpMessageId))
+                    {
+                        target = header;
+                    }
 
                     var body = new Paragraph(new Run(message.Content)) { FontSize = ToSize(messageFontSize), Margin = new Thickness(0) };
                     if (message.Attachment != null)
@@ -137,11 +201,24 @@ namespace RenveDex.Controls
                             body.Inlines.Add(new Hyperlink(new Run("View")) { Command = ViewImageCommand, CommandParameter = message.Attachment });
                         }
                     }
+                    if (JumpCommand != null && message.IsResult)
+                    {
+                        var jump = new Button { Content = "Jump to this message", Tag = message, Command = JumpCommand, Margin = new Thickness(5, 0, 0, 0) };
+                        jump.CommandParameter = jump;
+                        body.Inlines.Add(new InlineUIContainer(jump));
+                    }
                     Document.Blocks.Add(body);
                 }
             }
 
-            if (LocalNotToBottom)
+            if (target != null)
+            {
+                scrollPending = false;
+                LocalNotToBottom = false;
+                Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
+                    ScrollToVerticalOffset(VerticalOffset + target.ContentStart.GetCharacterRect(LogicalDirection.Forward).Top)));
+            }
+            else if (LocalNotToBottom)
             {
                 LocalNotToBottom = false;
             }

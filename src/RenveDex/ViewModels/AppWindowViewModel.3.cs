@@ -46,6 +46,7 @@ namespace RenveDex.ViewModels
         private bool _showUpToDateBanner;
         private bool _needShowHome;
         private bool _needShowCoachMarks;
+        private int _selectedTabIndex;
         private string _currentMatchedContent;
         private Contact _selectedContact;
         private bool _isCurrentUserMuted;
@@ -144,13 +145,21 @@ namespace RenveDex.ViewModels
         public ConversationViewModel CurrentConversationViewModel
         {
             get { return _currentConversationViewModel; }
-            set { AssignCurrentConversation(value, false); }
+            set
+            {
+                if (value != null) SelectedTabIndex = 1;
+                AssignCurrentConversation(value, false);
+            }
         }
 
         public ConversationViewModel CurrentFavoriteConversationViewModel
         {
             get { return _currentFavoriteConversationViewModel; }
-            set { AssignCurrentConversation(value, true); }
+            set
+            {
+                if (value != null) SelectedTabIndex = 2;
+                AssignCurrentConversation(value, true);
+            }
         }
 
         public RoomViewModel CurrentRoomViewModel
@@ -158,6 +167,7 @@ namespace RenveDex.ViewModels
             get { return _currentRoomViewModel; }
             set
             {
+                if (value != null) SelectedTabIndex = 3;
                 AssignCurrentRoomViewModel(value);
                 if (value != null)
                 {
@@ -227,6 +237,24 @@ namespace RenveDex.ViewModels
             set { SetValueAndRaiseEvent(ref _needShowCoachMarks, value, () => NeedShowCoachMarks); }
         }
 
+        /// <summary>
+        /// The main window's tab (Home, Messages, Favorites, Rooms, Search Results): set to the tab of what is opened,
+        /// before NeedShowHome is cleared, so that the window shows it.
+        /// </summary>
+        public int SelectedTabIndex
+        {
+            get { return _selectedTabIndex; }
+            set { SetValueAndRaiseEvent(ref _selectedTabIndex, value, () => SelectedTabIndex); }
+        }
+
+        public ICommand SearchCommand => new DelegateCommand(() => EventManager.Instance.Send(new MessageSearchEvent { SearchingContent = SearchText }));
+
+        public ICommand DismissCoachMarksCommand => new DelegateCommand(() =>
+        {
+            UserManager.Instance.SaveShowCoachMarks(false);
+            NeedShowCoachMarks = false;
+        });
+
         public NEOverlayVewModel NEOverlayVm
         {
             get { return _neOverlayVm; }
@@ -249,6 +277,8 @@ namespace RenveDex.ViewModels
         public ICommand CloseConversationCommand => new DelegateCommandWithParam<ConversationViewModel>(viewModel => CloseConversation(viewModel, false));
 
         public ICommand CloseRoomCommand => new DelegateCommandWithParam<RoomViewModel>(OnCloseRoom);
+
+        public ICommand MoveFavoriteCommand => new DelegateCommandWithParam<string>(MoveFavorite);
 
         #endregion
 
@@ -409,7 +439,8 @@ namespace RenveDex.ViewModels
                     x.Conversation.Receivers == null && string.IsNullOrEmpty(x.Conversation.DisplayName));
                 if (viewModel == null)
                 {
-                    viewModel = TextConversationManager.Instance.GetViewModelForConversation(new TextConversation());
+                    // registered with TextConversationManager once it has receivers (ResolveDuplicateTabsEvent)
+                    viewModel = new ConversationViewModel(new TextConversation());
                     ActiveConversations.Insert(0, viewModel);
                 }
                 CurrentConversationViewModel = viewModel;
@@ -445,6 +476,22 @@ namespace RenveDex.ViewModels
                     NeedShowHome = true;
             }
             RaisePropertyChanged(() => TotalUnreadCount);
+        }
+
+        /// <summary>
+        /// Moves the selected favorite up ("-1") or down ("1") and saves its new position.
+        /// </summary>
+        private void MoveFavorite(string offset)
+        {
+            var viewModel = CurrentFavoriteConversationViewModel;
+            var index = FavoriteActiveConversations.IndexOf(viewModel);
+            var position = index + int.Parse(offset);
+            if (index < 0 || position < 0 || position >= FavoriteActiveConversations.Count)
+            {
+                return;
+            }
+            FavoriteActiveConversations.Move(index, position);
+            EventManager.Instance.Send(new UpdateFavoritePositionEvent { Conversation = viewModel.Conversation, Position = position });
         }
 
         private void SaveActiveConversations()

@@ -1,4 +1,7 @@
+using System;
+using System.Windows.Threading;
 using MahApps.Metro.Controls;
+using RenveDex.Events;
 
 namespace RenveDex.Views
 {
@@ -10,6 +13,11 @@ namespace RenveDex.Views
         public AppWindow()
         {
             InitializeComponent();
+
+            // a search shown in the Search Results tab: once its message list is on screen, AppWindowViewModel fills it
+            // from the search and scrolls it to the top (RefreshSearchMessageEvent)
+            Managers.EventManager.Instance.Register<IsSearchingEvent>(this, arg => Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle,
+                new Action(() => Managers.EventManager.Instance.Send(new RefreshSearchMessageEvent()))));
         }
     }
 }

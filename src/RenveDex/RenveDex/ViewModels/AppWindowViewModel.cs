@@ -99,6 +99,7 @@ namespace RenveDex.ViewModels
 
                 if (_currentSearchViewModel != null)
                 {
+                    SelectedTabIndex = 4;
                     _currentSearchViewModel.ShouldScrollToBottom = true;
 
                     CurrentConversationViewModel = null;
@@ -134,7 +135,7 @@ namespace RenveDex.ViewModels
         public bool IsJumping
         {
             get { return isJumping; }
-            set { isJumping = value; }
+            set { isJumping = value; RaisePropertyChanged(() => IsJumping); }
         }
 
         public bool IsSearching
@@ -309,7 +310,7 @@ namespace RenveDex.ViewModels
                 EvmevoRepository<MessageChatRoomResults>.Instance.Load(result, null, msg =>
                 {
                     
-                    isJumping = true;
+                    IsJumping = true;
 
                     if (msg.Count > 0 && RoomParentTypes.Contains(result.ParentType))
                     {
@@ -377,7 +378,7 @@ namespace RenveDex.ViewModels
 
                 EvmevoRepository<MessageTextConversationResults>.Instance.Load(messageTextConversation, null, msg =>
                 {
-                    isJumping = true;
+                    IsJumping = true;
 
                     if (msg.Count>0 && messageTextConversation.ParentType.Equals("TextConversation"))
                     {

@@ -22,6 +22,35 @@ namespace RenveDex.Controls
             CommandManager.RegisterClassCommandBinding(typeof(PasteFileTextBox), new CommandBinding(ApplicationCommands.Paste, OnPaste, OnCanExecutePaste));
         }
 
+        /// <summary>
+        /// A single dropped file is taken as the attachment, like a pasted one.
+        /// </summary>
+        protected override void OnPreviewDragOver(DragEventArgs e)
+        {
+            if (e.Data.GetDataPresent(DataFormats.FileDrop))
+            {
+                e.Effects = ((string[])e.Data.GetData(DataFormats.FileDrop)).Length == 1 ? DragDropEffects.Copy : DragDropEffects.None;
+                e.Handled = true;
+            }
+            base.OnPreviewDragOver(e);
+        }
+
+        protected override void OnPreviewDragEnter(DragEventArgs e)
+        {
+            OnPreviewDragOver(e);
+        }
+
+        protected override void OnPreviewDrop(DragEventArgs e)
+        {
+            var files = e.Data.GetData(DataFormats.FileDrop) as string[];
+            if (files != null && File.Exists(files[0]))
+            {
+                FilePath = files[0];
+                e.Handled = true;
+            }
+            base.OnPreviewDrop(e);
+        }
+
         private static void OnCanExecutePaste(object sender, CanExecuteRoutedEventArgs e)
         {
             try
