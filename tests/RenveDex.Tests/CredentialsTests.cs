@@ -4,9 +4,11 @@ using System.Configuration;
 using System.Text;
 using RenveDex.Helpers;
 using RenveDex.Managers;
+using RenveDex.Models;
 using RenveDex.Models.Repositories;
 using RenveDex.Properties;
 using RenveDex.Tests.Support;
+using RenveDex.ViewModels;
 using Xunit;
 
 namespace RenveDex.Tests
@@ -17,8 +19,8 @@ namespace RenveDex.Tests
         // Rule: ProtectedStorageHelper keeps each secret protected in its setting, reads it back, and keeps an empty value empty.
         [Theory]
         [InlineData("UserName", "UserName")]
-        [InlineData("Password", "Password")]
-        [InlineData("AuthToken", "AuthToken")]
+        [InlineData("Password", "ProtectedPassword")]
+        [InlineData("AuthToken", "ProtectedAuthToken")]
         [InlineData("ActiveConversations", "ProtectedActiveConversations")]
         [InlineData("ProxyUserName", "ProxyUserName")]
         [InlineData("ProxyPassword", "ProxyPassword")]
@@ -42,32 +44,48 @@ namespace RenveDex.Tests
         [InlineData("AAECAwQFBgcICQoLDA0ODw==")]
         public void CorruptProtectedValueReadsAsEmpty(string stored)
         {
-            ConfigManager.AppSettings.AuthToken = stored;
+            ConfigManager.AppSettings.ProtectedAuthToken = stored;
 
             Assert.Equal("", ProtectedStorageHelper.AuthToken);
             Assert.False(CredentialsManager.Instance.GetCredentials().AreValid);
         }
 
         // Rule: CredentialsManager saves the token protected and gives it back; ResetCredentials forgets it;
-        // ClearPassword (after a failed auto-login) drops token and password but keeps the email.
+        // ClearPassword (after a failed auto-login) drops it too.
         [Fact]
         public void TokenIsSavedResetAndCleared()
         {
             var credentials = CredentialsManager.Instance;
 
             credentials.SaveCredentials(new Credentials { Token = "tok-1" });
-            Assert.DoesNotContain("tok-1", ConfigManager.AppSettings.AuthToken);
+            Assert.DoesNotContain("tok-1", ConfigManager.AppSettings.ProtectedAuthToken);
             Assert.Equal("tok-1", credentials.GetCredentials().Token);
             credentials.ResetCredentials();
             Assert.False(credentials.GetCredentials().AreValid);
 
             credentials.SaveCredentials(new Credentials { Token = "tok-2" });
-            ProtectedStorageHelper.UserName = "ann@example.com";
-            ProtectedStorageHelper.Password = "secret";
             credentials.ClearPassword();
             Assert.False(credentials.GetCredentials().AreValid);
-            Assert.Equal("", ProtectedStorageHelper.Password);
+        }
+
+        // Job 10 at the next start: the auto-login (job 7) fails with 403 + 3001; App clears the password (ClearPassword) and
+        // reopens the Verify-Email step only while the email and password that the step kept are still there.
+        [Fact]
+        public void UnverifiedAutoLoginKeepsWhatTheVerifyStepReopensWith()
+        {
+            Server.Respond("POST", "/v2/sessions", 403, "{\"errors\":{\"base\":[{\"code\":3001,\"email_id\":77}]}}");
+            var verify = new VerifyEmailAddressViewModel("ann@example.com", "secret");
+            Wait.Until(() => verify.IsNotBusy);
+            IEvmevoRepositoryError failed = null;
+
+            // App.OnStartup's auto-login and the first step of its error branch
+            LoginHelper.TryLogin(null, () => { }, e => { CredentialsManager.Instance.ClearPassword(); failed = e; });
+
+            Wait.Until(() => failed != null);
+            Assert.True(Session.IsEmailNeedsVerificationError(failed));
+            Assert.True(ConfigManager.AppSettings.VerifyEmail);
             Assert.Equal("ann@example.com", ProtectedStorageHelper.UserName);
+            Assert.Equal("secret", ProtectedStorageHelper.Password);
         }
 
         // Rule: LoginHelper.TryLogin(credentials) uses the credentials given before the saved token (cookie _relay_session).

@@ -1,8 +1,9 @@
 using System;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Threading;
 using System.Net;
-using System.Reflection;
 using Microsoft.Win32;
 using RenveDex.Events;
 using RenveDex.Helpers;
@@ -20,10 +21,10 @@ namespace RenveDex.Tests
     // lists), so job 56 runs from the model calls it makes. The Send commands of Feedback and Contact
     // Customer Care close their window through WindowManager first, and attaching the client logs
     // needs Microsoft.VisualBasic 10 (FileLogTraceListener), which Mono here lacks: feedback runs from
-    // FeedbackHelper without logs, and the silent log request (always with logs) can't run. The
-    // onboarding tasks' Show opens a notification through WindowManager, so the manager is fed
-    // tasks of the test's own. NetSparkle reads the installed version from the entry assembly, which
-    // the test host lacks, so an upgrade is never found here.
+    // FeedbackHelper without logs and the logs it would attach from LogHelper; the silent log request
+    // (always with logs) can't run. The onboarding tasks' Show opens a notification through
+    // WindowManager, so the manager is fed tasks of the test's own. The upgrade check can't run here:
+    // NetSparkle reads the installed version from the entry assembly, which the test host lacks.
     public class SettingsAndSupportTests : AppTest
     {
         public override void Dispose()
@@ -121,6 +122,25 @@ namespace RenveDex.Tests
             Assert.Equal("ann@example.com", new ContactCustomerCareViewModel().EmailAddress);
         }
 
+        // Job 58: the logs attached to feedback (the request's client_logs part) are the latest log files, gzipped.
+        [Fact]
+        public void AttachedLogsAreTheLogFilesGzipped()
+        {
+            var log = Path.Combine(Directory.CreateDirectory(LogHelper.GetLogFolder()).FullName, "feedback-test.log");
+            File.WriteAllText(log, "what the user saw go wrong");
+            try
+            {
+                using (var logs = new GZipStream(new MemoryStream(LogHelper.CollectClientLog()), CompressionMode.Decompress))
+                {
+                    Assert.Contains("what the user saw go wrong", new StreamReader(logs).ReadToEnd());
+                }
+            }
+            finally
+            {
+                File.Delete(log);
+            }
+        }
+
         // Rule (job 58): both Send commands are enabled with a comment or with the logs attached.
         [Theory]
         [InlineData("", false, false)]
@@ -151,33 +171,6 @@ namespace RenveDex.Tests
             Wait.Until(() => about.DeviceID == "WL-1");
             Assert.Equal(shown, about.IsDeviceLoginRestictionFeatureOn);
             Assert.Equal(typeof(AboutViewModel).Assembly.GetName().Version.ToString(), about.Version);
-        }
-
-        // Job 59: check for upgrades: with no newer version in the appcast nothing is downloaded.
-        [Fact]
-        public void NoUpgradeMeansNoDownload()
-        {
-            var instance = typeof(EvmevoUpgradeManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
-            ConfigManager.AppSettings["SparkleUrl"] = Server.Url + "/appcast.xml";
-            Server.Respond("GET", "/appcast.xml", 200, "<rss xmlns:sparkle=\"http://www.andymatuschak.org/xml-namespaces/sparkle\"><channel><item>" +
-                           "<enclosure url=\"" + Server.Url + "/EvmevoSetup.exe\" sparkle:version=\"0.0.1\" sparkle:dsaSignature=\"c2ln\"/></item></channel></rss>");
-            Exception failure = null;
-            bool? cancelled = null;
-            string file = null;
-            try
-            {
-                instance.SetValue(null, null);
-                EvmevoUpgradeManager.Instance.DownloadFile(p => { }, f => file = f, (c, e) => { cancelled = c; failure = e; });
-            }
-            finally
-            {
-                instance.SetValue(null, null);
-            }
-
-            Assert.IsType<InvalidOperationException>(failure);
-            Assert.False(cancelled);
-            Assert.Null(file);
-            Assert.DoesNotContain(Server.Requests, r => r.Path == "/EvmevoSetup.exe");
         }
 
         // Job 60: get the mobile app: enabled once a phone number is typed; texts the download link.

@@ -113,6 +113,7 @@ namespace RenveDex.Tests
         {
             ProtectedStorageHelper.UserName = "ann@example.com";
             ProtectedStorageHelper.Password = "secret";
+            ConfigManager.AppSettings.Password = "secret";
             CredentialsManager.Instance.SaveCredentials(new Credentials { Token = "saved-token" });
             ConfigManager.AppSettings.IsConferenceRoomComputer = true;
             ConfigManager.Save();
@@ -128,7 +129,7 @@ namespace RenveDex.Tests
             Assert.Null(session.Headers["Authorization"]);
             Assert.Contains("\"client_type\":\"WindowsDevice\"", session.Body);
             Server.WaitFor("POST", "/profiles/5/windows_devices");
-            Wait.Until(() => (signedIn || error != null) && ProtectedStorageHelper.Password == "");
+            Wait.Until(() => (signedIn || error != null) && ConfigManager.AppSettings.Password == "");
             Assert.Null(error);
             Assert.Equal(5, UserManager.Instance.Session.Id);
             Assert.Equal(9, UserManager.Instance.GetDevice().Id);

@@ -111,7 +111,7 @@ namespace RenveDex.Helpers
                 LogManager.Instance.LogInfo("Start getting hardware information...");
                 var hardwareInfo = GetHardWareInfo();
                 var logFiles = LogHelper.GetLatestLogFiles(10);
-                int bytesLeft;
+                int bytesLeft, fileSize;
                 byte[] logFileContent;
                 if (logFiles.Count() > 0)
                 {
@@ -120,7 +120,7 @@ namespace RenveDex.Helpers
                         FileStream fs = new FileStream(fileInfo.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                         try
                         {
-                            var fileSize = (int)fs.Length;
+                            fileSize = (int)fs.Length;
                             LogManager.Instance.LogInfo(string.Format("Start reading log file {0}", fileInfo.FullName));
                             //deal with bytes left
                             bytesLeft = ((logContents.Length + hardwareInfo.Length + fileSize) > maxLogSize) ? (maxLogSize - hardwareInfo.Length - (int)logContents.Length) : fileSize;
@@ -136,7 +136,7 @@ namespace RenveDex.Helpers
                             }
                         }
                         logContents = StreamHelper.PrependToStream(logContents, logFileContent);
-                        if (bytesLeft < fs.Length) 
+                        if (bytesLeft < fileSize) 
                         {
                             break;
                         }

@@ -18,14 +18,14 @@ namespace RenveDex.Helpers
 
         public static string Password
         {
-            get { return Unprotect(ConfigManager.AppSettings.Password); }
-            set { ConfigManager.AppSettings.Password = Protect(value); ConfigManager.Save(); }
+            get { return Unprotect(ConfigManager.AppSettings.ProtectedPassword); }
+            set { ConfigManager.AppSettings.ProtectedPassword = Protect(value); ConfigManager.Save(); }
         }
 
         public static string AuthToken
         {
-            get { return Unprotect(ConfigManager.AppSettings.AuthToken); }
-            set { ConfigManager.AppSettings.AuthToken = Protect(value); ConfigManager.Save(); }
+            get { return Unprotect(ConfigManager.AppSettings.ProtectedAuthToken); }
+            set { ConfigManager.AppSettings.ProtectedAuthToken = Protect(value); ConfigManager.Save(); }
         }
 
         public static string ActiveConversations

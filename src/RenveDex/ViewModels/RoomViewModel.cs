@@ -207,7 +207,14 @@ namespace RenveDex.ViewModels
         public string FilterText
         {
             get { return _filterText; }
-            set { SetValueAndRaiseEvent(ref _filterText, value, () => FilterText, _filterTextLock); }
+            set
+            {
+                SetValueAndRaiseEvent(ref _filterText, value, () => FilterText, _filterTextLock);
+                foreach (Contact contact in MentionContactsList)
+                {
+                    contact.IsVisible = string.IsNullOrWhiteSpace(value) || (contact.Profile.FullName ?? string.Empty).IndexOf(value.Trim(), StringComparison.OrdinalIgnoreCase) >= 0;
+                }
+            }
         }
 
         private string _attachFilePath;

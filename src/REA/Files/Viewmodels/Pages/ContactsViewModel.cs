@@ -38,7 +38,11 @@ namespace RenveDex.ViewModels {
 
         public string FilterText {
             get { return _filterText; }
-            set { SetValueAndRaiseEvent(ref _filterText, value, () => FilterText); }
+            set {
+                SetValueAndRaiseEvent(ref _filterText, value, () => FilterText);
+                foreach (Contact contact in Contacts)
+                    contact.IsVisible = string.IsNullOrWhiteSpace(value) || (contact.Profile.FullName ?? string.Empty).IndexOf(value.Trim(), StringComparison.OrdinalIgnoreCase) >= 0;
+            }
         }
 
         public bool IsNotBusy {
@@ -64,6 +68,7 @@ namespace RenveDex.ViewModels {
                         if (!onlyRegisteredContacts || contact.Profile.IsRegistered)
                             Contacts.Add(contact);
                     }
+                    FilterText = _filterText;
 
                     IsNotBusy = true;
                 });
@@ -84,6 +89,7 @@ namespace RenveDex.ViewModels {
                         if (!onlyRegisteredContacts || contact.Profile.IsRegistered)
                             Contacts.Add(contact);
                     }
+                    FilterText = _filterText;
 
                     IsNotBusy = true;
                 });
