@@ -1,7 +1,8 @@
 // Stand-in for Hardcodet's WPF NotifyIcon (Hardcodet.Wpf.TaskbarNotification), which no registry
 // here serves. TaskbarIcon shows the tray icon through Windows Forms' NotifyIcon: its icon and
 // tooltip, the left-click and double-click commands, the WPF context menu on a right click, and
-// custom balloons shown as popups above the tray. It holds only the members WindowManager uses.
+// custom balloons shown as popups above the tray, on the icon's own dispatcher as the library does
+// (WindowManager raises them from push and REST threads). It holds only the members WindowManager uses.
 using System;
 using System.Drawing;
 using System.Windows;
@@ -60,6 +61,10 @@ namespace Hardcodet.Wpf.TaskbarNotification
 
         public Popup ShowCustomBalloon(UIElement balloon, PopupAnimation animation, int? timeout)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                return Dispatcher.Invoke(() => ShowCustomBalloon(balloon, animation, timeout));
+            }
             var area = SystemParameters.WorkArea;
             var popup = new Popup
             {
@@ -89,6 +94,11 @@ namespace Hardcodet.Wpf.TaskbarNotification
         public void CloseBalloon(Popup popup)
         {
             if (popup == null) return;
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.Invoke(() => CloseBalloon(popup));
+                return;
+            }
             popup.IsOpen = false;
             popup.Child = null;
         }

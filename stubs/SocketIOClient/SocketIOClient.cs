@@ -2,13 +2,13 @@
 // was built with, which no registry here serves. Client connects to a socket.io server with the
 // cookies and Juggernaut session it is given, delivers the server's events to the handlers set
 // with On, raises SocketConnectionClosed and Error, and sends with Send. The protocol is
-// handed to the served package SocketIoClientDotNet. A proxy can't be passed to that package: the
-// proxy credentials go out as a Proxy-Authorization header, and ClientWebProxy is only kept.
+// handed to the served package SocketIoClientDotNet, which has no proxy option (it takes the system's
+// default proxy, WebRequest.DefaultWebProxy, with no credentials): the proxy settings given here
+// (ProxyUserName, ProxyPassword, ClientWebProxy) are only kept, and no credentials go to the push host.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Net;
-using System.Text;
 using Quobject.SocketIoClientDotNet.Client;
 
 namespace SocketIOClient
@@ -80,13 +80,6 @@ namespace SocketIOClient
             options.Query = new Dictionary<string, string>();
             if (JuggernautUri != null) options.Query["uri"] = JuggernautUri;
             if (JuggernautUuid != null) options.Query["uuid"] = JuggernautUuid;
-            if (!string.IsNullOrEmpty(ProxyUserName))
-            {
-                options.ExtraHeaders = new Dictionary<string, string>
-                {
-                    { "Proxy-Authorization", "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(ProxyUserName + ":" + ProxyPassword)) }
-                };
-            }
 
             socket = IO.Socket(url, options);
             socket.On(Socket.EVENT_DISCONNECT, () =>

@@ -12,7 +12,7 @@ using Xunit;
 namespace RenveDex.Tests
 {
     /// <summary>
-    /// MeetingPinHelper.JoinMeetingUsingPin's callbacks (both name DialogHelper), LoginHelper.HandleAnonymousLoginError,
+    /// MeetingPinHelper.JoinMeetingUsingPin's dialogs (DialogHelper), LoginHelper.HandleAnonymousLoginError,
     /// JoinByPinViewModel's handlers and JoinMeetingViewModel's JoinCommand (they name WindowManager) don't run
     /// under Mono: the joins are followed up to what reaches the server and what UserManager then holds.
     /// </summary>
@@ -57,10 +57,12 @@ namespace RenveDex.Tests
         {
             Server.Respond("POST", "/anonymous_sessions", status, session);
             IEvmevoRepositoryError error = null;
+            var cookies = RestRequestManager.Instance.CookieContainer;
 
             UserManager.Instance.AnonymousLogin("1234567890", "Guest", s => { }, e => error = e);
 
-            Wait.Until(() => error != null);
+            // a refused meeting's session is cleaned up after the error is handed back (the push manager goes, the cookies are cleared)
+            Wait.Until(() => error != null && (error.Code < 10001 || RestRequestManager.Instance.CookieContainer != cookies));
             Assert.Equal(code, error.Code);
             Assert.Equal(code == 422, AnonymousSession.IsMeetingPINLockedError(error));
             Assert.Null(UserManager.Instance.GetAnonymousSession());
@@ -83,16 +85,18 @@ namespace RenveDex.Tests
             Assert.Null(UserManager.Instance.GetUser());
         }
 
-        // Job 17: join while signed in: the Join dialog's PIN goes to POST /pin_joins
+        // Job 17: join while signed in: the Join dialog's PIN goes to POST /pin_joins, and the joinable meeting is answered
+        // (AnswerCallEvent opens it). The dialog's own callback only closes its window (WindowManager): the join is taken
+        // from MeetingPinHelper, as the dialog calls it, so that nothing of it is left running after the test.
         [Fact]
         public void JoinByPinPostsThePin()
         {
             Server.Respond("POST", "/pin_joins", 201, "{\"id\":4,\"meeting\":{\"id\":8,\"joinable?\":true}}");
-            var join = new JoinMeetingViewModel { MeetingPIN = "1234567890" };
 
-            join.JoinMeetingUsingPin();
+            MeetingPinHelper.JoinMeetingUsingPin("1234567890");
 
             Assert.Equal("{\"pin\":\"1234567890\"}", Server.WaitFor("POST", "/pin_joins").Body);
+            Assert.Equal(8, Events.WaitFor<AnswerCallEvent>().Meeting.Id);
         }
 
         // Rule (job 17): Join is enabled by a typed PIN, or with upcoming meetings listed and "PIN" unticked, by a ticked meeting

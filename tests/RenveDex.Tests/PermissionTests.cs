@@ -252,12 +252,12 @@ namespace RenveDex.Tests
             Server.Respond("GET", "/dialins", 200, J("[{'country_code':'us','display_country_name':'United States','toll_number':'+1 555 0100'}," +
                 "{'country_code':'gb','display_country_name':'United Kingdom','toll_number':'+44 20 7946 0000'}]"));
             var first = new ScheduleDialogViewModel();
-            Wait.Until(() => first.MeetingInformation.Contains("+1 555 0100"));
+            Wait.Until(() => first.SelectedDialInCount > 0);
 
             first.SelectDialIn(new DialIn { DisplayCountryName = "United Kingdom", IsDialInChecked = true });
             Assert.Equal(2, first.SelectedDialInCount);
             var next = new ScheduleDialogViewModel();
-            Wait.Until(() => next.MeetingInformation.Contains("+1 555 0100"));
+            Wait.Until(() => next.SelectedDialInCount > 0);
 
             Assert.Equal(new[] { true, true }, next.DialInNumbers.Select(d => d.IsDialInChecked).ToArray());
             Assert.Equal(2, next.SelectedDialInCount);

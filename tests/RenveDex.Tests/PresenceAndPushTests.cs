@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using RenveDex.Events;
 using RenveDex.Managers;
 using RenveDex.Models;
@@ -49,6 +50,27 @@ namespace RenveDex.Tests
 
             Assert.Equal(delivered ? new long?[] { 8 } : new long?[0], got.Select(m => m.Id));
             Assert.True(got.All(m => m.IsJoinable && m.GetType() == typeof(Meeting)));
+        }
+
+        // Rule: the push client the program makes (Juggernaut; no push host set, so no connection) reads a message as the
+        // Juggernaut server sends it to the socket's "message" handler, and JuggernautManager hands on the record of its klass only
+        [Fact]
+        public void PushClientHandsAServerMessageToItsChannel()
+        {
+            JuggernautManager.Instance = null;
+            var got = new List<Meeting>();
+            JuggernautManager.Instance.AddChannelAction<Meeting>("/devices/9", (type, m) => got.Add(m));
+            var juggernaut = ((JuggernautManager)JuggernautManager.Instance).juggernautInstance;
+            var onMessage = typeof(Juggernaut).GetMethod("OnMessage", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            foreach (var klass in new[] { "TextMessage", "Meeting" })
+            {
+                onMessage.Invoke(juggernaut, new object[] { new SocketIOClient.Message("{\"channel\":\"/devices/9\",\"data\":" +
+                    "{\"type\":\"create\",\"klass\":\"" + klass + "\",\"record\":{\"id\":8,\"joinable?\":true}}}") });
+            }
+
+            Assert.Equal(8, got.Single().Id);
+            Assert.True(got.Single().IsJoinable);
         }
 
         // Rule: a push without a record (typing) still reaches its action, with the sender set on IJuggernautAction.From

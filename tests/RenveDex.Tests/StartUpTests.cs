@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using RenveDex.Events;
 using RenveDex.Extensions;
 using RenveDex.Helpers;
 using RenveDex.Managers;
@@ -43,10 +44,12 @@ namespace RenveDex.Tests
         }
 
         // Job 3: crash reports at start: dumps over 60 days and archived ones over 14 days go, a dump is gzipped beside itself.
-        // (The uploads go to outside services: HockeyApp, S3, Airbrake.)
+        // The first start runs on the build output as shipped, without the dump folders. (The uploads go to outside services:
+        // HockeyApp, S3, Airbrake.)
         [Fact]
         public void OldDumpsAreRemovedAndDumpsCompressed()
         {
+            DumpFilesHelper.RemoveOlderDumps();
             var oldDump = Aged(DumpFilesHelper.GetDumpFolder(), "old.dmp", 61);
             var dump = Aged(DumpFilesHelper.GetDumpFolder(), "crash.dmp", 59);
             var oldArchive = Aged(DumpFilesHelper.GetDumpArchiveFolder(), "old.dmp.gz", 15);
@@ -79,11 +82,13 @@ namespace RenveDex.Tests
         }
 
         // Job 5: a PIN handed over by a second instance (IPCHelper.JoinMeetingByPIN), nobody signed in, a saved guest name:
-        // guest join, POST /anonymous_sessions; an empty PIN is ignored.
+        // guest join, POST /anonymous_sessions, then AnonymousLoginEvent; an empty PIN is ignored.
         [Fact]
         public void PinFromAnotherInstanceJoinsAsGuest()
         {
             ConfigManager.AppSettings.DefaultJoinByPinName = "Guest Ann";
+            Server.Respond("POST", "/anonymous_sessions", 201, "{\"id\":7,\"principal\":{\"id\":70},\"juggernaut_host\":\"127.0.0.1\"," +
+                "\"juggernaut_port\":8080,\"meeting\":{\"id\":8,\"call\":{\"id\":9,\"participations\":[]}}}");
             var ipc = new IPCHelper();
 
             ipc.JoinMeetingByPIN("");
@@ -91,18 +96,21 @@ namespace RenveDex.Tests
 
             var join = Server.WaitFor("POST", "/anonymous_sessions");
             Assert.Equal("{\"anonymous_session\":{\"passcode\":\"123456\",\"full_name\":\"Guest Ann\"}}", join.Body);
+            Assert.Equal(7, Events.WaitFor<AnonymousLoginEvent>().AnonymousSession.Id);
             Assert.Single(Server.Requests);
         }
 
-        // Job 5: for a signed-in user the handed-over PIN joins the meeting at once: POST /pin_joins.
+        // Job 5: for a signed-in user the handed-over PIN joins the meeting at once: POST /pin_joins, then AnswerCallEvent.
         [Fact]
         public void PinFromAnotherInstanceJoinsForTheSignedInUser()
         {
             UserManager.Instance.Session = new Session { Profile = new Profile { Id = 5, Email = "ann@example.com" } };
+            Server.Respond("POST", "/pin_joins", 201, "{\"id\":4,\"meeting\":{\"id\":8,\"joinable?\":true}}");
 
             new IPCHelper().JoinMeetingByPIN("123456");
 
             Assert.Equal("{\"pin\":\"123456\"}", Server.WaitFor("POST", "/pin_joins").Body);
+            Events.WaitFor<AnswerCallEvent>();
         }
 
         // Job 7: auto-login: the saved token goes out as the cookie _relay_session of POST /v2/sessions, then the device; the saved

@@ -8,18 +8,18 @@ namespace RenveDex.Helpers
     {
         public static string GetDumpFolder()
         {
-            return Path.Combine(
+            return Directory.CreateDirectory(Path.Combine(
                 Path.GetDirectoryName(
                     System.Reflection.Assembly.GetExecutingAssembly().Location),
-                "dumpfiles");
+                "dumpfiles")).FullName;
         }
 
         public static string GetDumpArchiveFolder()
         {
-            return Path.Combine(
+            return Directory.CreateDirectory(Path.Combine(
                 Path.GetDirectoryName(
                     System.Reflection.Assembly.GetExecutingAssembly().Location),
-                "dumparchives");
+                "dumparchives")).FullName;
         }
 
         public static void RemoveOlderDumps()
