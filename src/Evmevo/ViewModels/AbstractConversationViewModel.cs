@@ -48,6 +48,7 @@ namespace RenveDex.ViewModels
                         Uri.TryCreate(ConfigManager.AppSettings.relay_url + attachment.Url, UriKind.Absolute, out uri))
                     {
                         WindowsImageViewerViewModel windowsImageViewerViewModel = new WindowsImageViewerViewModel(attachment.FileName, uri, attachment.Size);
+                        WindowManager.Instance.CloseWindow(typeof(WindowsImageViewerViewModel)); // an open viewer makes way for the new file
                         WindowManager.Instance.ShowWindow(typeof(WindowsImageViewerViewModel), windowsImageViewerViewModel);
                     }
                 });
@@ -65,6 +66,7 @@ namespace RenveDex.ViewModels
                     if (attachment != null && !String.IsNullOrEmpty(attachment.Url) &&
                         Uri.TryCreate(ConfigManager.AppSettings.relay_url + attachment.Url, UriKind.Absolute, out uri))
                     {
+                        WindowManager.Instance.CloseWindow(typeof(SaveAttachmentViewModel)); // an open Save Attachment window makes way for the new file
                         WindowManager.Instance.ShowWindow(typeof(SaveAttachmentViewModel), new SaveAttachmentViewModel(attachment.FileName, uri, attachment.Size));
                     }
                 });
