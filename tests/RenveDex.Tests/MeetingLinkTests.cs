@@ -40,7 +40,8 @@ namespace RenveDex.Tests
                 "{'country_code':'us','display_country_name':'United States','toll_number':'+1 555 0100','toll_free_number':'+1 800 555 0100'}]"))
                   .Respond("POST", "/exclusive_conference_bridges", 201, J("{'passcode':'5550001112','meeting_join_url':'http://127.0.0.1/j/5550001112'}"));
 
-            var dialog = new ScheduleDialogViewModel();
+            ScheduleDialogViewModel dialog;
+            lock (InlineUIRunner.UiThread) dialog = new ScheduleDialogViewModel(); // built on the UI thread, before the dial-ins arrive
             Wait.Until(() => dialog.MeetingInformation.Contains("+1 555 0100"));
 
             Assert.Equal(new[] { "+1 555 0100|", "|+1 800 555 0100", "+44 20 7946 0000|" }, dialog.DialInNumbers.Select(d => d.TollNumber + "|" + d.TollFreeNumber).ToArray());
