@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using RenveDex.Models.Attributes;
 using RenveDex.Models.Serialization;
 
@@ -39,6 +41,17 @@ namespace RenveDex.Models
                     _isVisible = value;
                     RaisePropertyChanged(() => IsVisible);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Shows the contacts whose name holds the typed text (any case); a blank text shows them all.
+        /// </summary>
+        public static void FilterByName(IEnumerable<Contact> contacts, string filterText)
+        {
+            foreach (Contact contact in contacts)
+            {
+                contact.IsVisible = string.IsNullOrWhiteSpace(filterText) || (contact.Profile.FullName ?? string.Empty).IndexOf(filterText.Trim(), StringComparison.OrdinalIgnoreCase) >= 0;
             }
         }
     }

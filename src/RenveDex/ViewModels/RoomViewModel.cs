@@ -210,10 +210,7 @@ namespace RenveDex.ViewModels
             set
             {
                 SetValueAndRaiseEvent(ref _filterText, value, () => FilterText, _filterTextLock);
-                foreach (Contact contact in MentionContactsList)
-                {
-                    contact.IsVisible = string.IsNullOrWhiteSpace(value) || (contact.Profile.FullName ?? string.Empty).IndexOf(value.Trim(), StringComparison.OrdinalIgnoreCase) >= 0;
-                }
+                Contact.FilterByName(MentionContactsList, value);
             }
         }
 

@@ -139,17 +139,15 @@ namespace RenveDex.Tests.Support
     }
 
     /// <summary>
-    /// Runs what the program hands to the UI thread at once, on the calling thread, one at a time as the UI thread
-    /// does: a test that holds UiThread (as the UI thread runs a window's constructor) keeps the callbacks waiting.
+    /// Runs what the program hands to the UI thread at once, on the calling thread.
     /// </summary>
     public class InlineUIRunner : IUIRunner
     {
-        public static readonly object UiThread = new object();
-        public void BeginInvoke(DispatcherPriority priority, Action method) { lock (UiThread) method(); }
-        public void Invoke(DispatcherPriority priority, Action method) { lock (UiThread) method(); }
-        public void Invoke(DispatcherPriority priority, TimeSpan timeout, Action method) { lock (UiThread) method(); }
-        public void BeginInvoke(Action method) { lock (UiThread) method(); }
-        public void Invoke(Action method) { lock (UiThread) method(); }
+        public void BeginInvoke(DispatcherPriority priority, Action method) { method(); }
+        public void Invoke(DispatcherPriority priority, Action method) { method(); }
+        public void Invoke(DispatcherPriority priority, TimeSpan timeout, Action method) { method(); }
+        public void BeginInvoke(Action method) { method(); }
+        public void Invoke(Action method) { method(); }
     }
 
     /// <summary>

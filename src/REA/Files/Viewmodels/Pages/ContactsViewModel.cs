@@ -40,8 +40,7 @@ namespace RenveDex.ViewModels {
             get { return _filterText; }
             set {
                 SetValueAndRaiseEvent(ref _filterText, value, () => FilterText);
-                foreach (Contact contact in Contacts)
-                    contact.IsVisible = string.IsNullOrWhiteSpace(value) || (contact.Profile.FullName ?? string.Empty).IndexOf(value.Trim(), StringComparison.OrdinalIgnoreCase) >= 0;
+                Contact.FilterByName(Contacts, value);
             }
         }
 
@@ -68,7 +67,7 @@ namespace RenveDex.ViewModels {
                         if (!onlyRegisteredContacts || contact.Profile.IsRegistered)
                             Contacts.Add(contact);
                     }
-                    FilterText = _filterText;
+                    Contact.FilterByName(Contacts, _filterText);
 
                     IsNotBusy = true;
                 });
@@ -89,7 +88,7 @@ namespace RenveDex.ViewModels {
                         if (!onlyRegisteredContacts || contact.Profile.IsRegistered)
                             Contacts.Add(contact);
                     }
-                    FilterText = _filterText;
+                    Contact.FilterByName(Contacts, _filterText);
 
                     IsNotBusy = true;
                 });
