@@ -40,9 +40,10 @@ namespace RenveDex.Tests
                 "{'country_code':'us','display_country_name':'United States','toll_number':'+1 555 0100','toll_free_number':'+1 800 555 0100'}]"))
                   .Respond("POST", "/exclusive_conference_bridges", 201, J("{'passcode':'5550001112','meeting_join_url':'http://127.0.0.1/j/5550001112'}"));
 
-            ScheduleDialogViewModel dialog;
-            lock (InlineUIRunner.UiThread) dialog = new ScheduleDialogViewModel(); // built on the UI thread, before the dial-ins arrive
-            Wait.Until(() => dialog.MeetingInformation.Contains("+1 555 0100"));
+            // (the constructor's own refresh of the text can land after the load's on a cold run: the load's end is waited for,
+            // and the text is checked after the next refresh)
+            var dialog = new ScheduleDialogViewModel();
+            Wait.Until(() => dialog.SelectedDialInCount > 0);
 
             Assert.Equal(new[] { "+1 555 0100|", "|+1 800 555 0100", "+44 20 7946 0000|" }, dialog.DialInNumbers.Select(d => d.TollNumber + "|" + d.TollFreeNumber).ToArray());
             Assert.Equal(new[] { true, true, false }, dialog.DialInNumbers.Select(d => d.IsDialInChecked).ToArray());
@@ -55,6 +56,7 @@ namespace RenveDex.Tests
             Wait.Until(() => dialog.MeetingInformation.Contains("5550 00 1112"));
             Assert.Equal("5550001112", dialog.GeneratedOneTimePIN);
             Assert.Contains("http://127.0.0.1/j/5550001112", dialog.MeetingInformation);
+            Assert.Contains("+1 555 0100", dialog.MeetingInformation);
         }
 
         // Job 54: enabling meet@evmevo tells the server and marks it on my profile.
