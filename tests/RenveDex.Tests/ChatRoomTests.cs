@@ -177,6 +177,17 @@ namespace RenveDex.Tests
             Assert.Equal(MessageState.Sent, saved.State);
         }
 
+        // Job 35 (RoomMessageTextInputBehavior is WPF): the mention popup stays open while the text typed after "@" starts its
+        // @all / @present text, up to the Space that KeyUp turns into the mention ("@all ", "@present ").
+        [Fact]
+        public void AllAndPresentStayInThePopupUpToTheirSpace()
+        {
+            Assert.StartsWith("all ", Properties.Resources.RoomMessageTextInputBehavior_OnChatInputChanged_all_);
+            Assert.Equal("@all ", Properties.Resources.RoomMessageTextInputBehavior_OnChatInputKeyUp__all_);
+            Assert.StartsWith("present ", Properties.Resources.RoomMessageTextInputBehavior_OnChatInputChanged_present_);
+            Assert.Equal("@present ", Properties.Resources.RoomMessageTextInputBehavior_OnChatInputKeyUp__present_);
+        }
+
         // Job 35: a mention pushed on the device channel raises IncomingMentionEvent; reading the room POSTs /chat_rooms/{id}/read.
         [Fact]
         public void MentionPushRaisesIncomingMentionAndTheRoomIsRead()

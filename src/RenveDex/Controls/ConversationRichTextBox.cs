@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.Windows;
@@ -23,6 +24,9 @@ namespace RenveDex.Controls
     {
         public static ConversationRichTextBox conversationRichTextBox;
 
+        // the lists on screen; the last (conversationRichTextBox) is the one loaded or whose window was activated last
+        private static readonly List<ConversationRichTextBox> loadedBoxes = new List<ConversationRichTextBox>();
+
         public static readonly DependencyProperty MessagesProperty =
             DependencyProperty.Register("Messages", typeof(IEnumerable), typeof(ConversationRichTextBox), new PropertyMetadata(null, OnMessagesChanged));
 
@@ -42,6 +46,7 @@ namespace RenveDex.Controls
         private long? jumpMessageId;
         private bool scrollPending;
         private string scrollUniqueId;
+        private Window window;
 
         public ConversationRichTextBox()
         {
@@ -50,7 +55,12 @@ namespace RenveDex.Controls
             VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
             Loaded += (s, e) =>
             {
-                conversationRichTextBox = this;
+                MakeCurrent();
+                window = Window.GetWindow(this);
+                if (window != null)
+                {
+                    window.Activated += Window_Activated;
+                }
                 Managers.EventManager.Instance.Register<MessageJumpEvent>(this, arg => jumpMessageId = arg.MessageId);
                 Managers.EventManager.Instance.Register<ScrollToOffset>(this, arg => ScrollToMessage(arg.UniqueId));
                 Managers.EventManager.Instance.Register<ScrollToMessageEvent>(this, arg => ScrollToMessage(arg.UniqueId));
@@ -64,12 +74,26 @@ namespace RenveDex.Controls
             };
             Unloaded += (s, e) =>
             {
-                if (conversationRichTextBox == this)
+                loadedBoxes.Remove(this);
+                conversationRichTextBox = loadedBoxes.Count > 0 ? loadedBoxes[loadedBoxes.Count - 1] : null;
+                if (window != null)
                 {
-                    conversationRichTextBox = null;
+                    window.Activated -= Window_Activated;
                 }
                 Managers.EventManager.Instance.UnregisterAll(this);
             };
+        }
+
+        private void Window_Activated(object sender, EventArgs e)
+        {
+            MakeCurrent();
+        }
+
+        private void MakeCurrent()
+        {
+            loadedBoxes.Remove(this);
+            loadedBoxes.Add(this);
+            conversationRichTextBox = this;
         }
 
         public IEnumerable Messages

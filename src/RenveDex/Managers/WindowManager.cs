@@ -848,6 +848,7 @@ namespace RenveDex.Managers
                            Meeting = arg.Meeting,
                            Answered = true,
                        });
+                    EventManager.Instance.Send(new RefreshCallButtonStatusEvent() { IsEnabled = true });
                 }
                 else
                 {

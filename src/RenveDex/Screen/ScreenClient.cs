@@ -129,6 +129,7 @@ namespace RenveDex.ViewModels
             get { return winState; }
             set 
             { 
+                SetValueAndRaiseEvent(ref winState, value, () => this.WinState);
                 if(value == WindowState.Maximized)
                 {
                     ViewerWidth = SystemParameters.PrimaryScreenWidth;

@@ -78,7 +78,10 @@ namespace RenveDex.ViewModels
                             LogManager.Instance.LogError("Error downloading image..." + ex.Message);
                             DialogHelper.Instance.ShowDialogEx(null, Resources.SaveAttachmentViewModel_SaveAttachmentViewModel_Attachment_Download_Failed, Resources.SaveAttachmentViewModel_SaveAttachmentViewModel_There_was_an_error_downloading_the_file_attachment_, null, new string[] { Resources.SaveAttachmentViewModel_SaveAttachmentViewModel_OK }, SystemIcons.Error);
                         }
-                        WindowManager.Instance.CloseWindow(typeof(WindowsImageViewerViewModel));
+                        if (client != null) // a window that made way for the next file leaves the new one open
+                        {
+                            WindowManager.Instance.CloseWindow(typeof(WindowsImageViewerViewModel));
+                        }
                     },
                     TimeSpan.FromSeconds(1));
         }

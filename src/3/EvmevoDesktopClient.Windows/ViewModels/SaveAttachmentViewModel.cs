@@ -82,7 +82,10 @@ namespace RenveDex.ViewModels
                             LogManager.Instance.LogError("Error downloading file..." + ex.Message);
                             DialogHelper.Instance.ShowDialogEx(null, Resources.SaveAttachmentViewModel_SaveAttachmentViewModel_Attachment_Download_Failed, Resources.SaveAttachmentViewModel_SaveAttachmentViewModel_There_was_an_error_downloading_the_file_attachment_, null, new string[] { Resources.SaveAttachmentViewModel_SaveAttachmentViewModel_OK }, SystemIcons.Error);
                         }
-                        WindowManager.Instance.CloseWindow(typeof(SaveAttachmentViewModel));
+                        if (client != null) // a window that made way for the next file leaves the new one open
+                        {
+                            WindowManager.Instance.CloseWindow(typeof(SaveAttachmentViewModel));
+                        }
                     },
                     TimeSpan.FromSeconds(1));
         }
@@ -156,7 +159,7 @@ namespace RenveDex.ViewModels
 
         private void OnCancelDownload()
         {
-            Dispose();
+            OnCloseWindow();
         }
 
         public void Dispose()

@@ -199,6 +199,7 @@ namespace RenveDex.ViewModels
                 EvmevoRepository<TextConversation>.Instance.LoadById(new TextConversation { Id = currentTextMessage.ParentId },
                     conversation =>
                     {
+                        TextConversationManager.Instance.GetViewModelForConversation(conversation).IsSearchResult = true; // opened for the jump: no load of the latest page
                         ConversationViewModel viewModel = GetViewModelForConversation(conversation, true);
                         LoadJumpMessages(obj, messageResults, viewModel);
                     },

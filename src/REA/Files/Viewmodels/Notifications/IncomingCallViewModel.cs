@@ -248,6 +248,7 @@ namespace RenveDex.Notifications {
             }
             if (Window != null) {
                 WindowManager.Instance.CloseNotificationWindow(Window, null);
+                EventManager.Instance.Send(new RefreshCallButtonStatusEvent() { IsEnabled = true }); // a group call I started is joined or given up
             }
         }
     }
