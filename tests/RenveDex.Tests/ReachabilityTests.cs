@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using RenveDex.Audio;
 using RenveDex.Events;
 using RenveDex.Managers;
 using RenveDex.Managers.Reachability;
@@ -77,6 +78,23 @@ namespace RenveDex.Tests
             Assert.Equal(Resources.ReachabilityResNok, result.isSuccessStr);
             Assert.Equal(Resources.ReachabilityErrJuggCause, result.getErrorCause());
             Assert.Equal(Resources.ReachabilityErrJuggEffect, result.getErrorEffect());
+        }
+
+        // Job 57: the audio and screen hosts are tested by the native media libraries (here their stand-ins): reachable
+        // while a listener is there, not once it is closed.
+        [Fact]
+        public void AudioAndScreenHostsAreReachableOnlyWhileListening()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var host = "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            var mode = AudioClient.XtlTransportMode.XTL_TRANSPORT_WEBSOCKET_SSL;
+
+            Assert.True(AudioSessionManager.Instance.ReachabilityForHost(host, mode).isSuccess);
+            Assert.True(ScreenClientManager.Instance.ReachabilityForUrl("https://" + host + "/screen").isSuccess);
+            listener.Stop();
+            Assert.False(AudioSessionManager.Instance.ReachabilityForHost(host, mode).isSuccess);
+            Assert.False(ScreenClientManager.Instance.ReachabilityForUrl("https://" + host + "/screen").isSuccess);
         }
 
         // Rule: executeTestJuggPush holds when the relay answers and any one push host connects.

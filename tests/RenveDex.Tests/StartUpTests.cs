@@ -7,7 +7,9 @@ using RenveDex.Helpers;
 using RenveDex.Managers;
 using RenveDex.Models;
 using RenveDex.Models.Repositories;
+using RenveDex.Screen;
 using RenveDex.Tests.Support;
+using RenveDex.Video;
 using Xunit;
 
 namespace RenveDex.Tests
@@ -41,6 +43,15 @@ namespace RenveDex.Tests
             Assert.True(File.Exists(notALog));
             File.Delete(recent);
             File.Delete(notALog);
+        }
+
+        // Job 1: App sets the native media clients up (ScreenClient.Init, VideoClient.Init): here through the stand-ins of
+        // ScreenClient.dll and MediaClient.dll (stubs/NativeMedia), built for this machine.
+        [Fact]
+        public void StartSetsUpTheMediaClients()
+        {
+            ScreenClient.Init();
+            VideoClient.Init();
         }
 
         // Job 3: crash reports at start: dumps over 60 days and archived ones over 14 days go, a dump is gzipped beside itself.

@@ -250,8 +250,8 @@ namespace RenveDex.Tests.Support
     /// <summary>
     /// The program as the tests run it: its settings point relay_url at a fake Evmevo server on this
     /// machine, UI work runs inline, events go to a recording event manager, the push connection is a
-    /// FakeJuggernaut, and every manager starts afresh. Windows, dialogs and the native media clients
-    /// can't load under Mono (no WPF there): a test starts below them.
+    /// FakeJuggernaut, and every manager starts afresh. Windows and dialogs can't load under Mono (no WPF
+    /// there): a test starts below them. The native media clients run on their stand-ins (stubs/NativeMedia).
     /// </summary>
     public abstract class AppTest : IDisposable
     {
