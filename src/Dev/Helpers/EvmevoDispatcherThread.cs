@@ -18,7 +18,8 @@ namespace RenveDex.Helpers
             {
                 dispatcher = Dispatcher.CurrentDispatcher;
                 started.Set();
-                Dispatcher.Run();
+                // Dispatcher.Run() as .NET writes it; Mono's Run shares one frame among all threads, so that only one runs.
+                Dispatcher.PushFrame(new DispatcherFrame());
             });
             thread.Name = name;
             thread.Priority = priority;
