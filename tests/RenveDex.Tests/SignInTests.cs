@@ -26,7 +26,7 @@ namespace RenveDex.Tests
         public void EmailAndPasswordCreateASessionAndTheDevice()
         {
             Server.Respond("POST", "/v2/sessions", 201, SessionOk)
-                  .Respond("POST", "/profiles/5/windows_devices", 201, DeviceOk);
+                  .Respond("POST", "/profiles/5/windows_devices", 201, DeviceOk, SessionSaved());
             var login = new LoginWindowViewModel { Email = "ann@example.com" };
             Assert.False(login.loginCommand.CanExecute(null));
             login.Password = "secret";
@@ -46,8 +46,9 @@ namespace RenveDex.Tests
         [Fact]
         public void UnverifiedEmailOpensTheVerifyStep()
         {
-            Server.Respond("POST", "/v2/sessions", 403, Unverified);
             var login = new LoginWindowViewModel { Email = "ann@example.com", Password = "secret" };
+            // the Verify-Email step signs in again: its answer waits until the first one's callback has saved and moved on
+            Server.Respond("POST", "/v2/sessions", 403, Unverified, () => Server.Requests.IsEmpty || login.CreateAccountStep == CreateAccountStep.VerifyEmail);
 
             login.loginCommand.Execute(null);
 
@@ -97,7 +98,7 @@ namespace RenveDex.Tests
         public void VerifiedEmailMovesOnToInvite()
         {
             Server.Respond("POST", "/v2/sessions", 201, SessionOk)
-                  .Respond("POST", "/profiles/5/windows_devices", 201, DeviceOk);
+                  .Respond("POST", "/profiles/5/windows_devices", 201, DeviceOk, SessionSaved());
 
             var verify = new VerifyEmailAddressViewModel("ann@example.com", "secret");
 

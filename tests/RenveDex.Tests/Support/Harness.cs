@@ -38,12 +38,13 @@ namespace RenveDex.Tests.Support
 
     /// <summary>
     /// The Evmevo REST API, on 127.0.0.1: it keeps what it is sent and answers each request with the
-    /// response set for its verb and path ("*" at the end of a path matches any rest), else 404.
+    /// response set for its verb and path ("*" at the end of a path matches any rest), else 404; a response
+    /// set with a condition is held until the condition holds.
     /// </summary>
     public class FakeEvmevoServer : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
-        private readonly List<Tuple<string, string, int, string>> routes = new List<Tuple<string, string, int, string>>();
+        private readonly List<Tuple<string, string, int, string, Func<bool>>> routes = new List<Tuple<string, string, int, string, Func<bool>>>();
         public readonly ConcurrentQueue<ServerRequest> Requests = new ConcurrentQueue<ServerRequest>();
 
         public FakeEvmevoServer()
@@ -60,11 +61,11 @@ namespace RenveDex.Tests.Support
 
         public string Url { get; private set; }
 
-        public FakeEvmevoServer Respond(string method, string path, int status, string body)
+        public FakeEvmevoServer Respond(string method, string path, int status, string body, Func<bool> heldUntil = null)
         {
             lock (routes)
             {
-                routes.Insert(0, Tuple.Create(method, path, status, body));
+                routes.Insert(0, Tuple.Create(method, path, status, body, heldUntil));
             }
             return this;
         }
@@ -104,17 +105,21 @@ namespace RenveDex.Tests.Support
                         body = reader.ReadToEnd();
                     }
                     var path = request.Url.AbsolutePath;
-                    Tuple<string, string, int, string> route;
+                    Tuple<string, string, int, string, Func<bool>> route;
                     lock (routes)
                     {
                         route = routes.FirstOrDefault(r => r.Item1 == request.HttpMethod && Matches(r.Item2, path));
+                    }
+                    if (route != null && route.Item5 != null)
+                    {
+                        Wait.Until(route.Item5);
                     }
                     var bytes = Encoding.UTF8.GetBytes(route == null ? "{}" : route.Item4 ?? "");
                     context.Response.StatusCode = route == null ? 404 : route.Item3;
                     context.Response.ContentType = "application/json";
                     context.Response.KeepAlive = false;
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    context.Response.Close();
+                    // kept before the response ends: a client that has its answer finds its request here
                     Requests.Enqueue(new ServerRequest
                     {
                         Method = request.HttpMethod,
@@ -124,6 +129,7 @@ namespace RenveDex.Tests.Support
                         ContentType = request.ContentType,
                         Body = body
                     });
+                    context.Response.Close();
                 }
                 catch (Exception)
                 {
@@ -256,7 +262,7 @@ namespace RenveDex.Tests.Support
     public abstract class AppTest : IDisposable
     {
         protected readonly FakeEvmevoServer Server = new FakeEvmevoServer();
-        private readonly Settings settings = new Settings();
+        private readonly Settings settings = (Settings)SettingsBase.Synchronized(new Settings()); // as Settings.Default
         protected readonly RecordingEventManager Events = new RecordingEventManager();
         protected readonly FakeJuggernaut Push = new FakeJuggernaut();
 
@@ -281,17 +287,27 @@ namespace RenveDex.Tests.Support
             "\"paywall_settings\":{\"disable_install_plugin\":true,\"disable_schedule_meeting\":true,\"disable_vanity_url\":true}";
 
         /// <summary>
-        /// Signs ann@example.com (profile 5, device 9 on channel dev-9) in through UserManager, and waits until the
-        /// sign-in's own thread has saved the settings twice (the token, then the cleared password).
+        /// Signs ann@example.com (profile 5, device 9 on channel dev-9) in through UserManager.
         /// </summary>
         protected void SignIn(string profileJson = UnpaidAccount)
         {
             Server.Respond("POST", "/v2/sessions", 201, "{\"id\":5,\"email\":\"ann@example.com\"," + profileJson + "}")
-                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"device_token\":\"dt\",\"channel\":\"dev-9\"}");
+                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"device_token\":\"dt\",\"channel\":\"dev-9\"}", SessionSaved());
+            UserManager.Instance.Login("ann@example.com", "secret", s => { }, e => { });
+            Wait.Until(() => UserManager.Instance.GetDevice() != null);
+        }
+
+        /// <summary>
+        /// Whether the session's callback, which asks for the device first, has saved the token and then the cleared
+        /// password (each save reloads the settings). A sign-in's device is answered only then: on Windows the device's
+        /// round trip keeps its callback from the session's saves; here it would be answered at once, and Mono's settings
+        /// lose a value set on one thread while another saves and reloads (or fail), in the test or the next one.
+        /// </summary>
+        public static Func<bool> SessionSaved()
+        {
             int reloads = 0;
             ConfigManager.AppSettings.PropertyChanged += (s, e) => { if (e.PropertyName == "HelpUrl") Interlocked.Increment(ref reloads); };
-            UserManager.Instance.Login("ann@example.com", "secret", s => { }, e => { });
-            Wait.Until(() => UserManager.Instance.GetDevice() != null && reloads >= 2);
+            return () => reloads >= 2;
         }
 
         private static void ResetManagers()
