@@ -140,8 +140,8 @@ namespace EvmevoServer
 
         private static JObject ReachabilityConfig()
         {
-            var self = new JArray(Url);
-            return new JObject { { "push", self }, { "screen", new JArray(Url) }, { "audio", new JArray(Url) } };
+            var audio = new JObject { { "hostinfo", Host + ":" + Port }, { "mode", 1 } };
+            return new JObject { { "push", new JArray(Url) }, { "screen", new JArray(Url) }, { "audio", new JArray(audio) } };
         }
 
         private static void MapAccounts()
