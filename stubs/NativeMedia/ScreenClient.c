@@ -5,17 +5,23 @@
  * with screen_client_reachability_s {reachable, destroy}; reachable() answers 1 when a TCP connection to the
  * URL's host and port opens. No screen data flows and there is nothing to share.
  * Callbacks: Start raises the client's callback with SCREEN_CLIENT_STATE_OPEN (the meeting enables sharing, and
- * starts a pending share, only on OPEN); SelectDefault, SelectWindow, SelectDesktop and SelectVirtualDesktop raise
+ * starts a pending share, only on OPEN), and Stop raises it with SCREEN_CLIENT_STATE_CLOSE (the meeting disables
+ * sharing again only on CLOSE); SelectDefault, SelectWindow, SelectDesktop and SelectVirtualDesktop raise
  * their selection callback with no source (NULL), as when the user cancels: the meeting hides its windows until
- * the selection comes back. No other callback is raised. */
+ * the selection comes back; RemoteControlJoinRequest raises its join-request callback (response, participant, ctx)
+ * at once with REMOTE_CONTROL_PARTICIPATION_RESPONSE_NO and no participant (NULL), as no presenter here can grant
+ * control: the meeting keeps the request pending until it is answered. Each is raised on the calling thread (the
+ * screen client's dispatcher thread). No other callback is raised. */
 #include "reachable.h"
 
-enum { SCREEN_CLIENT_STATE_OPEN = 0 };
+enum { SCREEN_CLIENT_STATE_OPEN = 0, SCREEN_CLIENT_STATE_CLOSE = 2 };
+enum { REMOTE_CONTROL_PARTICIPATION_RESPONSE_NO = 0 };
 
 typedef struct screen_client screen_client;
 typedef int (*peer_call)(screen_client *);
 typedef void (*selection_callback)(void *source, void *ctx);
 typedef int (*select_call)(screen_client *, selection_callback, void *);
+typedef void (*join_request_callback)(int response, void *participant, void *ctx);
 
 /* screen_client_interface_t */
 typedef struct {
@@ -25,7 +31,7 @@ typedef struct {
     peer_call unshare, view, unview, stop;
     void (*destroy)(screen_client *);
     peer_call remote_control_cancel_join, remote_control_leave, remote_control_end;
-    select_call remote_control_join_request;
+    int (*remote_control_join_request)(screen_client *, join_request_callback, void *);
     void (*remote_control_set_callbacks)(screen_client *, void *, void *, void *, void *, void *, void *, void *);
 } screen_client_interface;
 
@@ -47,15 +53,27 @@ static int select_source(screen_client *peer, selection_callback callback, void 
     return 0;
 }
 
+static int stop(screen_client *peer)
+{
+    peer->callback(SCREEN_CLIENT_STATE_CLOSE, NULL, peer->ctx);
+    return 0;
+}
+
 static int succeed(screen_client *peer) { return 0; }
 static int share(screen_client *peer, void *source) { return 0; }
 static void destroy(screen_client *peer) { free(peer); }
-/* No one asks for or gives remote control: the callbacks are never raised. */
-static int join_request(screen_client *peer, selection_callback callback, void *ctx) { return 0; }
+/* No presenter can grant control: a request for it is denied at once. */
+static int join_request(screen_client *peer, join_request_callback callback, void *ctx)
+{
+    callback(REMOTE_CONTROL_PARTICIPATION_RESPONSE_NO, NULL, ctx);
+    return 0;
+}
+
+/* No one asks this client for control, nor does a session begin: these callbacks are never raised. */
 static void set_callbacks(screen_client *peer, void *a, void *b, void *c, void *d, void *e, void *f, void *ctx) {}
 
 static const screen_client_interface screen_client_table = {
-    start, select_source, select_source, select_source, select_source, share, succeed, succeed, succeed, succeed,
+    start, select_source, select_source, select_source, select_source, share, succeed, succeed, succeed, stop,
     destroy, succeed, succeed, succeed, join_request, set_callbacks,
 };
 

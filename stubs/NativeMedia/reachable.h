@@ -5,6 +5,7 @@
 #include <ws2tcpip.h>
 #define EXPORT __declspec(dllexport)
 #else
+#include <errno.h>
 #include <netdb.h>
 #include <poll.h>
 #include <sys/socket.h>
@@ -70,9 +71,16 @@ static int tcp_connects(const char *host, int port)
             ready = select(0, NULL, &writable, &failed, &timeout) > 0 && FD_ISSET(s, &writable);
 #else
             fcntl(s, F_SETFL, O_NONBLOCK);
-            connect(s, ai->ai_addr, ai->ai_addrlen);
-            struct pollfd pfd = { s, POLLOUT, 0 };
-            ready = poll(&pfd, 1, CONNECT_TIMEOUT_SECONDS * 1000) > 0;
+            /* Connected at once, or still connecting (then writable without error or hang-up); any other failure of
+             * connect() leaves SO_ERROR at 0 and the socket reported writable and hung up, so it is no connection. */
+            if (connect(s, ai->ai_addr, ai->ai_addrlen) == 0)
+                ready = 1;
+            else if (errno == EINPROGRESS) {
+                struct pollfd pfd = { s, POLLOUT, 0 };
+                ready = poll(&pfd, 1, CONNECT_TIMEOUT_SECONDS * 1000) > 0 && (pfd.revents & POLLOUT) &&
+                        !(pfd.revents & (POLLERR | POLLHUP));
+            } else
+                ready = 0;
 #endif
             ok = ready && getsockopt(s, SOL_SOCKET, SO_ERROR, (char *)&err, &len) == 0 && err == 0;
             closesocket(s);
