@@ -83,18 +83,18 @@ namespace EvmevoServer
 
         public JObject Json()
         {
-            return new JObject
-            {
-                { "id", Id },
-                { "channel", Channel },
-                { "enabled", Enabled },
-                { "device_token", Token },
-                { "juggernaut_host", Server.Host },
-                { "juggernaut_port", Server.Port },
-                { "juggernaut_secure", false },
-                { "juggernaut_uri", Channel },
-                { "juggernaut_session_uuid", Uuid }
-            };
+            return PushFields(new JObject { { "id", Id }, { "channel", Channel }, { "enabled", Enabled }, { "device_token", Token } });
+        }
+
+        /// <summary>Adds where and as whom the device's push connection connects (a guest's session has them too).</summary>
+        public JObject PushFields(JObject json)
+        {
+            json["juggernaut_host"] = Server.Host;
+            json["juggernaut_port"] = Server.Port;
+            json["juggernaut_secure"] = false;
+            json["juggernaut_uri"] = Channel;
+            json["juggernaut_session_uuid"] = Uuid;
+            return json;
         }
     }
 
@@ -122,18 +122,19 @@ namespace EvmevoServer
         }
 
         /// <summary>A new session for the account: its profile, with the token in the _relay_session cookie.</summary>
-        public static Reply StartSession(Account account, JObject extra = null)
+        public static Reply StartSession(Account account)
         {
-            var token = Guid.NewGuid().ToString("N");
-            account.Tokens.Add(token);
             var json = account.Json();
             json["presence_channel"] = account.PresenceChannel;
             json["reachability_config"] = ReachabilityConfig();
-            if (extra != null)
-            {
-                json.Merge(extra);
-            }
-            var reply = Json(json, 201);
+            return GiveToken(account, Json(json, 201));
+        }
+
+        /// <summary>A new token for the account, sent with the reply as the _relay_session cookie.</summary>
+        public static Reply GiveToken(Account account, Reply reply)
+        {
+            var token = Guid.NewGuid().ToString("N");
+            account.Tokens.Add(token);
             reply.Headers.Add("Set-Cookie", "_relay_session=" + token + "; Path=/");
             return reply;
         }

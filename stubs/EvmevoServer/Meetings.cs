@@ -234,7 +234,6 @@ namespace EvmevoServer
     {
         public long Id = Server.NextId();
         public Account Guest;
-        public string Token;
         public MeetingRecord Meeting;
     }
 
@@ -505,22 +504,13 @@ namespace EvmevoServer
                 {
                     return Error(422, "meeting", 4001);
                 }
-                var session = new GuestSession { Guest = guest, Meeting = meeting, Token = Guid.NewGuid().ToString("N") };
+                var session = new GuestSession { Guest = guest, Meeting = meeting };
                 var device = new Device { Id = NextId(), Account = guest, Uuid = Guid.NewGuid().ToString() };
-                var json = new JObject
-                {
-                    { "id", session.Id },
-                    { "principal", guest.Json() },
-                    { "juggernaut_host", Host },
-                    { "juggernaut_port", Port },
-                    { "juggernaut_secure", false },
-                    { "juggernaut_uri", device.Channel },
-                    { "juggernaut_session_uuid", device.Uuid }
-                };
-                if (meeting.EndedAt == null)
+                var json = device.PushFields(new JObject { { "id", session.Id }, { "principal", guest.Json() } });
+                bool live = meeting.EndedAt == null;
+                if (live)
                 {
                     // the program tells an ended meeting from the answer and leaves: nothing is kept
-                    guest.Tokens.Add(session.Token);
                     guest.Devices.Add(device);
                     Accounts.Add(guest);
                     guestSessions.Add(session);
@@ -530,12 +520,7 @@ namespace EvmevoServer
                     PushJoinable(meeting, c);
                 }
                 json["meeting"] = meeting.Json(guest);
-                var reply = Json(json, 201);
-                if (meeting.EndedAt == null)
-                {
-                    reply.Headers.Add("Set-Cookie", "_relay_session=" + session.Token + "; Path=/");
-                }
-                return reply;
+                return live ? GiveToken(guest, Json(json, 201)) : Json(json, 201);
             });
             On("DELETE", "/anonymous_sessions/:id", c =>
             {

@@ -538,11 +538,7 @@ namespace EvmevoServer
                     return Error(403, "base", 1);
                 }
                 ssoGrants.Remove(grant);
-                var token = Guid.NewGuid().ToString("N");
-                account.Tokens.Add(token);
-                var reply = Json(new JObject(), 201);
-                reply.Headers.Add("Set-Cookie", "_relay_session=" + token + "; Path=/");
-                return reply;
+                return GiveToken(account, Json(new JObject(), 201));
             });
         }
     }
