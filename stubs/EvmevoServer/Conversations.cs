@@ -9,28 +9,35 @@ using Newtonsoft.Json.Linq;
 namespace EvmevoServer
 {
     /// <summary>
-    /// A message of a conversation or a chat room, with its attached file.
+    /// A kept record that the program versions: Touch moves its lock_version (newer wins) and updated_at on.
     /// </summary>
-    public abstract class ChatMessage
+    public abstract class Record
     {
         public long Id = Server.NextId();
-        public string Uuid = Guid.NewGuid().ToString();
-        public Account Author;
-        public string Content = "";
-        public string ClientUuid;
-        public Upload Attachment;
         public string CreatedAt = Server.Now();
         public string UpdatedAt = Server.Now();
         public int LockVersion;
-
-        public abstract long ParentId { get; }
-        public abstract bool Shows(Account account);
 
         public void Touch()
         {
             LockVersion++;
             UpdatedAt = Server.Now();
         }
+    }
+
+    /// <summary>
+    /// A message of a conversation or a chat room, with its attached file.
+    /// </summary>
+    public abstract class ChatMessage : Record
+    {
+        public string Uuid = Guid.NewGuid().ToString();
+        public Account Author;
+        public string Content = "";
+        public string ClientUuid;
+        public Upload Attachment;
+
+        public abstract long ParentId { get; }
+        public abstract bool Shows(Account account);
 
         /// <summary>The message's own fields, as a search result's context shows it.</summary>
         public JObject BaseJson()
@@ -91,16 +98,12 @@ namespace EvmevoServer
         }
     }
 
-    public class TextConversation
+    public class TextConversation : Record
     {
-        public long Id = Server.NextId();
         public List<Account> Members = new List<Account>();
         public readonly List<TextMessage> Messages = new List<TextMessage>();
         /// <summary>The accounts that closed its tab: it leaves their recent list until the next message.</summary>
         public readonly HashSet<long> HiddenFor = new HashSet<long>();
-        public string CreatedAt = Server.Now();
-        public string UpdatedAt = Server.Now();
-        public int LockVersion;
 
         public string Channel { get { return "/text_conversations/" + Id; } }
         public string PresenceChannel { get { return Channel + "/presence"; } }
@@ -109,12 +112,6 @@ namespace EvmevoServer
         public bool Has(Account account)
         {
             return Members.Any(m => m.Id == account.Id);
-        }
-
-        public void Touch()
-        {
-            LockVersion++;
-            UpdatedAt = Server.Now();
         }
 
         public int Unread(Account account)

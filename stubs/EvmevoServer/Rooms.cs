@@ -14,9 +14,8 @@ namespace EvmevoServer
         public string Role = "participant";
     }
 
-    public class ChatRoom
+    public class ChatRoom : Record
     {
-        public long Id = Server.NextId();
         public string Name;
         public string ClientUuid;
         public bool Open;
@@ -26,9 +25,6 @@ namespace EvmevoServer
         public readonly HashSet<long> OpenTabs = new HashSet<long>();
         public readonly List<RoomMessage> Messages = new List<RoomMessage>();
         public readonly List<RoomMention> Mentions = new List<RoomMention>();
-        public string CreatedAt = Server.Now();
-        public string UpdatedAt = Server.Now();
-        public int LockVersion;
 
         public string Channel { get { return "/chat_rooms/" + Id; } }
 
@@ -46,12 +42,6 @@ namespace EvmevoServer
         public int UnreadMentions(Account account)
         {
             return Mentions.Count(m => m.Account.Id == account.Id && m.State == "unread");
-        }
-
-        public void Touch()
-        {
-            LockVersion++;
-            UpdatedAt = Server.Now();
         }
 
         /// <summary>The room; with a viewer, also the viewer's unread mentions (self_mention_count).</summary>
@@ -116,18 +106,14 @@ namespace EvmevoServer
     }
 
     /// <summary>A mention of one account in a room message: direct (Kind ""), or through @all or @present.</summary>
-    public class RoomMention
+    public class RoomMention : Record
     {
-        public long Id = Server.NextId();
         public RoomMessage Message;
         public Account Account;
         public int Offset;
         public int Length;
         public string Kind = "";
         public string State = "unread";
-        public string CreatedAt = Server.Now();
-        public string UpdatedAt = Server.Now();
-        public int LockVersion;
 
         public JObject Json(Account viewer, bool withRoom = true)
         {
@@ -326,8 +312,7 @@ namespace EvmevoServer
         private static void MentionRead(RoomMention mention)
         {
             mention.State = "read";
-            mention.LockVersion++;
-            mention.UpdatedAt = Now();
+            mention.Touch();
             mention.Message.Room.Touch();
         }
 
