@@ -6,7 +6,8 @@
 // the roster does when a ring is answered; it has hung up once its client leaves that channel (dropped when its
 // push connection is gone), and a call with nobody left in it ends. Every change is pushed as the program
 // listens: the meeting on its channel, the call and the roster on the call's channels, and the joinable
-// meetings to the devices of those concerned. Also: dial-in numbers and conference bridges.
+// meetings to the devices of those concerned. Each meeting has a chat room, whose members are its attendees.
+// Also: dial-in numbers (each attendee's as its saved country) and conference bridges.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -66,6 +67,7 @@ namespace EvmevoServer
         public string CallCreatedAt;
         public bool Recording;
         public Account MuteOnJoinBy;
+        public ChatRoom Chat;
         public int Version = 1;
         public readonly List<ParticipationRecord> Participations = new List<ParticipationRecord>();
         public readonly List<JObject> Reminders = new List<JObject>();
@@ -98,7 +100,7 @@ namespace EvmevoServer
             return account == Organizer || (own != null && own.Admin);
         }
 
-        private string Summary
+        public string Summary
         {
             get
             {
@@ -130,7 +132,7 @@ namespace EvmevoServer
                 { "attendances", new JArray(Participations.Select(p => new JObject
                     {
                         { "attendance_id", p.Id }, { "profile_id", p.Account.Id }, { "passcode", p.Passcode },
-                        { "preferred_dialin", Server.TollNumber }, { "bridge_lockable?", true }
+                        { "preferred_dialin", Server.PreferredDialIn(p.Account) }, { "bridge_lockable?", true }
                     })) },
                 { "bridge_locked?", Locked },
                 { "joinable?", EndedAt == null },
@@ -141,7 +143,8 @@ namespace EvmevoServer
                 { "dialins", new JArray(Server.DialIns.Select(d => d.DeepClone())) },
                 { "disable_attendee_unmute", DisableAttendeeUnmute },
                 { "disable_record_meeting", DisableRecordMeeting },
-                { "disable_remote_mute", DisableRemoteMute }
+                { "disable_remote_mute", DisableRemoteMute },
+                { "meeting_chat_room", Chat.Json(viewer) }
             };
             if (EndedAt != null)
             {
@@ -253,7 +256,16 @@ namespace EvmevoServer
             DialIn("de", "Germany", "+49 30 901820 100", "")
         };
 
-        public static string TollNumber { get { return (string)DialIns[0]["toll_number"]; } }
+        /// <summary>
+        /// The number of the dial-in of the account's saved country (preferred_dialin_iso): its toll-free number when
+        /// that is saved (preferred_dialin_toll_free) and the country has one, else its toll number; with none saved, the first.
+        /// </summary>
+        public static string PreferredDialIn(Account account)
+        {
+            var dialIn = DialIns.FirstOrDefault(d => (string)d["country_code"] == (string)account.Settings["preferred_dialin_iso"]) ?? DialIns[0];
+            var tollFree = (string)dialIn["toll_free_number"];
+            return (bool?)account.Settings["preferred_dialin_toll_free"] == true && tollFree != "" ? tollFree : (string)dialIn["toll_number"];
+        }
 
         private static JObject DialIn(string code, string name, string toll, string tollFree)
         {
@@ -277,6 +289,7 @@ namespace EvmevoServer
                 var locked = (bool?)sent["bridge_locked"] ?? true;
                 var personal = (bool?)sent["create_bridge_passcode"] == false && !locked && !Meetings.Any(m => m.EndedAt == null && m.Passcode == me.BridgePasscode);
                 var meeting = new MeetingRecord { Klass = "AdHocMeeting", Organizer = me, Locked = locked, Passcode = personal ? me.BridgePasscode : NextPasscode() };
+                AddMeeting(meeting);
                 StartCall(meeting);
                 var organizer = AddParticipation(meeting, me, "present");
                 foreach (var attendee in attendees)
@@ -288,7 +301,6 @@ namespace EvmevoServer
                 {
                     organizer.Status = "active";
                 }
-                Meetings.Add(meeting);
                 foreach (var p in meeting.Participations.Where(p => p.Status == "invited"))
                 {
                     PushToAccount(p.Account, "create", meeting.PushKlass, meeting.Json(p.Account), c);
@@ -330,7 +342,7 @@ namespace EvmevoServer
                     }
                     json["attendance"] = new JObject
                     {
-                        { "attendance_id", b.Id }, { "profile_id", me.Id }, { "passcode", b.Passcode }, { "preferred_dialin", TollNumber }
+                        { "attendance_id", b.Id }, { "profile_id", me.Id }, { "passcode", b.Passcode }, { "preferred_dialin", PreferredDialIn(me) }
                     };
                     return json;
                 })));
@@ -563,7 +575,20 @@ namespace EvmevoServer
                 Speaker = meeting.Klass != "Webinar" || account == meeting.Organizer
             };
             meeting.Participations.Add(p);
+            if (meeting.Chat.Member(account) == null)
+            {
+                meeting.Chat.Members.Add(new RoomMember { Account = account });
+            }
             return p;
+        }
+
+        /// <summary>Keeps a new meeting, with its chat room, whose first member (an admin) is its organizer.</summary>
+        private static void AddMeeting(MeetingRecord meeting)
+        {
+            meeting.Chat = new ChatRoom { Name = meeting.Summary, Owner = meeting.Organizer, MeetingId = meeting.Id };
+            meeting.Chat.Members.Add(new RoomMember { Account = meeting.Organizer, Role = "admin" });
+            ChatRooms.Add(meeting.Chat);
+            Meetings.Add(meeting);
         }
 
         /// <summary>
@@ -607,7 +632,7 @@ namespace EvmevoServer
             if (bridge.Current == null || bridge.Current.EndedAt != null)
             {
                 bridge.Current = new MeetingRecord { Klass = bridge.Klass, Passcode = bridge.Passcode, Organizer = bridge.Owner, Bridge = bridge };
-                Meetings.Add(bridge.Current);
+                AddMeeting(bridge.Current);
             }
             return bridge.Current;
         }

@@ -4,7 +4,7 @@
 // {"type":"subscribe","channel":C}, and each push to a channel reaches the connections subscribed to it as
 // 42["message",{"channel":C,"data":{"type","klass","record","from"}}], in ASCII. A client's typing
 // indicator ({"type":"event","channel":C,"data":{"type":"publish","klass":K}}) is relayed to the channel's
-// other subscribers, with its sender as "from".
+// subscribers of other accounts (none of the sender's own devices), with its sender as "from".
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,9 +32,9 @@ namespace EvmevoServer
         private static readonly JsonSerializerSettings ascii = new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii };
 
         /// <summary>
-        /// Pushes to the connections subscribed to the channel, but the one whose push session is except.
+        /// Pushes to the connections subscribed to the channel, but those whose push sessions are except.
         /// </summary>
-        public static void Publish(string channel, string type, string klass, JToken record, JToken from = null, string except = null)
+        public static void Publish(string channel, string type, string klass, JToken record, JToken from = null, params string[] except)
         {
             var data = new JObject { { "type", type }, { "klass", klass } };
             if (record != null)
@@ -48,7 +48,7 @@ namespace EvmevoServer
             var packet = "42" + JsonConvert.SerializeObject(new JArray("message", new JObject { { "channel", channel }, { "data", data } }), ascii);
             lock (pushSync)
             {
-                foreach (var connection in connections.Values.Where(p => p.Channels.Contains(channel) && p.Uuid != except))
+                foreach (var connection in connections.Values.Where(p => p.Channels.Contains(channel) && !except.Contains(p.Uuid)))
                 {
                     connection.Packets.Enqueue(packet);
                 }
@@ -70,9 +70,10 @@ namespace EvmevoServer
                 var sent = new List<string>();
                 lock (pushSync)
                 {
-                    while (connection.Packets.Count == 0 && connections.ContainsKey(sid) && DateTime.UtcNow < deadline)
+                    TimeSpan left;
+                    while (connection.Packets.Count == 0 && connections.ContainsKey(sid) && (left = deadline - DateTime.UtcNow) > TimeSpan.Zero)
                     {
-                        Monitor.Wait(pushSync, deadline - DateTime.UtcNow);
+                        Monitor.Wait(pushSync, left);
                     }
                     while (connection.Packets.Count > 0)
                     {
@@ -206,12 +207,18 @@ namespace EvmevoServer
                 {
                     var data = (JObject)message["data"];
                     JObject from;
+                    string[] own;
                     lock (Sync)
                     {
                         var device = Accounts.SelectMany(a => a.Devices).FirstOrDefault(d => d.Uuid == connection.Uuid);
-                        from = device == null ? null : device.Account.Json();
+                        if (device == null)
+                        {
+                            return;
+                        }
+                        from = device.Account.Json();
+                        own = device.Account.Devices.Select(d => d.Uuid).ToArray();
                     }
-                    Publish(channel, (string)data["type"], (string)data["klass"], data["record"], from, connection.Uuid);
+                    Publish(channel, (string)data["type"], (string)data["klass"], data["record"], from, own);
                 }
             }
         }

@@ -20,6 +20,8 @@ namespace EvmevoServer
         public string ClientUuid;
         public bool Open;
         public Account Owner;
+        /// <summary>The meeting whose chat the room is, if any.</summary>
+        public long? MeetingId;
         public readonly List<RoomMember> Members = new List<RoomMember>();
         /// <summary>The members whose tab of the room is open: its subscribers.</summary>
         public readonly HashSet<long> OpenTabs = new HashSet<long>();
@@ -72,6 +74,10 @@ namespace EvmevoServer
             if (viewer != null)
             {
                 json["self_mention_count"] = UnreadMentions(viewer);
+            }
+            if (MeetingId != null)
+            {
+                json["meeting_id"] = MeetingId;
             }
             return json;
         }

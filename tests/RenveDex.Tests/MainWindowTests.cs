@@ -27,7 +27,7 @@ namespace RenveDex.Tests
         protected void SignIn()
         {
             Server.Respond("POST", "/v2/sessions", 201, "{\"id\":5,\"email\":\"ann@example.com\",\"presence_channel\":\"/presence/5\"}")
-                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"juggernaut_host\":\"127.0.0.1\",\"juggernaut_port\":8080,\"juggernaut_session_uuid\":\"s-9\"}", SessionSaved())
+                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"juggernaut_host\":\"127.0.0.1\",\"juggernaut_port\":8080,\"juggernaut_session_uuid\":\"s-9\"}")
                   .Respond("POST", "/profiles/5/windows_devices/9/*", 201, "{}");
             bool done = false;
             IEvmevoRepositoryError error = null;

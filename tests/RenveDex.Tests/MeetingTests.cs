@@ -65,7 +65,7 @@ namespace RenveDex.Tests
 
         /// <summary>
         /// Signs me in with my device as the sign-in (job 8) leaves them, and takes the push handles as the main window does.
-        /// (UserManager keeps the device in a private field; a real sign-in would go on saving the settings on its own thread.)
+        /// (UserManager keeps the device in a private field.)
         /// </summary>
         protected void SignInWithDevice()
         {

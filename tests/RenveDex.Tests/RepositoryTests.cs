@@ -34,7 +34,7 @@ namespace RenveDex.Tests
         public static string SignedInWithDevice(FakeEvmevoServer server)
         {
             server.Respond("POST", "/v2/sessions", 201, "{\"id\":5,\"email\":\"me@example.com\"}")
-                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"channel\":\"/devices/9\"}", AppTest.SessionSaved())
+                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"channel\":\"/devices/9\"}")
                   .Respond("POST", "/profiles/5/windows_devices/9/available", 500, "{}");
             Session session = null;
             UserManager.Instance.Login("me@example.com", "secret", s => session = s, null);

@@ -26,7 +26,7 @@ namespace RenveDex.Tests
         public void EmailAndPasswordCreateASessionAndTheDevice()
         {
             Server.Respond("POST", "/v2/sessions", 201, SessionOk)
-                  .Respond("POST", "/profiles/5/windows_devices", 201, DeviceOk, SessionSaved());
+                  .Respond("POST", "/profiles/5/windows_devices", 201, DeviceOk);
             var login = new LoginWindowViewModel { Email = "ann@example.com" };
             Assert.False(login.loginCommand.CanExecute(null));
             login.Password = "secret";
@@ -98,7 +98,7 @@ namespace RenveDex.Tests
         public void VerifiedEmailMovesOnToInvite()
         {
             Server.Respond("POST", "/v2/sessions", 201, SessionOk)
-                  .Respond("POST", "/profiles/5/windows_devices", 201, DeviceOk, SessionSaved());
+                  .Respond("POST", "/profiles/5/windows_devices", 201, DeviceOk);
 
             var verify = new VerifyEmailAddressViewModel("ann@example.com", "secret");
 
@@ -158,9 +158,12 @@ namespace RenveDex.Tests
 
         // Job 12: SSO: the data of evmevo://sso_session goes to POST /sso_sessions?<data> (App -> UM.SSOLogin), then the session and
         // the device. (SignInWithPingIdentityViewModel only opens a browser, and its dialog and window can't load under Mono.)
+        // An SSO sign-in has no email, so it resets the open conversations and rooms first, through their managers.
         [Fact]
         public void SsoSessionDataSignsIn()
         {
+            TextConversationManager.SetMock(NoManager<ITextConversationManager>.Instance);
+            ChatRoomManager.SetMock(NoManager<IChatRoomManager>.Instance);
             Server.Respond("POST", "/sso_sessions", 201, "{}")
                   .Respond("POST", "/v2/sessions", 201, SessionOk)
                   .Respond("POST", "/profiles/5/windows_devices", 201, DeviceOk);

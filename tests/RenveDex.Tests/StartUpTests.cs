@@ -137,7 +137,7 @@ namespace RenveDex.Tests
             ConfigManager.AppSettings.IsConferenceRoomComputer = true;
             ConfigManager.Save();
             Server.Respond("POST", "/v2/sessions", 201, "{\"id\":5,\"email\":\"ANN@example.com\"}")
-                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"device_token\":\"dt\"}", SessionSaved());
+                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"device_token\":\"dt\"}");
             bool signedIn = false;
             IEvmevoRepositoryError error = null;
 

@@ -146,21 +146,6 @@ namespace RenveDex.Managers
                 m.UnsetBasicAuthCredentials();
                 _currentSession = s;
 
-                WindowsDevice currentDevice = new WindowsDevice { Profile = s.Profile };
-                EvmevoRepository<WindowsDevice>.Instance.Create(
-                    currentDevice,
-                    (device) =>
-                    {
-                        _currentDevice = device;
-                        _currentDevice.Profile = currentDevice.Profile;
-                        LogManager.Instance.LogInfo(string.Format("Device with DeviceToken {0} updated in the EvmevoRepository.", device.DeviceToken));
-                        ok(s);
-                    },
-                    (err) =>
-                    {
-                        error(err);
-                    });
-
                 CredentialsManager.Instance.GetCredentials();
                 if (!s.Profile.Email.Equals(email, StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -183,6 +168,21 @@ namespace RenveDex.Managers
                     });
                 ConfigManager.AppSettings.Password = string.Empty;
                 ConfigManager.Save();
+
+                WindowsDevice currentDevice = new WindowsDevice { Profile = s.Profile };
+                EvmevoRepository<WindowsDevice>.Instance.Create(
+                    currentDevice,
+                    (device) =>
+                    {
+                        _currentDevice = device;
+                        _currentDevice.Profile = currentDevice.Profile;
+                        LogManager.Instance.LogInfo(string.Format("Device with DeviceToken {0} updated in the EvmevoRepository.", device.DeviceToken));
+                        ok(s);
+                    },
+                    (err) =>
+                    {
+                        error(err);
+                    });
             },
             (err) =>
             {

@@ -7,6 +7,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Text;
 using System.Threading;
 using System.Windows.Threading;
@@ -237,6 +239,22 @@ namespace RenveDex.Tests.Support
         public void Dispose() { }
     }
 
+    /// <summary>
+    /// A manager of type T whose every call does nothing: the conversation and room managers hold view models, which
+    /// can't load under Mono.
+    /// </summary>
+    public class NoManager<T> : RealProxy
+    {
+        private NoManager() : base(typeof(T)) { }
+
+        public static T Instance { get { return (T)new NoManager<T>().GetTransparentProxy(); } }
+
+        public override IMessage Invoke(IMessage call)
+        {
+            return new ReturnMessage(null, null, 0, null, (IMethodCallMessage)call);
+        }
+    }
+
     public static class Wait
     {
         public static void Until(Func<bool> condition, int timeoutMs = 15000, string because = "the condition never held")
@@ -292,22 +310,9 @@ namespace RenveDex.Tests.Support
         protected void SignIn(string profileJson = UnpaidAccount)
         {
             Server.Respond("POST", "/v2/sessions", 201, "{\"id\":5,\"email\":\"ann@example.com\"," + profileJson + "}")
-                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"device_token\":\"dt\",\"channel\":\"dev-9\"}", SessionSaved());
+                  .Respond("POST", "/profiles/5/windows_devices", 201, "{\"id\":9,\"device_token\":\"dt\",\"channel\":\"dev-9\"}");
             UserManager.Instance.Login("ann@example.com", "secret", s => { }, e => { });
             Wait.Until(() => UserManager.Instance.GetDevice() != null);
-        }
-
-        /// <summary>
-        /// Whether the session's callback, which asks for the device first, has saved the token and then the cleared
-        /// password (each save reloads the settings). A sign-in's device is answered only then: on Windows the device's
-        /// round trip keeps its callback from the session's saves; here it would be answered at once, and Mono's settings
-        /// lose a value set on one thread while another saves and reloads (or fail), in the test or the next one.
-        /// </summary>
-        public static Func<bool> SessionSaved()
-        {
-            int reloads = 0;
-            ConfigManager.AppSettings.PropertyChanged += (s, e) => { if (e.PropertyName == "HelpUrl") Interlocked.Increment(ref reloads); };
-            return () => reloads >= 2;
         }
 
         private static void ResetManagers()
