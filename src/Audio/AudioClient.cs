@@ -378,7 +378,7 @@ namespace RenveDex.Audio
                         {
                             EventManager.Instance.Send(new NetworkIsPoorEvent());
                         }
-                        else if (this.callState == audio_client_state.AUDIO_CLIENT_STATE_CONNECTING)
+                        if (this.callState == audio_client_state.AUDIO_CLIENT_STATE_CONNECTING)
                         {
                             this.pendingConnectOKCallback();
                             this.pendingConnectOKCallback = null;
