@@ -601,9 +601,9 @@ namespace RenveDex.ViewModels
 
                     if (CurrentMeeting != null && IsEventModeEnabled)
                     {
-                        var participation = CurrentMeeting.Call.CallParticipations.FirstOrDefault(p => p.Profile.Id == UserManager.Instance.GetUser().Id);
+                        var participation = CurrentMeeting.Call.CallParticipations.FirstOrDefault(p => p.Profile != null && p.Profile.Id == UserManager.Instance.GetUser().Id);
 
-                        if (!participation.IsCallAdmin && !participation.IsSpeaker)
+                        if (participation == null || (!participation.IsCallAdmin && !participation.IsSpeaker))
                         {
                             StartViewingVideoOnly();
 
@@ -695,7 +695,7 @@ namespace RenveDex.ViewModels
 
         private void StartViewingVideoOnly()
         {
-            if (CurrentMeeting != null)
+            if (CurrentMeeting != null && CurrentMeeting.Call != null)
             {
                 List<CallParticipation> videoSharer = new List<CallParticipation>(CurrentMeeting.Call.Participations.Where(p => p.VideoIndicator == "present"));
 
