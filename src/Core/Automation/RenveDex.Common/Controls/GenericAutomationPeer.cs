@@ -23,7 +23,13 @@ namespace RenveDex.Controls
                     return new List<AutomationPeer>();
                 }
 
-                retVal.AddRange(GetChildPeers(this.Owner));
+                foreach (var childPeer in GetChildPeers(this.Owner))
+                {
+                    if (!retVal.Contains(childPeer))
+                    {
+                        retVal.Add(childPeer);
+                    }
+                }
                 return retVal;
             }
             catch (NullReferenceException)
