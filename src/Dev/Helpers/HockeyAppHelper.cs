@@ -102,7 +102,7 @@ namespace RenveDex.Helpers
 
             RestRequest request = new RestRequest(Method.POST);
             request.AddFile("log", System.Text.Encoding.UTF8.GetBytes(crashObject.Log), "crash.log");
-            request.AddFile("description", System.Text.Encoding.UTF8.GetBytes(crashObject.Description), "description.txt");
+            request.AddFile("description", System.Text.Encoding.UTF8.GetBytes(crashObject.Description ?? String.Empty), "description.txt");
             var file = Path.ChangeExtension(fullDumpFilePath, "dmp.gz");
             if (!File.Exists(file))
             {
