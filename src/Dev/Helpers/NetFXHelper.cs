@@ -56,7 +56,7 @@ namespace RenveDex.Helpers
             LogManager.Instance.LogInfo("Checking if .net 4.5+ is installed");
             using (RegistryKey ndpKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full\"))
             {
-                int releaseKey = Convert.ToInt32(ndpKey.GetValue("Release", -1));
+                int releaseKey = ndpKey != null ? Convert.ToInt32(ndpKey.GetValue("Release", -1)) : -1;
                 LogManager.Instance.LogInfo("ReleaseKey: " + releaseKey);
                 if (releaseKey != -1) //Means it's greater than 4.0 which contains PCL updates
                 {
