@@ -35,7 +35,7 @@ namespace RenveDex.Helpers
         /// </summary>
         public static string ProxyServer
         {
-            get { return WebProxy.GetProxy(RelayUri).Authority; }
+            get { var proxy = WebProxy; return proxy.IsBypassed(RelayUri) ? string.Empty : proxy.GetProxy(RelayUri).Authority; }
         }
 
         public static string ProxyUserName
