@@ -65,6 +65,7 @@ namespace RenveDex.ViewModels
                     }
                     else
                     {
+                        CleanUp();
                         _conversation = value;
                         ListenToTypingIndicatorInfo();
                         if (!_conversation.IsGroupChat)
