@@ -72,7 +72,8 @@ namespace RenveDex.Models.Repositories
             string keyBase = "base";
             string keyWhitelistToken = "client_whitelist_token";
             JsonData jsonErrors = JsonMapper.ToObject(Message);
-            if (jsonErrors.Keys.Contains("errors"))
+            if (jsonErrors.Keys.Contains("errors") &&
+                jsonErrors["errors"].Keys.Contains(keyBase))
             {
                 foreach (JsonData jd in jsonErrors["errors"][keyBase])
                 {
