@@ -155,6 +155,10 @@ namespace RenveDex.ViewModels
                                 alwayShowAtTop: null,
                                 dialogInstance: null);
                         }
+                        else
+                        {
+                            err.ShowGeneralError();
+                        }
                     });
             }
             CloseWindow();
