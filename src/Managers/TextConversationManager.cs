@@ -182,8 +182,10 @@ namespace RenveDex.Managers
 								}
 							}
 						}, (conversations) => {
-						    if (conversations.Count == 1 || conversations.Count == 0) {
-						        var tempConversation = conversations.FirstOrDefault();
+						    if (conversations != null) {
+						        var tempConversation = conversations.Count > 1
+						            ? conversations.FirstOrDefault(c => !c.IsGroupChat)
+						            : conversations.FirstOrDefault();
 
 						        if (tempConversation != null){
 						            viewModel = new ConversationViewModel (tempConversation);
