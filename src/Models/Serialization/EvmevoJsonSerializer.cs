@@ -192,7 +192,8 @@ namespace RenveDex.Models.Serialization {
 			PropertyInfo propInfo = m.GetType().GetProperty(_propName);
 			if (propInfo == null) throw new ArgumentException("Unknown property on " + m.GetType() + ": " + _propName);
 			dynamic value = propInfo.GetValue(m, null);
-			EvmevoJsonSerializer.WritePrimitiveValue(value.GetType(), value, writer);
+			if (value == null) writer.Write((string)null);
+			else EvmevoJsonSerializer.WritePrimitiveValue(value.GetType(), value, writer);
 		}
 	}
 
@@ -224,7 +225,8 @@ namespace RenveDex.Models.Serialization {
 				if (propInfo == null) throw new ArgumentException("Unknown property on " + m.GetType() + ": " + _propNames[i]);
 				dynamic value = propInfo.GetValue(m, null);
 				writer.WritePropertyName(_toProps[i]);
-				EvmevoJsonSerializer.WritePrimitiveValue(value.GetType(), value, writer);
+				if (value == null) writer.Write((string)null);
+				else EvmevoJsonSerializer.WritePrimitiveValue(value.GetType(), value, writer);
 			}
 			writer.WriteObjectEnd();
 		}
