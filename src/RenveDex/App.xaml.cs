@@ -579,15 +579,22 @@ namespace RenveDex
 
                 var targetFileName = Path.Combine(archiveDir.FullName, file.Name);
 
-                if (File.Exists(targetFileName))
+                try
                 {
-                    File.Delete(targetFileName);
-                }
+                    if (File.Exists(targetFileName))
+                    {
+                        File.Delete(targetFileName);
+                    }
 
-                if (File.Exists(file.FullName))
+                    if (File.Exists(file.FullName))
+                    {
+                        File.Move(file.FullName, targetFileName);
+                        LogManager.Instance.LogInfo("Successfully archived file: " + file.Name);
+                    }
+                }
+                catch (IOException ioex)
                 {
-                    File.Move(file.FullName, targetFileName);
-                    LogManager.Instance.LogInfo("Successfully archived file: " + file.Name);
+                    LogManager.Instance.LogError("Failed to Delete/Move File. " + ioex.Message);
                 }
             }
         }
