@@ -194,7 +194,7 @@ namespace RenveDex.Behaviors
 
             #region Display Send Button
             var hasText = ChatInputBox.Document.Blocks.Any() &&
-                            (((Paragraph)ChatInputBox.Document.Blocks.FirstBlock).Inlines.Any(inline => inline is InlineUIContainer) ||
+                            ((ChatInputBox.Document.Blocks.FirstBlock is Paragraph && ((Paragraph)ChatInputBox.Document.Blocks.FirstBlock).Inlines.Any(inline => inline is InlineUIContainer)) ||
                             !string.IsNullOrWhiteSpace(ChatInputBox.GetWholeTextRange().Text));
 
             SendButton.IsEnabled = hasText || !string.IsNullOrEmpty(AttachmentControl.FilePath);
