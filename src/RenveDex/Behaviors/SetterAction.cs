@@ -18,7 +18,7 @@ namespace RenveDex.Behaviors
 
         protected override void Invoke(object parameter)
         {
-            AssociatedObject.SetValue(Property, Value);
+            Target.SetValue(Property, Value);
         }
     }
 }
