@@ -210,7 +210,15 @@ namespace RenveDex.Controls
                         break;
                 }
 
+                Inline prevInline = run;
                 run = run.NextInline;
+                var nextPara = (run == null && prevInline.Parent is Paragraph) ? ((Paragraph)prevInline.Parent).NextBlock as Paragraph : null;
+                while (run == null && nextPara != null && nextPara.ContentStart.CompareTo(richTextBox.Selection.End) < 0)
+                {
+                    sb.Append(Environment.NewLine);
+                    run = nextPara.Inlines.FirstInline;
+                    nextPara = nextPara.NextBlock as Paragraph;
+                }
                 currPointer = null;
             }
 
