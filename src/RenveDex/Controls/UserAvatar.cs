@@ -338,7 +338,7 @@ namespace RenveDex.Controls
         {
             DateTime? freeAt = (DateTime?) e.NewValue;
             long userId;
-            long.TryParse(d.GetValue(UserIdProperty).ToString(), out userId);
+            long.TryParse(Convert.ToString(d.GetValue(UserIdProperty)), out userId);
 
             string freeStatusComment = FreeBusyHelper.GetFreeBusyDescription(userId, freeAt, null, false);
             d.SetValue(FreeStatusDescriptionProperty, freeStatusComment);
@@ -349,7 +349,7 @@ namespace RenveDex.Controls
         {
             DateTime? busyAt = (DateTime?) e.NewValue;
             long userId;
-            long.TryParse(d.GetValue(UserIdProperty).ToString(), out userId);
+            long.TryParse(Convert.ToString(d.GetValue(UserIdProperty)), out userId);
 
 
             string busyStatusComment = FreeBusyHelper.GetFreeBusyDescription(userId, null, busyAt, false);
@@ -396,8 +396,7 @@ namespace RenveDex.Controls
             if (DisplayType == DisplayTypeEnum.RoomHeader || DisplayType == DisplayTypeEnum.CallHeader)
                 return;
 
-            if (UserId != null)
-                Managers.EventManager.Instance.Unregister<ProfilePresenceEvent>(this);
+            Managers.EventManager.Instance.Unregister<ProfilePresenceEvent>(this);
         }
 
         #endregion
