@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
 
@@ -13,6 +14,12 @@ namespace RenveDex.Converters
 
         public Object Convert(Object[] values, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
         {
+            if (!(values[0] is int) || !(values[1] is int) || !(values[2] is bool) || !(values[3] is bool)
+                || !(values[4] is bool) || !(values[5] is bool) || !(values[6] is bool))
+            {
+                return DependencyProperty.UnsetValue;
+            }
+
             int volume = (int)values[0];
             int quality = (int)values[1];
             bool isMeetingConnected = (bool)values[2];
