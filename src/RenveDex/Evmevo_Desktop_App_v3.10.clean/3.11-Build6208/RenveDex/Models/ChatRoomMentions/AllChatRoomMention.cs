@@ -2,6 +2,6 @@ using RenveDex.Models.Attributes;
 
 namespace RenveDex.Models
 {
-    [ResourceInfo("/present_chat_room_mentions", RemoteType = "all_chat_room_mentions")]
+    [ResourceInfo("/all_chat_room_mentions", RemoteType = "all_chat_room_mentions")]
     public class AllChatRoomMention : ChatRoomMention { }
 }
