@@ -19,7 +19,7 @@ namespace RenveDex.Extensions
 
                 foreach (var segment in segments)
                 {
-                    var pair = segment.Split(new[] {'='});
+                    var pair = segment.Split(new[] {'='}, 2);
                     if (pair.Length == 2 && !string.IsNullOrWhiteSpace(pair[0]))
                     {
                         var key = Uri.UnescapeDataString(pair[0]);
