@@ -246,7 +246,7 @@ namespace RenveDex.Helpers
                 retryCount++;
                 if (retryCount <= MAX_RETRY_COUNT)
                 {
-                    GetIdentifier(wmiClass, wmiProperty, defaultValue);
+                    result = GetIdentifier(wmiClass, wmiProperty, defaultValue);
                 }
 
                 retryCount = 0;
@@ -459,7 +459,7 @@ namespace RenveDex.Helpers
                                 }
 
                                 versionObject = Registry.GetValue(
-                                    "HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\v4\\Full" + versionKeyName,
+                                    "HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\v4\\Full",
                                     "Release",
                                     null);
 
