@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using RenveDex.Audio;
 using RenveDex.Events;
 using RenveDex.Managers;
@@ -110,7 +111,8 @@ namespace RenveDex.Tests
             Server.WaitFor("GET", "/reachability_config");
         }
 
-        // Rule: a stopped run reports itself interrupted with the results so far, and tests nothing more.
+        // Rule: a stopped run reports itself interrupted with the results so far, and tests nothing more. A new run clears
+        // an earlier stop, and a stop during a run would come after wininet.dll, so the stop is made before the run's worker.
         [Fact]
         public void InterruptedRunReportsInterruptedWithItsResults()
         {
@@ -118,7 +120,8 @@ namespace RenveDex.Tests
             var results = new ObservableCollection<ReachabilityManager.Result>();
 
             manager.interruptTests();
-            manager.executeTestsSilently(results);
+            typeof(ReachabilityManager).GetMethod("executeTests", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(manager, new object[] { results, true, new ReachabilityCompletedEvent(true) });
 
             var completed = Events.WaitFor<ReachabilityCompletedEvent>();
             Assert.True(completed.Interupted);

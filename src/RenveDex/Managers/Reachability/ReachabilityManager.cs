@@ -131,6 +131,10 @@ namespace RenveDex.Managers.Reachability
                     {
                         executeTestsAudioComplete(config, results, e);
                     }
+                    if (e.Interupted)
+                    {
+                        return;
+                    }
                 }
                 foreach (var s in config.ScreenReachability)
                 {
@@ -162,6 +166,7 @@ namespace RenveDex.Managers.Reachability
 
         public void executeTestsSilently(ObservableCollection<Result> results)
         {
+            isInterrupted = false;
             executeTests(results, true, new ReachabilityCompletedEvent(true));
         }
 
