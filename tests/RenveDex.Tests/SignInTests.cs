@@ -158,12 +158,15 @@ namespace RenveDex.Tests
 
         // Job 12: SSO: the data of evmevo://sso_session goes to POST /sso_sessions?<data> (App -> UM.SSOLogin), then the session and
         // the device. (SignInWithPingIdentityViewModel only opens a browser, and its dialog and window can't load under Mono.)
-        // An SSO sign-in has no email, so it resets the open conversations and rooms first, through their managers.
+        // The session is checked against the stored email, as on a token sign-in: the same user keeps the settings (another
+        // user's would reset them and the open conversations and rooms, through their managers).
         [Fact]
         public void SsoSessionDataSignsIn()
         {
             TextConversationManager.SetMock(NoManager<ITextConversationManager>.Instance);
             ChatRoomManager.SetMock(NoManager<IChatRoomManager>.Instance);
+            ProtectedStorageHelper.UserName = "ann@example.com";
+            ConfigManager.AppSettings.ShouldPopOutVideo = true;
             Server.Respond("POST", "/sso_sessions", 201, "{}")
                   .Respond("POST", "/v2/sessions", 201, SessionOk)
                   .Respond("POST", "/profiles/5/windows_devices", 201, DeviceOk);
@@ -177,6 +180,7 @@ namespace RenveDex.Tests
             Wait.Until(() => signedIn != null);
             Assert.Equal(5, signedIn.Id);
             Server.WaitFor("POST", "/profiles/5/windows_devices");
+            Assert.True(ConfigManager.AppSettings.ShouldPopOutVideo);
         }
 
         // Job 12: SSO data the server rejects (403) is an auth error (App: "Auth error", then shutdown), and no session is created.

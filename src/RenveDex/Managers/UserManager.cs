@@ -112,7 +112,7 @@ namespace RenveDex.Managers
                     url,
                     Net.WebVerb.POST,
                     (message) => {
-                        CreateSession(string.Empty, string.Empty, ok, error, RestRequestManager.Instance);
+                        CreateSession(ProtectedStorageHelper.UserName, string.Empty, ok, error, RestRequestManager.Instance);
                     },
                     (code, message) => error(new EvmevoRestRepositoryError { Code = code, Message = message }));
         }
