@@ -578,6 +578,7 @@ namespace RenveDex.Managers
                         {
                             Helpers.ProcessStartHelper.StartProcess(arg.AnonymousSession.Meeting.ScreenShareURL, "Error load browser...");
                             EventManager.Instance.Send<ForceShudownEvent>(new ForceShudownEvent());
+                            ignore = true;
                         }
                     },
                     null,
