@@ -470,6 +470,11 @@ namespace RenveDex.ViewModels
                     {
                         middleItem = item.Messages[0].PraseToTextMessage(item);
                         nextItem = item.Messages[1].PraseToTextMessage(item);
+
+                        middleItem.IsFirst = true;
+
+                        results.Add(middleItem);
+                        results.Add(nextItem);
                     }
 
                    
@@ -510,6 +515,11 @@ namespace RenveDex.ViewModels
                     {
                         middleItem = item.Messages[0].PraseToChatRoomMessage(item);
                         nextItem = item.Messages[1].PraseToChatRoomMessage(item);
+
+                        middleItem.IsFirst = true;
+
+                        results.Add(middleItem);
+                        results.Add(nextItem);
                     }
 
                 }
