@@ -329,7 +329,7 @@ namespace RenveDex.ViewModels
 
         public void RenderImage(IntPtr screenClientImage)
         {
-            if (this.ShowPaused)
+            if (this.ShowPaused || screenClientImage == IntPtr.Zero)
             {
                 return;
             }
