@@ -197,7 +197,7 @@ namespace RenveDex.ViewModels
 
             EventManager.Instance.Register<VideoDeviceSetEvent>(this, arg =>
                 {
-                    if (selectedVideoCaptureDevice.Id != arg.VideoDevice.Id)
+                    if (selectedVideoCaptureDevice == null || selectedVideoCaptureDevice.Id != arg.VideoDevice.Id)
                     {
                         selectedVideoCaptureDevice = arg.VideoDevice;
                         SetVideoCaptureDevice();
@@ -743,7 +743,7 @@ namespace RenveDex.ViewModels
                     if (!IsVideoWindowManuallyClosed && !IsVideoViewVisible)
                     {
                         Meeting tempMeeting = this.CurrentMeeting;
-                        if (IsAnyAttendeePresent(tempMeeting.Call.CallParticipations))
+                        if (tempMeeting != null && IsAnyAttendeePresent(tempMeeting.Call.CallParticipations))
                         {
                             this.IsVideoViewVisible = true;
                         }
@@ -755,7 +755,7 @@ namespace RenveDex.ViewModels
                     {
                         Meeting tempMeeting = this.CurrentMeeting;
                         // Don't hide preview if there are attendees are coming. (Video about to come)
-                        if (!IsAnyAttendeePresent(tempMeeting.Call.CallParticipations.Where(cp => !cp.IsCurrentUser)))
+                        if (tempMeeting == null || !IsAnyAttendeePresent(tempMeeting.Call.CallParticipations.Where(cp => !cp.IsCurrentUser)))
                         {
                             this.IsVideoViewVisible = false;
                         }
