@@ -280,7 +280,7 @@ namespace RenveDex.ViewModels
                     UpdateVolume(volumeList);
 
                     AssignParticipations(call);
-                    callLockVersion = call.LockVersion.Value;
+                    if (call.LockVersion.HasValue) callLockVersion = call.LockVersion.Value;
                 }
 
                 // If I am video publisher
@@ -424,7 +424,7 @@ namespace RenveDex.ViewModels
             if (CurrentMeeting != null && CurrentMeeting.IsWebinar && call.Roster == null) return;
             // Assigning status
             var curUser =
-                call.CallParticipations.FirstOrDefault(p => p.Profile.Id == UserManager.Instance.GetUser().Id);
+                call.CallParticipations.FirstOrDefault(p => p.Profile != null && p.Profile.Id == UserManager.Instance.GetUser().Id);
             if (curUser != null)
             {
                 IsCurrentUserPresent = (curUser.Status == CallParticipationStatus.present) || (curUser.IsCheckedIn);

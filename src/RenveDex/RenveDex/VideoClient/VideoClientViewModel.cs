@@ -427,7 +427,7 @@ public class VideoClientViewModel:BaseViewModel,IDisposable
 						var participations = meeting.Call.Participations;
                         if (participations != null)
                         {
-                            var p = participations.FirstOrDefault(x => x.Profile.Id == track_def.profile_id);
+                            var p = participations.FirstOrDefault(x => x.Profile != null && x.Profile.Id == track_def.profile_id);
                             VideoImages[trackId - 1].UserName = p != null ? p.Profile.FullName : null;
                             VideoImages[trackId - 1].DisplayName = p != null ? p.Profile.DisplayName : null;
                         }

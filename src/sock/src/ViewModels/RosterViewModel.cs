@@ -168,7 +168,7 @@ namespace RenveDex.ViewModels
         {
             foreach (var cp in dest)
             {
-                cp.IsCallAdmin = source.Where(c => c.Profile.Id == cp.Profile.Id).Select(c => c.IsCallAdmin).FirstOrDefault();
+                cp.IsCallAdmin = source.Where(c => c.Profile != null && cp.Profile != null && c.Profile.Id == cp.Profile.Id).Select(c => c.IsCallAdmin).FirstOrDefault();
             }
         }
 

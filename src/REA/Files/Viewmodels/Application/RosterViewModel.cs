@@ -83,7 +83,7 @@ namespace RenveDex.ViewModels {
         }
 
         private static bool IsCurrentProfile(CallParticipation p) {
-            return p.Profile.Id == UserManager.Instance.GetUser().Id;
+            return p.Profile != null && p.Profile.Id == UserManager.Instance.GetUser().Id;
         }
 
         private static bool HasParticipantSharingVideo(CallParticipation p) {
