@@ -359,7 +359,7 @@ namespace RenveDex.ViewModels
             }
             set 
             {
-                this.SetValueAndRaiseEvent(ref this.isPresentCallersWithAudioGreaterThanZero, value, () => this.isPresentCallersWithAudioGreaterThanZero);
+                this.SetValueAndRaiseEvent(ref this.isPresentCallersWithAudioGreaterThanZero, value, () => this.IsPresentCallersWithAudioGreaterThanZero);
             }
         }
 
