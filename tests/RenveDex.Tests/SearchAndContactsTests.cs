@@ -28,12 +28,14 @@ namespace RenveDex.Tests
             return vm;
         }
 
-        // Job 36: the next page of a search: GET /v1/search_results.json?query=..&page=2; each hit's context messages are listed, the hit marked.
+        // Job 36: the next page of a search: GET /v1/search_results.json?query=..&page=2; each hit's context messages are listed, the hit marked
+        // (a hit with two context messages, at a conversation's start or end, is listed too).
         [Fact]
         public void NextSearchPageListsTheHitsInContext()
         {
             Server.Respond("GET", "/v1/search_results.json", 200,
                 "[{\"parent_type\":\"TextConversation\",\"parent_id\":3,\"context\":[{\"id\":10,\"content\":\"a\"},{\"id\":11,\"content\":\"lunch?\"},{\"id\":12,\"content\":\"b\"}]}," +
+                "{\"parent_type\":\"TextConversation\",\"parent_id\":6,\"context\":[{\"id\":30,\"content\":\"lunch at 1\"},{\"id\":31,\"content\":\"c\"}]}," +
                 "{\"parent_type\":\"ChatRoom\",\"parent_id\":4,\"display_name\":\"Team\",\"context\":[{\"id\":20,\"content\":\"lunch!\"}]}]");
             var vm = Search("lunch plans");
 
@@ -43,13 +45,14 @@ namespace RenveDex.Tests
             Assert.Equal("lunch plans", request.Query["query"]);
             Assert.Equal("2", request.Query["page"]);
             Wait.Until(() => !vm.IsLoadingMessage);
-            Assert.Equal(new[] { "a", "lunch?", "b", "lunch!" }, vm.Messages.Select(m => m.Content));
-            Assert.Equal(new[] { 3L, 3L, 3L, 4L }, vm.Messages.Select(m => m.ParentId.Value));
-            Assert.Equal(new[] { false, true, false, true }, vm.Messages.Select(m => m.IsResult));
+            Assert.Equal(new[] { "a", "lunch?", "b", "lunch at 1", "c", "lunch!" }, vm.Messages.Select(m => m.Content));
+            Assert.Equal(new[] { 3L, 3L, 3L, 6L, 6L, 4L }, vm.Messages.Select(m => m.ParentId.Value));
+            Assert.Equal(new[] { false, true, false, false, false, true }, vm.Messages.Select(m => m.IsResult));
             Assert.IsType<TextMessage>(vm.Messages[0]);
-            Assert.Equal("Team", Assert.IsType<ChatRoomMessage>(vm.Messages[3]).ChatRoomName);
-            Assert.True(vm.Messages[3].IsLast);
-            Assert.Equal(2, vm.ResultNumber);
+            Assert.True(vm.Messages[3].IsFirst);
+            Assert.Equal("Team", Assert.IsType<ChatRoomMessage>(vm.Messages[5]).ChatRoomName);
+            Assert.True(vm.Messages[5].IsLast);
+            Assert.Equal(3, vm.ResultNumber);
         }
 
         // Job 36: a page without hits, or a failed one, leaves the page number where it was; "in:"/"from:" tokens go into the query.

@@ -113,6 +113,9 @@ namespace RenveDex.ViewModels
                                 {
                                     tempTextMessageFirst = i.Messages[0].PraseToTextMessage(i);
                                     tempTextMessageSecond = i.Messages[1].PraseToTextMessage(i);
+                                    tempTextMessageFirst.IsFirst = true;
+                                    newMessages.Add(tempTextMessageFirst);
+                                    newMessages.Add(tempTextMessageSecond);
                                 }
                             }
                             else if (i.ParentType.Equals("ChatRoom") || i.ParentType.Equals("OrganizationChatRoom"))
@@ -145,6 +148,9 @@ namespace RenveDex.ViewModels
                                 {
                                     tempGroupMessageFirst = i.Messages[0].PraseToChatRoomMessage(i);
                                     tempGroupMessageSecond = i.Messages[1].PraseToChatRoomMessage(i);
+                                    tempGroupMessageFirst.IsFirst = true;
+                                    newMessages.Add(tempGroupMessageFirst);
+                                    newMessages.Add(tempGroupMessageSecond);
                                 }                                
                             }
                         }
