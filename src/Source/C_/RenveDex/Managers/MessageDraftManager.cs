@@ -37,7 +37,7 @@ namespace RenveDex.Managers
                                    select new MessageDraft
                                    {
                                        Id = room.ChatRoom.Id.Value,
-                                       Content = room.ChatInputBox.Content,
+                                       Content = room.ChatInputBox != null ? room.ChatInputBox.Content : room.ContentDraft,
                                        Attachment = room.AttachFilePath
                                    }
             };
