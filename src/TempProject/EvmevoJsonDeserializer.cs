@@ -212,11 +212,11 @@ namespace RenveDex.Models.Serialization
             }
             if (type == typeof(double))
             {
-                return (double)pvalue;
+                return pvalue.IsInt ? (double)(int)pvalue : pvalue.IsLong ? (double)(long)pvalue : (double)pvalue;
             }
             if (type == typeof(decimal))
             {
-                return (decimal)((Int64)pvalue);
+                return pvalue.IsDouble ? (decimal)(double)pvalue : pvalue.IsInt ? (decimal)(int)pvalue : (decimal)((Int64)pvalue);
             }
             if (type.IsEnum && (pvalue.IsString))
             {

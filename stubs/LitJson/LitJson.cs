@@ -31,6 +31,8 @@ namespace LitJson
         public bool IsArray { get { return token.Type == JTokenType.Array; } }
         public bool IsString { get { return token.Type == JTokenType.String; } }
         public bool IsInt { get { return token.Type == JTokenType.Integer && IsInRange(int.MinValue, int.MaxValue); } }
+        public bool IsLong { get { return token.Type == JTokenType.Integer && !IsInt && IsInRange(long.MinValue, long.MaxValue); } }
+        public bool IsDouble { get { return token.Type == JTokenType.Float; } }
 
         public ICollection<string> Keys
         {
