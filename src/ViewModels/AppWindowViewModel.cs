@@ -38,8 +38,8 @@ namespace RenveDex.ViewModels
             CurrentUser.VanityUrl = null;
             CurrentUser.VanityName = null;
             RaisePropertyChanged(() => CurrentUser);
-            RaisePropertyChanged(() => CurrentUser.DisplayVanityUrl);
-            RaisePropertyChanged(() => CurrentUser.HasVanityUrl);
+            RaisePropertyChanged(() => CurrentUserDisplayVanityUrl);
+            RaisePropertyChanged(() => CurrentUserHasVanityUrl);
             DialogHelper.Instance.ShowDialogEx(
                 this,
                 Resources.AppWindowViewModel_DeletePersonalizedLinkCommand_Personalized_Link_Deleted,
