@@ -52,8 +52,8 @@ namespace RenveDex.ViewModels
 
 			if (CurrentMeeting != null && IsEventModeEnabled)
 			{
-				CallParticipation currentUserParticipant = CurrentMeeting.Call.CallParticipations.FirstOrDefault(x => x.Profile.Id == UserManager.Instance.GetUser().Id);
-				if (!currentUserParticipant.IsCallAdmin && !currentUserParticipant.IsSpeaker)
+				CallParticipation currentUserParticipant = CurrentMeeting.Call.CallParticipations.FirstOrDefault(x => x.Profile != null && x.Profile.Id == UserManager.Instance.GetUser().Id);
+				if (currentUserParticipant == null || (!currentUserParticipant.IsCallAdmin && !currentUserParticipant.IsSpeaker))
 				{
 					DialogHelper.Instance.ShowDialogEx(this, Resources.RosterViewModel_Share_Screen_Share_Disabled, Resources.RosterViewModel_Share_Sharing_your_screen_has_been_disabled_by_the_host_, string.Empty, new[] { Resources.RosterViewModel_IsCurrentUserMuted_OK }, SystemIcons.Error);
 					return;
@@ -730,7 +730,7 @@ namespace RenveDex.ViewModels
 			}
 			set
 			{
-				SetValueAndRaiseEvent(ref isAttendeesSidebarExpanded, value, () => isAttendeesSidebarExpanded);
+				SetValueAndRaiseEvent(ref isAttendeesSidebarExpanded, value, () => IsAttendeesSidebarExpanded);
 				if (IsAttendeesSidebarExpanded && CurrentMeetingChat != null)
 				{
 					CurrentMeetingChat.UnreadMessageCount = 0;
