@@ -569,9 +569,9 @@ namespace RenveDex.ViewModels
 
             video_client_track_info_t trackInfo = (video_client_track_info_t)Marshal.PtrToStructure(track_definition, typeof(video_client_track_info_t));
 
-            if (trackInfo.display_id < 0 || trackInfo.display_id >= vcvm.VideoImages.Count())
+            if (trackInfo.display_id < 0 || trackInfo.display_id > vcvm.VideoImages.Count())
             {
-                LogManager.Instance.LogError(string.Format("VideoClient render callback received track display id = {0} which is outside of the valid range (0 - {1}).", trackInfo.display_id, vcvm.VideoImages.Count() - 1)); 
+                LogManager.Instance.LogError(string.Format("VideoClient render callback received track display id = {0} which is outside of the valid range (0 - {1}).", trackInfo.display_id, vcvm.VideoImages.Count())); 
                 return;
             }
             if (trackInfo.display_id != 0)
