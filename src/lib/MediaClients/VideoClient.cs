@@ -273,7 +273,8 @@ namespace RenveDex.Video
 
             LogManager.Instance.LogInfo(string.Format("VideoClient setting  observerCallback IntPtr = {0}, rendererCallback IntPtr = {1}, loggingCallback IntPtr = {2}", observerPtr.ToString(), rendererPtr.ToString(), loggingPtr.ToString()));
 
-            this.vinterface.Create(ref this.peer, this.GetParameters(authToken, callId, control_url, stun_server_url, video_client_service_type), observerPtr, rendererPtr, loggingPtr, System.IntPtr.Zero);
+            if (this.vinterface.Create(ref this.peer, this.GetParameters(authToken, callId, control_url, stun_server_url, video_client_service_type), observerPtr, rendererPtr, loggingPtr, System.IntPtr.Zero) != (int)video_client_status_t.VIDEO_CLIENT_OK)
+                throw new ApplicationException("There was an error initializing/creating a video client.");
 
             var captureCali = GetCaptureDevicesEventCallback();
             if (captureCali == IntPtr.Zero)
@@ -404,6 +405,7 @@ namespace RenveDex.Video
                     this.startCalled = false;
                     return;
                 }
+                this.startCalled = false;
             }
 
             dispatcherThread.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)(() =>
@@ -497,6 +499,7 @@ namespace RenveDex.Video
             if (result != video_client_status_t.VIDEO_CLIENT_OK)
             {
                 LogManager.Instance.LogError(string.Format("Could not get video device"));
+                return null;
             }
 
             video_capture_device_t captureDevice = (video_capture_device_t)Marshal.PtrToStructure(currDevicePtr, typeof(video_capture_device_t));
