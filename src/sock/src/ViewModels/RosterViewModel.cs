@@ -303,20 +303,23 @@ namespace RenveDex.ViewModels
                 }
 
                 // and then add the update handle for the roster channel for people who are in the loby
-                createUpdatePrimeRosterHandle = JuggernautManager.Instance.AddChannelAction<Roster>(meeting.Call.RosterChannel, (type, roster) =>
+                if (meeting.Call != null)
                 {
-                    if (type.Equals("create") || type.Equals("update"))
+                    createUpdatePrimeRosterHandle = JuggernautManager.Instance.AddChannelAction<Roster>(meeting.Call.RosterChannel, (type, roster) =>
                     {
-                        var curMeeting = CurrentMeeting;
-                        if (curMeeting == null)
+                        if (type.Equals("create") || type.Equals("update"))
                         {
-                            return;
+                            var curMeeting = CurrentMeeting;
+                            if (curMeeting == null)
+                            {
+                                return;
+                            }
+                            curMeeting.Call.Roster = roster;
+                            curMeeting.Call.Participations = roster.Participations.ToList<CallParticipation>();
+                            DoRosterMagic(roster, curMeeting);
                         }
-                        curMeeting.Call.Roster = roster;
-                        curMeeting.Call.Participations = roster.Participations.ToList<CallParticipation>();
-                        DoRosterMagic(roster, curMeeting);
-                    }
-                });
+                    });
+                }
             }
             else if(meeting.Call != null)
             {
@@ -384,9 +387,9 @@ namespace RenveDex.ViewModels
 
             AssignCall(tempCall);
 
-            IsMultipersonOrScheduled = (!m.IsBridgeLocked || !m.IsAdhocMeeting || tempCall.Roster.Participations.Count!=2);
+            IsMultipersonOrScheduled = (!m.IsBridgeLocked || !m.IsAdhocMeeting || tempCall.Roster?.Participations.Count!=2);
             if (vcvm != null) UIRunner.Instance.BeginInvoke(DispatcherPriority.DataBind, (Action)delegate () {
-                vcvm.IsGroupCall = tempCall.Roster.Participations != null && tempCall.Roster.Participations.Count != 2;
+                vcvm.IsGroupCall = tempCall.Roster?.Participations != null && tempCall.Roster.Participations.Count != 2;
             });
             rosterRevision = (roster.Revision != null) ? roster.Revision.Value : 0;
         }
