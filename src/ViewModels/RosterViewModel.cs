@@ -1,873 +1,405 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using System.Security.Principal;
+using System.Threading;
+using System.Web;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Interop;
+using System.Windows.Threading;
+using RenveDex.Audio;
+using RenveDex.Controls;
+using RenveDex.Helpers;
+using RenveDex.Managers;
+using RenveDex.Models;
+using RenveDex.Screen;
+using RenveDex.Video;
+using Newtonsoft.Json;
+using Application = System.Windows.Application;
+
 namespace RenveDex.ViewModels
 {
-	using RenveDex.Audio;
-	using RenveDex.Controls;
-	using RenveDex.Events;
-	using RenveDex.Helpers;
-	using RenveDex.Managers;
-	using RenveDex.Models;
-	using RenveDex.Screen;
-	using System;
-	using System.Collections.Generic;
-	using System.Drawing;
-	using System.Linq;
-	using System.Linq.Expressions;
-	using System.Net.Mail;
-	using System.Runtime.InteropServices;
-	using System.Windows.Input;
-	using System.Windows.Threading;
-	using RenveDex.Video;
-	using Microsoft.Win32;
-	using System.Windows.Forms;
-	using RenveDex.Properties;
-	using System.Windows.Media;
-
-	/// <summary>
-	/// State representation of the roster window.
-	/// </summary>
-	public partial class RosterViewModel : BaseViewModel, IDisposable
-	{
-		#region Commands
-		#region Share
-
-		/// <summary>
-		/// Show a warning dialog if them screen share init failed
-		/// </summary>
-		private void Share(ShareType type)
-		{
-			if (_haveExperienceScreenClientConnectionIssue)
-			{
-				ShowScreenClientConnectIssueDialog(true);
-				return;
-			}
-
-			if (CurrentUser != null)
-			{
-				if (!CurrentUser.IsPermissionEnabled(PermissionEnum.ScreenSharing))
-				{
-					RolePermissionHelper.ShowRolePermissionDisabledDialog(Resources.RosterViewModel_Share_Your_administrator_has_disabled_screen_sharing_, this);
-						return;
-				}
-			}
-
-			if (CurrentMeeting != null && IsEventModeEnabled)
-			{
-				CallParticipation currentUserParticipant = CurrentMeeting.Call.CallParticipations.FirstOrDefault(x => x.Profile != null && x.Profile.Id == UserManager.Instance.GetUser().Id);
-				if (currentUserParticipant == null || (!currentUserParticipant.IsCallAdmin && !currentUserParticipant.IsSpeaker))
-				{
-					DialogHelper.Instance.ShowDialogEx(this, Resources.RosterViewModel_Share_Screen_Share_Disabled, Resources.RosterViewModel_Share_Sharing_your_screen_has_been_disabled_by_the_host_, string.Empty, new[] { Resources.RosterViewModel_IsCurrentUserMuted_OK }, SystemIcons.Error);
-					return;
-				}
-			}
-
-			if (!EnableShareButton)
-			{
-				ShowScreenInitFailedDialog();
-				return;
-			}
-
-			Profile participantSharing = WhoIsPresenting();
-			if (participantSharing != null && !participantSharing.Equals(UserManager.Instance.GetUser()))
-			{
-				string[] buttonArray = { Resources.RosterViewModel_Share_Take_Over, Resources.RosterViewModel_AudioDevicesInitialize_Cancel };
-				DialogHelper.Instance.ShowDialogEx(this, Resources.RosterViewModel_Share_Presentation_In_Progress, Resources.RosterViewModel_Share_Presentation_In_Progress, string.Format(Resources.RosterViewModel_Share__0__is_now_sharing_a_screen_, participantSharing.DisplayName), buttonArray, SystemIcons.Warning, result =>
-				{
-					if (result == 0)
-					{
-						SelectShareSource(type);
-					}
-				}, null, 0);
-			}
-			else
-			{
-				SelectShareSource(type);
-			}
-		}
-
-		private void SelectShareSource(ShareType type)
-		{
-			if (screenClient == null)
-			{
-				return;
-			}
-
-			IsPresenting = false; // the callback will actually start the share. if the user cancels the dialog, we do not start sharing
-			switch (type)
-			{
-				case ShareType.Default:
-					screenClient.SelectDefault(selectionCallback);
-					break;
-				case ShareType.Window:
-					// Hide this dialog as this will bring too much confusion to user
-					if (UserManager.Instance.GetAnonymousSession() == null)
-					{
-
-						WindowManager.Instance.HideWindow(typeof(AppWindowViewModel));
-						WindowManager.Instance.HideWindow(typeof(RosterViewModel));
-					}
-					else
-					{
-						WindowManager.Instance.HideWindow(typeof(JoinByPinViewModel));
-					}
-					screenClient.SelectWindow(selectionCallback);
-					break;
-				case ShareType.Desktop:
-					if (Screen.AllScreens.Count() < 2)
-					{
-						screenClient.SelectDefault(selectionCallback);
-					}
-					else
-					{
-						screenClient.SelectDesktop(selectionCallback);
-					}
-					break;
-				case ShareType.VirtualDesktop:
-					screenClient.SelectVirtualDesktop(selectionCallback);
-					break;
-				default:
-					break;
-			}
-		}
-		#endregion
-
-		#region Call
-		public void LeaveMeeting()
-		{
-			LogManager.Instance.LogInfo("Leaving call.");
-
-			SystemHelper.Instance.ReleaseSystemActionWhenIdleTimeout();
-
-			CleanupMeeting();
-
-			if (IsAnonymous)
-			{
-				EventManager.Instance.Send(new LeaveCallByPinEvent());
-			}
-		}
-
-		private void EndMeeting(object obj)
-		{
-			bool endMeeting = false;
-			Meeting currentMeeting = CurrentMeeting;
-			if (currentMeeting == null)
-			{
-				LogManager.Instance.LogError(
-					"Trying to end the state of a meeting that is null.  We should never be here, but if we are, it is likely due to trying to join-clean state of a non-joinable meeting.");
-				LogManager.Instance.LogError("Cleaning up meeting end exiting roster.");
-				CleanupMeeting();
-				return;
-			}
-
-			if (currentMeeting.IsMultipersonOrScheduled) {
-				string[] buttonArray = { Resources.RosterViewModel_EndMeeting_End_Meeting_for_All, Resources.RosterViewModel_EndMeeting_Leave_Meeting, Resources.RosterViewModel_AudioDevicesInitialize_Cancel };
-				System.Drawing.Icon icon = null;
-				try
-				{
-					icon = new System.Drawing.Icon(Resources.EndCallAlertIcon, new System.Drawing.Size(32, 32));
-				}
-				catch (Exception ex)
-				{
-					LogManager.Instance.LogError($"Failed to get the End Call Alert icon...{ex.Message}");
-				}
-				DialogHelper.Instance.ShowDialogEx(
-					this,
-					Resources.RosterViewModel_EndMeeting_End_Meeting,
-					Resources.RosterViewModel_EndMeeting_End_Meeting_for_All,
-					Resources.RosterViewModel_EndMeeting_Are_you_sure_you_want_to_end_this_meeting_for_everyone_,
-					buttonArray,
-					icon,
-					result =>
-					{
-						if (result == 0)
-						{
-							endMeeting = true;
-						}
-						else if (result == 1)
-						{
-							LeaveMeeting();
-						}
-					},
-					null,
-					0);
-			}
-			else
-			{
-				endMeeting = true;
-			}
-
-			if (endMeeting)
-			{
-				LogManager.Instance.LogInfo("Ending call.");
-				currentMeeting.End(m =>
-				{
-				}, null);
-
-				DoWindowCleanup();
-			}
-		}
-		#endregion
-
-		#region DialIn
-		private void SendDialInInfo(object obj)
-		{
-			Meeting currentMeeting = CurrentMeeting;
-			if (currentMeeting != null)
-			{
-				Profile profile = (Profile)obj;
-				PasscodeReminder passcodeReminder = new PasscodeReminder();
-				passcodeReminder.Profile = profile;
-				passcodeReminder.Meeting = currentMeeting;
-				passcodeReminder.Create();
-			}
-		}
-		#endregion
-
-		#region MuteUnmute
-		private bool CanExecuteRemoteMute()
-		{
-			Meeting currentMeeting = CurrentMeeting;
-			if (currentMeeting != null && currentMeeting.Organizer != null && !currentMeeting.Organizer.IsCurrentUser && currentMeeting.ParticipationForCurrentUser != null && !currentMeeting.ParticipationForCurrentUser.IsCallAdmin && currentMeeting.DisableRemoteMute &&
-				!currentMeeting.ParticipationForCurrentUser.IsSpeaker)
-			{
-				DialogHelper.Instance.ShowDialogEx(this, Resources.RosterViewModel_CanExecuteRemoteMute_Muting_Disabled, Resources.RosterViewModel_CanExecuteRemoteMute_Muting_others_has_been_disabled_by_the_host_, null, new[] { Resources.RosterViewModel_IsCurrentUserMuted_OK }, SystemIcons.Error);
-				return false;
-			}
-
-			return true;
-		}
-
-		private void SetMute(object obj)
-		{
-			CallParticipation callParticipation = (CallParticipation)obj;
-			if (callParticipation.IsCurrentUser)
-			{
-				if (IsCurrentUserMuted = !callParticipation.Muted)
-				{
-					needShowSelfMutedBanner = true;
-				}
-				else
-				{
-					needShowSelfMutedBanner = false;
-					WindowManager.Instance.CloseMutedBanner();
-				}
-			}
-			else
-			{
-				if (callParticipation.Muted == false && !CanExecuteRemoteMute())
-				{
-					return;
-				}
-
-				if (!IsAnonymous)
-				{
-					callParticipation.SendMuteToServer();
-				}
-			}
-		}
-		#endregion
-
-		#region Screen Control
-		/// <summary>
-		/// Command to request control over remote users shared screen.
-		/// </summary>
-		public ICommand RequestControlCommand
-		{
-			get
-			{
-				return new DelegateCommand(OnRequestControl, ViewingScreenShare);
-			}
-		}
-
-		private bool ViewingScreenShare()
-		{
-			return IsViewing && !IsControlling && !scvm.IsRequestingControl;
-		}
-
-		/// <summary>
-		/// Request control for the share.
-		/// This only sends the request over the protocol.
-		/// </summary>
-		public void RequestControl()
-		{
-			if (scvm == null || screenClient == null)
-			{
-				return;
-			}
-
-			if (PanAndZoomBorder.zoomborder != null)
-			{
-				PanAndZoomBorder.zoomborder.Reset();
-			}
-
-			scvm.IsRequestingControl = true;
-			screenClient.RemoteControlJoin(remoteControlJoinRequestCallback);
-		}
-
-		public void OnRequestControl()
-		{
-			RequestControl();
-		}
-
-		/// <summary>
-		/// Handles the response to the RemoteControlJoin request
-		/// </summary>
-		/// <param name="response"></param>
-		/// <param name="participant"></param>
-		/// <param name="ctx"></param>
-		private void HandleRequestControlJoinRequest(remote_control_join_request_response_t response, IntPtr participant, IntPtr ctx)
-		{
-			remote_control_participant_t cparticipant = (remote_control_participant_t)Marshal.PtrToStructure(participant, typeof(remote_control_participant_t));
-			if (response == remote_control_join_request_response_t.REMOTE_CONTROL_PARTICIPATION_RESPONSE_YES)
-			{
-				LogManager.Instance.LogInfo($"{cparticipant.name} has granted permission to remote control");
-			}
-		}
-		#endregion
-
-		#endregion
-
-		#region Private methods
-		/// <summary>
-		/// Clears the call participants.
-		/// Sometimes you can get stale roster updates, since you're no longer even in the room
-		/// this brings you back to an empty roster.
-		/// </summary>
-		private void ClearParticipants()
-		{
-			Call emptyCall = new Call();
-			emptyCall.Participations = new List<CallParticipation>();
-			AssignParticipations(emptyCall);
-		}
-
-		/// <summary>
-		/// Cleanup the meeting to a baseline state.
-		/// </summary>
-		public void CleanupMeeting()
-		{
-			LogManager.Instance.LogInfo("Cleaning up the meeting.");
-			StopAudio();
-			StopViewingVideo(false);
-
-			// Unsubscribe from chat events
-			if (CurrentMeetingChat != null)
-			{
-				CurrentMeetingChat.Unsubscribe();
-				// DO NOT call CurrentMeetingChat.CleanupMeeting() here
-				// We will need the chat room for offline chat after leaving meeting
-				// Cleanup is handled after new room is setup for offline chat
-			}
-
-			Meeting meeting = CurrentMeeting;
-			CurrentMeeting = null;
-
-			AppWindowViewModel appWindowViewModel = WindowManager.Instance.GetAppWindowViewModel();
-			if (appWindowViewModel != null)
-			{
-				LogManager.Instance.LogInfo("CleanupMeeting: Cleaning up appWindowVM.");
-				appWindowViewModel.CleanupMeeting();
-			}
-
-			IsLockMeetingEnabled = true;
-			WindowManager.Instance.CloseMutedBanner();
-
-			//close video settings/pane
-			WindowManager.Instance.CloseWindow(typeof(VideoClientViewModel));
-
-			if (meeting != null)
-			{
-				if (actionHandle != null)
-				{
-					lock (actionHandleLock)
-					{
-						// Clean up actions when exiting Meeting
-						if (actionHandle != null)
-						{
-							LogManager.Instance.LogInfo("CleanupMeeting: Removing Call Update Action actionHandle");
-							meeting.Call.RemoveUpdateAction(actionHandle);
-							actionHandle = null;
-						}
-					}
-				}
-
-				if (createUpdatePrimeRosterHandle != null)
-				{
-					lock (createUpdatePrimeRosterHandleLock)
-					{
-						// Clean up actions when exiting Meeting
-						if (createUpdatePrimeRosterHandle != null)
-						{
-							LogManager.Instance.LogInfo("CleanupMeeting: Removing Roster Prime Create Update Action actionHandle");
-							JuggernautManager.Instance.RemoveChannelAction(createUpdatePrimeRosterHandle);
-							createUpdatePrimeRosterHandle = null;
-						}
-					}
-				}
-
-				if (createUpdateRosterHandle != null)
-				{
-					lock (createUpdateRosterHandleLock)
-					{
-						// Clean up actions when exiting Meeting
-						if (createUpdateRosterHandle != null)
-						{
-							LogManager.Instance.LogInfo("CleanupMeeting: Removing Roster Create Update Action actionHandle");
-							meeting.Call.RemoveCreateUpdateAction(createUpdateRosterHandle);
-							createUpdateRosterHandle = null;
-						}
-					}
-				}
-
-				if (recordingEventHandle != null)
-				{
-					lock (recordingEventHandleLock)
-					{
-						// Clean up actions when exiting Meeting
-						if (recordingEventHandle != null)
-						{
-							LogManager.Instance.LogInfo("CleanupMeeting: Removing meeting Create Update Action recordingEventHandle");
-							meeting.RemoveCreateUpdateAction(recordingEventHandle);
-							recordingEventHandle = null;
-						}
-					}
-				}
-
-				if (updateMeetingHandle != null)
-				{
-					lock (updateMeetingHandleLock)
-					{
-						// Clean up actions when exiting Meeting
-						if (updateMeetingHandle != null)
-						{
-							LogManager.Instance.LogInfo("CleanupMeeting: Removing Update Action updateMeetingHandle");
-							meeting.RemoveUpdateAction(updateMeetingHandle);
-							updateMeetingHandle = null;
-						}
-					}
-				}
-				if (updateMeetingSettingsHandle != null)
-				{
-					lock (updateMeetingSettingsHandleLock)
-					{
-						// Clean up actions when exiting Meeting
-						if (updateMeetingSettingsHandle != null)
-						{
-							LogManager.Instance.LogInfo("CleanupMeeting: Removing Create Action updateMeetingSettingsHandle");
-							meeting.RemoveCreateAction(updateMeetingSettingsHandle);
-							updateMeetingSettingsHandle = null;
-						}
-					}
-				}
-			}
-
-			if (reconnectingStatusDialog != null)
-			{
-				LogManager.Instance.LogInfo("CleanupMeeting: Closing reconnectingStatusDialog");
-				WindowManager.Instance.CloseNotificationWindow(reconnectingStatusDialog);
-			}
-
-			SomeonePresenting = null;
-
-			if (_screenNotificationWindow != null)
-			{
-				LogManager.Instance.LogInfo("CleanupMeeting: Closing _screenNotificationWindow");
-				WindowManager.Instance.CloseNotificationWindow(_screenNotificationWindow);
-			}
-			_screenNotificationWindow = null;
-
-			ClearRemoteControlRequestDialog();
-
-			if (meetingInfoWindow != null)
-			{
-				LogManager.Instance.LogInfo("CleanupMeeting: Closing meetingInfoWindow");
-				WindowManager.Instance.CloseNotificationWindow(meetingInfoWindow);
-			}
-			meetingInfoWindow = null;
-
-			ViewingEnabled = false;
-
-			callLockVersion = int.MinValue;
-			rosterRevision = int.MinValue;
-
-			IsPresenting = false;
-
-			IsViewing = false;
-			IsCurrentUserMuted = false;
-			IsFullScreenMode = false;
-
-			videoFirstAppear = true;
-			playFirstCallerBeep = false;
-
-			LogManager.Instance.LogInfo("CleanupMeeting: ViewingEnabled =" + ViewingEnabled);
-			LogManager.Instance.LogInfo("CleanupMeeting: callLockVersion =" + callLockVersion);
-			LogManager.Instance.LogInfo("CleanupMeeting: rosterLockVersion =" + rosterRevision);
-			LogManager.Instance.LogInfo("CleanupMeeting: IsPresenting =" + IsPresenting);
-			LogManager.Instance.LogInfo("CleanupMeeting: IsViewing =" + IsViewing);
-			LogManager.Instance.LogInfo("CleanupMeeting: IsRosterVisible =" + IsRosterVisible);
-			LogManager.Instance.LogInfo("CleanupMeeting: IsCurrentUserMuted =" + IsCurrentUserMuted);
-
-			DisposeTimer(ref timer);
-			DisposeTimer(ref firstCallerTimer);
-
-			LogManager.Instance.LogInfo("CleanupMeeting: clearing call participants");
-			ClearParticipants();
-
-			callEndedDialogShowed = false;
-
-			IScreenClient sc = screenClient;
-			if (sc != null)
-			{
-				LogManager.Instance.LogInfo("CleanupMeeting: stopping screen client");
-				sc.Stop();
-				LogManager.Instance.LogInfo("CleanupMeeting: screen client stopped");
-				screenClient = null;
-
-				sc.Destroy();
-				LogManager.Instance.LogInfo("CleanupMeeting: screen client destroyed");
-			}
-			else
-			{
-				LogManager.Instance.LogInfo("CleanupMeeting: screen client was null");
-			}
-
-			LogManager.Instance.LogInfo("CleanupMeeting: stopping video client");
-			StopVideoClientService();
-
-			originalPresentVideoCount = 0;
-
-			if (childVM != null)
-			{
-				LogManager.Instance.LogInfo($"CleanupMeeting: closing window {childVM.GetType()}");
-				WindowManager.Instance.CloseWindow(childVM.GetType());
-				childVM = null;
-			}
-			IsRosterVisible = false;
-
-			networkIsPoorDialogShown = 0;
-			networkIsPoorDialogIsUp = false;
-			networkIsPoorWithoutVideoDialogIsUp = false;
-			networkIsPoorDialogShownWithoutVideo = 0;
-
-			othersHaveJoined = false;
-
-			ShowScreenClientConnectionFailed = false;
-			ShowVideoConnectionFailed = false;
-			_haveExperienceScreenClientConnectionIssue = false;
-
-			_firewall_UX_Shown_for_audio = false;
-
-			audioInitFailureMessagePresented = false;
-
-			WindowManager.Instance.CloseWindow(typeof(ScreenClientViewModel)); // the next meeting's screen view shows its new view model
-			scvm.Cleanup();
-			scvm.Dispose();
-			scvm = new ScreenClientViewModel();
-
-			CleanupVideoClientViewModel();
-		}
-
-		private void CleanupVideoClientViewModel()
-		{
-			vcvm.Dispose();
-			vcvm = new VideoClientViewModel();
-
-			//make them null - in preparation to get recreated in the next call
-			vcRenderCallback = null;
-			vcLoggingCallback = null;
-			vcObserverCallback = null;
-			vcCameraSendAvailableCallback = null;
-			vcCaptureDeviceEventsCallback = null;
-		}
-
-		private void StopVideoClientService()
-		{
-			IVideoClient vc = videoClient;
-			if (vc != null)
-			{
-				UIRunner.Instance.Invoke(() =>
-				{
-					LogManager.Instance.LogInfo("StopVideoClientService: stopping video client");
-					vc.Stop();
-					LogManager.Instance.LogInfo("StopVideoClientService: video client stopped");
-					vc.Destroy();
-					LogManager.Instance.LogInfo("StopVideoClientService: video client destroyed");
-					vc = null;
-				});
-			}
-			else
-			{
-				LogManager.Instance.LogInfo("StopVideoClientService: video client was null");
-			}
-		}
-		#endregion
-
-		#region Command delegates
-		private void GetDialIn(object obj)
-		{
-			Profile profile = (Profile)obj;
-			Meeting meeting = CurrentMeeting;
-			string dialin = meeting.GetDialInForProfile(profile);
-			string passcode = meeting.GetPasscodeForProfile(profile);
-			string meetingId = string.Empty;
-
-			if (string.IsNullOrEmpty(dialin))
-			{
-				LogManager.Instance.LogError($"Dialin for meeting {meeting.Id} should not be null or empty.");
-				return;
-			}
-
-			if (string.IsNullOrEmpty(passcode))
-			{
-				LogManager.Instance.LogError($"Passcode for meeting {meeting.Id} should not be null or empty.");
-				return;
-			}
-
-			CallParticipation p = meeting.GetParticipationForProfile(profile);
-			if (p != null && p.MeetingJoinUrl != null)
-			{
-				meetingId = String.Format(Resources.RosterViewModel_GetDialIn_1, p.MeetingJoinUrl);
-			}
-
-			if (IsMeetingLocked)
-			{
-				return;
-			}
-
-			DialogHelper.Instance.ShowDialogEx(this, Resources.RosterViewModel_GetDialIn_Email_Meeting_Info, Resources.RosterViewModel_GetDialIn_Send_email_with_this_info_, string.Format(Resources.RosterViewModel_GetDialIn_, dialin, MeetingPinHelper.GetFormattedPIN(passcode), meetingId, MeetingPinHelper.GetFormattedPIN(p.MeetingIdForDisplay)), new[] { Resources.RosterViewModel_GetDialIn_Send, Resources.RosterViewModel_AudioDevicesInitialize_Cancel }, SystemIcons.Question, result =>
-			{
-				if (result == 0)
-				{
-					LogManager.Instance.LogInfo($"Reported dialin info {dialin} to user {profile.Id}");
-					SendDialInInfo(obj);
-				}
-			});
-		}
-		#endregion
-
-		public ICommand CopyMeetingInfoCommand
-		{
-			get
-			{
-				return new DelegateCommand(() =>
-				{
-					MeetingPinHelper.CopyMeetingInfo(CurrentMeeting);
-				});
-			}
-		}
-
-		public ICommand CopyMeetingUrlCommand
-		{
-			get
-			{
-				return new DelegateCommand(() =>
-				{
-					Meeting meeting = CurrentMeeting;
-					if (meeting == null)
-					{
-						return;
-					}
-
-					string meetingUrl = meeting.MeetingJoinURL;
-					SystemHelper.CopyToClipboard(meetingUrl);
-				});
-			}
-		}
-
-		public ICommand OpenConversationCommand
-		{
-			get
-			{
-				return new DelegateCommandWithParam<CallParticipation>(OpenConversation);
-			}
-		}
-
-		private void OpenConversation(CallParticipation callParticipation)
-		{
-			if (IsAnonymous)
-			{
-				return;
-			}
-
-			Profile profile = callParticipation.Profile;
-			if (!profile.IsCurrentUser && profile.IsRegistered)
-			{
-				EventManager.Instance.Send(new ContactSelectedEvent() { Receiver = profile });
-			}
-		}
-
-		#region Properties
-		/// <summary>
-		/// Returns true if the user is the owner of the meeting(meetingAdmin)
-		/// 
-		/// Rules for showing the Lock call option:
-		/// Show only if the user has a pin.
-		/// Show only if the user created the call.
-		/// Show only if the user is a callAdmin.
-		/// </summary>
-		public bool IsAllowLockMeeting
-		{
-			get
-			{
-				Meeting cm = CurrentMeeting;
-				if (cm != null)
-				{
-					if (((cm.Organizer != null) && cm.Organizer.IsCurrentUser) || ((currentMeeting.ParticipationForCurrentUser != null) && (currentMeeting.ParticipationForCurrentUser.IsCallAdmin)))
-					{
-						return CurrentUser.Passcode != null;
-					}
-				}
-				return false;
-			}
-		}
-
-		/// <summary>
-		/// Determines if the user is currently viewing the attendees list in the sidebar.
-		/// </summary>
-		public bool IsAttendeesSidebarExpanded
-		{
-			get
-			{
-				return isAttendeesSidebarExpanded;
-			}
-			set
-			{
-				SetValueAndRaiseEvent(ref isAttendeesSidebarExpanded, value, () => IsAttendeesSidebarExpanded);
-				if (IsAttendeesSidebarExpanded && CurrentMeetingChat != null)
-				{
-					CurrentMeetingChat.UnreadMessageCount = 0;
-				}
-			}
-		}
-
-		/// <summary>
-		/// Determines if the user is currently viewing the detailed meeting info in the sidebar.
-		/// </summary>
-		public bool IsDetailedMeetingInfoExpended
-		{
-			get
-			{
-				return isDetailedMeetingInfoExpended;
-			}
-			set
-			{
-				SetValueAndRaiseEvent(ref isDetailedMeetingInfoExpended, value, () => IsDetailedMeetingInfoExpended);
-			}
-		}
-
-		/// <summary>
-		/// Determines if the mute menu item is checked.
-		/// </summary>
-		public bool IsMuteMenuChecked
-		{
-			get
-			{
-				return isMuteMenuChecked;
-			}
-			set
-			{
-				SetValueAndRaiseEvent(ref isMuteMenuChecked, value, () => IsMuteMenuChecked);
-			}
-		}
-
-		/// <summary>
-		/// Toggles the Detail Meeting container.
-		/// </summary>
-		public ICommand ShowDetailMeetingInfoCommand
-		{
-			get
-			{
-				return new DelegateCommand(() =>
-				{
-					IsDetailedMeetingInfoExpended = !IsDetailedMeetingInfoExpended;
-				});
-			}
-		}
-
-		/// <summary>
-		/// Returns true if the user is in the meeting, and set the lock/unlock state to the current client state.
-		/// Set the lock/unlock state for the current call to the value of lock in order to lock/unlock the bridge and set the lock icon appropriately.
-		/// </summary>
-		/// <value>The is in meeting.</value>
-		public bool IsMeetingLocked
-		{
-			get
-			{
-				Meeting cm = CurrentMeeting;
-				return (cm != null) && cm.IsBridgeLocked;
-			}
-			set
-			{
-				Meeting cm = CurrentMeeting;
-				if (cm == null)
-				{
-					return;
-				}
-
-				if (cm.IsBridgeLocked == value)
-				{
-					return;
-				}
-
-				cm.IsBridgeLocked = value;
-				this.RaisePropertyChanged(() => IsMeetingLocked);
-			}
-		}
-
-		/// <summary>
-		/// Returns true if the user is in the meeting, and set the recording_enabled state to the current client state.
-		/// Set the recording_enabled state for the current call to the value of recording_enabled.
-		/// </summary>
-		/// <value>The recording_enabled flag.</value>
-		public bool IsMeetingRecorded
-		{
-			get
-			{
-				return isMeetingRecorded;
-			}
-			set
-			{
-				if (IsMeetingRecorded != value)
-				{
-					isMeetingRecorded = value;
-					Meeting cm = CurrentMeeting;
-					if (cm == null)
-					{
-						return;
-					}
-
-					if (value)
-					{
-						WindowManager.Instance.LaunchNewRosterNotification(cm, Resources.RosterViewModel_Init_This_meeting_is_now_being_recorded_);
-
-					}
-					else
-					{
-						WindowManager.Instance.LaunchNewRosterNotification(cm, Resources.RosterViewModel_NoLongerRecorded);
-					}
-
-					this.RaisePropertyChanged(() => IsMeetingRecorded);
-				}
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets a flag which indicates that user can lock/unlock the meeting.
-		/// </summary>
-		/// <value>
-		/// true - User can lock/unlock the meeting
-		/// 
-		/// false - User can't lock/unlock the meeting
-		///</value>
-		public bool IsLockMeetingEnabled
-		{
-			get
-			{
-				return isLockMeetingEnabled;
-			}
-			set
-			{
-				SetValueAndRaiseEvent(ref isLockMeetingEnabled, value, () => IsLockMeetingEnabled);
-			}
-		}
-		#endregion
-	}
+    public partial class RosterViewModel : BaseViewModel, IDisposable
+    {
+        private const int VIDEO_CLIENT_STATUS_CALL_AT_CAPACITY_VIEW_ONLY = 206;
+        private const int VIDEO_CLIENT_STATUS_CALL_AT_CAPACITY_TX_ONLY = 509;
+        private GCHandle hRvm;
+        private AudioClientLogCallback audioClientLogCallback;
+        private SelectionCallback selectionCallback;
+        private RemoteControlJoinRequestCallback remoteControlJoinRequestCallback;
+        private RemoteControlHostDisplayDialog displayDialogCallback;
+        private RemoteControlBeginSession beginSessionCallback;
+        private RemoteControlAddParticipant addParticipantCallback;
+        private RemoteControlRemoveParticipant removeParticipantCallback;
+        private RemoteControlRenderParticipantEvent renderParticipantEventCallback;
+        private RemoteControlEventCallback remoteControlEventCallback;
+        private IntPtr remoteControlEventCallbackCtx;
+        private RemoteControlSessionEnded sessionEndedCallback;
+        private static VideoClient.VideoClientRendererRender vcRenderCallback;
+        private static VideoClient.VideoClientLoggingLog vcLoggingCallback;
+        private static VideoClient.VideoClientObserverServiceState vcObserverCallback;
+        private static VideoClient.VideoClientObserverCameraSendAvailable vcCameraSendAvailableCallback;
+        private static VideoClient.VideoClientCaptureDeviceEvents vcCaptureDeviceEventsCallback;
+        private IntPtr shareSource;
+        private readonly object callUpdateLock = new object();
+        private readonly object gcHandleLock = new object();
+        private readonly object assignMeetingLock = new object();
+        private IScreenClient screenClient;
+        private IVideoClient videoClient;
+        private VideoClientViewModel vcvm = new VideoClientViewModel();
+        private EvmevoDispatcherThread loggingDispatchThread = new EvmevoDispatcherThread("LoggingDispatchThread", ThreadPriority.Normal);
+        private EvmevoDispatcherThread remoteControlCC = new EvmevoDispatcherThread("RemoteControlCCThread", ThreadPriority.Normal);
+        private int originalPresentVideoCount;
+        private ScreenClientViewModel scvm = new ScreenClientViewModel();
+        private IList<VolumeMessage> volumeList = new List<VolumeMessage>();
+        private IList<QualityMessage> qualityList = new List<QualityMessage>();
+        private readonly object actionHandleLock = new object();
+        private readonly object createUpdatePrimeRosterHandleLock = new object();
+        private readonly object createUpdateRosterHandleLock = new object();
+        private readonly object recordingEventHandleLock = new object();
+        private readonly object updateMeetingHandleLock = new object();
+        private readonly object updateMeetingSettingsHandleLock = new object();
+        private bool useMyAudio;
+        private int callLockVersion = int.MinValue;
+        private int rosterRevision = int.MinValue;
+        private EvmevoCustomDialog callRecordingStartedDialog;
+        private EvmevoCustomDialog callRecordingStoppedDialog;
+        private PresenterControlsViewModel presenterControlsVM;
+        private readonly object titleLock = new object();
+        private string title = "";
+        private bool _showScreenClientConnectionFailed;
+        private bool _haveExperienceScreenClientConnectionIssue;
+        private Timer timer;
+        private Meeting currentMeeting;
+        private object actionHandle;
+        private object createUpdatePrimeRosterHandle;
+        private object createUpdateRosterHandle;
+        private object recordingEventHandle;
+        private object updateMeetingHandle;
+        private object updateMeetingSettingsHandle;
+        private readonly object mutedLock = new object();
+        private readonly object checkedInLock = new object();
+        private readonly object useMyAudioLock = new object();
+        private readonly object presentLock = new object();
+        private readonly object shareButtonLock = new object();
+        private readonly object shouldStartScreenShareLock = new object();
+        private readonly object someoneLock = new object();
+        private readonly object viewingLock = new object();
+        private Window reconnectingStatusDialog;
+        private bool _isFullScreenMode;
+        private bool videoFirstAppear = true;
+        private bool _isVideoViewVisible;
+        private bool _isVideoViewDocked = true;
+        private bool _isMultiScreenMenuVisible;
+        private bool isCurrentUserMuted;
+        private bool isCurrentUserNotCheckedIn;
+        private bool isCurrentUserPresent;
+        private bool isMultipersonOrScheduled;
+        private bool isCurrentUserMeetingAdmin;
+        private bool enableShareButton;
+        private bool isCurrentUserSpeaker;
+        private bool shouldStartScreenShare;
+        private bool isControlled;
+        private bool isViewingVideo;
+        private bool isRosterVisible;
+        private Profile someonePresenting;
+        private bool isViewing;
+        private readonly object viewingVideoLock = new object();
+        private WindowState originalMainWindowState;
+        private bool isVideoSideBarVisibleBeforeScreenShare;
+        private readonly object rosterLock = new object();
+        private readonly object presenterLock = new object();
+        private bool isPresenting;
+        private readonly object isJoinableLock = new object();
+        private Visibility isJoinableMeetingMode = Visibility.Collapsed;
+        private readonly object isEmptyLock = new object();
+        private Visibility isEmptyMode = Visibility.Visible;
+        private readonly object presentPartsLock = new object();
+        private List<CallParticipation> presentCallParticipations = new List<CallParticipation>();
+        private readonly object invitedPartsLock = new object();
+        private List<CallParticipation> invitedCallParticipations = new List<CallParticipation>();
+        private readonly object hungupPartsLock = new object();
+        private List<CallParticipation> hungupCallParticipations = new List<CallParticipation>();
+        private readonly object droppedPartsLock = new object();
+        private List<CallParticipation> droppedCallParticipations = new List<CallParticipation>();
+        private readonly object runningLatePartsLock = new object();
+        private List<CallParticipation> runningLateCallParticipations = new List<CallParticipation>();
+        private readonly object checkedinPartsLock = new object();
+        private List<CallParticipation> checkedinCallParticipations = new List<CallParticipation>();
+        private readonly object declinedPartsLock = new object();
+        private List<CallParticipation> declinedCallParticipations = new List<CallParticipation>();
+        private readonly object inactivePartsLock = new object();
+        private List<CallParticipation> inactiveCallParticipations = new List<CallParticipation>();
+        private ObservableCollection<AudioDevice> inputAudioDevices = new ObservableCollection<AudioDevice>();
+        private ObservableCollection<AudioDevice> outputAudioDevices = new ObservableCollection<AudioDevice>();
+        private AudioDevice selectedInputAudioDevice;
+        private AudioDevice selectedOutputAudioDevice;
+        private AudioDevice inputSameAsSystem = new AudioDevice(Constants.SAMEASSYSTEM, "1", 5);
+        private AudioDevice outputSameAsSystem = new AudioDevice(Constants.SAMEASSYSTEM, "1", 6);
+        private bool isPresentCallersWithAudioGreaterThanZero;
+        private string inputDeviceId = string.Empty;
+        private string outputDeviceId = string.Empty;
+        private ObservableCollection<VideoCaptureDevice> videoCaptureDevices = new ObservableCollection<VideoCaptureDevice>();
+        private VideoCaptureDevice selectedVideoCaptureDevice;
+        private uint networkIsPoorDialogShown;
+        private bool networkIsPoorDialogIsUp;
+        private bool networkIsPoorWithoutVideoDialogIsUp;
+        private uint networkIsPoorDialogShownWithoutVideo;
+        private bool needShowSelfMutedBanner;
+        private readonly object isMuteAllOnJoinCheckedLock = new object();
+        private bool _isMuteAllOnJoinChecked;
+        private bool _isVideoWindowManuallyClosed;
+        private bool _isVideoAlwaysInFront;
+        private readonly object isVideoAlwaysInFrontLock = new object();
+        private readonly object vcInitializedLock = new object();
+        private RenveDex.Video.VideoClient.video_client_service_state_t oldServiceState = RenveDex.Video.VideoClient.video_client_service_state_t.VIDEO_CLIENT_STATE_UNKNOWN;
+        private bool _showVideoConnectionFailed;
+        private bool callEndedDialogShowed;
+        private Window _screenNotificationWindow;
+        private Window _screenPresenterSwitchNotificationWindow;
+        private EvmevoCustomDialog _remoteControlRequestDialog;
+        private bool _firewall_UX_Shown_for_audio;
+        private readonly object assignCallLock = new object();
+        private bool audioInitFailureMessagePresented;
+        private bool playFirstCallerBeep;
+        private Timer firstCallerTimer;
+        private bool othersHaveJoined;
+        private bool _viewingEnabled;
+        private readonly object viewingEnabledLock = new object();
+        private BaseViewModel childVM;
+        private bool isAttendeesSidebarExpanded;
+        private bool isDetailedMeetingInfoExpended;
+        private bool isMuteMenuChecked;
+        private bool isMeetingRecorded;
+        private Window meetingInfoWindow;
+        private bool isEventModeEnabled;
+        private bool isLockMeetingEnabled = true;
+        private bool isAttendeeUnmuteEnabled = true;
+
+        #region Properties
+
+        public Profile CurrentUser => UserManager.Instance.GetUser();
+
+        public bool IsCurrentUserEnableMessaging
+        {
+            get
+            {
+                if (this.CurrentUser == null)
+                    return false;
+
+                return this.CurrentUser.IsPermissionEnabled(PermissionEnum.Messaging);
+            }
+        }
+
+        public bool IsAnonymous => (UserManager.Instance.GetAnonymousSession() != null);
+
+        public IScreenClient ScreenClient => this.screenClient;
+
+        public IVideoClient VideoClient => this.videoClient;
+
+        public VideoClientViewModel Vcvm
+        {
+            get { return vcvm; }
+            set { SetValueAndRaiseEvent<VideoClientViewModel>(ref vcvm, value, () => this.Vcvm); }
+        }
+
+        public bool IsMouseInText { get; set; }
+
+        public ICommand IncreaseZoomCommand { get; private set; }
+
+        private void OnIncreaseZoom()
+        {
+            if (IsMouseInText)
+            {
+                if (ConversationRichTextBox.conversationRichTextBox != null)
+                {
+                    UIHelper.IncreaseFontScale();
+                }
+            }
+            else
+            {
+                if (PanAndZoomBorder.zoomborder != null)
+                {
+                    PanAndZoomBorder.zoomborder.IncreaseScale();
+                }
+            }
+        }
+
+        public ICommand DecreaseZoomCommand { get; private set; }
+
+        private void OnDecreaseZoom()
+        {
+            if (IsMouseInText)
+            {
+                if (ConversationRichTextBox.conversationRichTextBox != null)
+                {
+                    UIHelper.DecreaseFontScale();
+                }
+            }
+            else
+            {
+                if (PanAndZoomBorder.zoomborder != null)
+                {
+                    PanAndZoomBorder.zoomborder.DecreaseScale();
+                }
+            }
+        }
+
+        public ICommand ExitZoomCommand { get; private set; }
+
+        private void OnExitZoom()
+        {
+            if (IsMouseInText)
+            {
+                if (ConversationRichTextBox.conversationRichTextBox != null)
+                {
+                    UIHelper.ResetScale();
+                }
+            }
+            else
+            {
+                if (PanAndZoomBorder.zoomborder != null)
+                {
+                    PanAndZoomBorder.zoomborder.Reset();
+                }
+            }
+        }
+
+        #endregion Properties
+
+        internal RosterViewModel()
+        {
+        }
+
+        internal RosterViewModel(Meeting dataContext, bool useMyAudio = true)
+            : this()
+        {
+            this.Refresh(dataContext, useMyAudio);
+        }
+
+        internal void Refresh(Meeting dataContext, bool useMyAudio = true)
+        {
+            this.IncreaseZoomCommand = new DelegateCommand(OnIncreaseZoom);
+            this.DecreaseZoomCommand = new DelegateCommand(OnDecreaseZoom);
+            this.ExitZoomCommand = new DelegateCommand(OnExitZoom);
+
+            if (AudioSessionManager.Instance == null)
+            {
+                DialogHelper.Instance.ShowDialog(RenveDex.Properties.Resources.RosterViewModel_Refresh_Audio_Error, RenveDex.Properties.Resources.RosterViewModel_Refresh_Failed_to_initialize_Audio__Audio_library_or_one_of_its_dependencies_is_missing__Please_install_Windows_Media_feature_pack_or_contact_Evmevo_support_, MessageBoxButton.OK, null);
+                return;
+            }
+
+            if (dataContext == null)
+                return;
+
+            this.Vcvm = new VideoClientViewModel();
+
+            this.IsAttendeesSidebarExpanded = dataContext.IsMultipersonOrScheduled;
+            this.IsDetailedMeetingInfoExpended = false;
+            this.UseMyAudio = useMyAudio;
+
+            Profile user = UserManager.Instance.GetUser();
+            if (user != null)
+            {
+                this.RegisterEvents();
+                this.AssignMeeting(dataContext, (uint)user.Id.Value, user.DisplayName);
+            }
+            else
+            {
+                this.LeaveMeeting();
+            }
+        }
+
+        private void ExecutePresentingSignal()
+        {
+            if (this.presenterControlsVM == null)
+            {
+                this.presenterControlsVM = new PresenterControlsViewModel(this);
+            }
+
+            PresenterControlsViewModel pcvm = new PresenterControlsViewModel(this);
+
+            WindowManager.Instance.ShowWindow(typeof(PresenterControlsViewModel),
+                                                  pcvm,
+                                                  typeof(RosterViewModel),
+                                                  0,
+                                                  HorizontalPosition.Center,
+                                                  0,
+                                                  false,
+                                                  false,
+                                                  false);
+        }
+
+        public bool ShowScreenClientConnectionFailed
+        {
+            get { return _showScreenClientConnectionFailed; }
+            set { SetValueAndRaiseEvent<bool>(ref _showScreenClientConnectionFailed, value, () => this.ShowScreenClientConnectionFailed); }
+        }
+
+        #region Callbacks
+
+        static void ScreenLogCallback(screen_client_loglevel_t level, string msg, IntPtr ctx)
+        {
+            RosterViewModel rvm = null;
+
+            int tid = AppDomain.GetCurrentThreadId();
+
+            // convert context to instance of the class
+            try
+            {
+                rvm = (RosterViewModel)GCHandle.FromIntPtr(ctx).Target;
+
+                if (rvm == null)
+                    return;
+            }
+            catch (InvalidOperationException)
+            {
+                LogManager.Instance.LogError("ScreenLogCallback -- invalid ctx passed to callback -- tid: " + tid);
+                return;
+            }
+            catch (InvalidCastException)
+            {
+                // someone passed bad context to call back
+                LogManager.Instance.LogError("ScreenLogCallback -- invalid ctx passed to callback -- bad cast -- msg was " + msg + " tid:" + tid);
+                return;
+            }
+
+            string newMsg = string.Format("ScreenClient ({0})::{1}", NativeHelper.GetCurrentWin32ThreadId(), msg);
+
+            rvm.loggingDispatchThread.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
+            {
+                switch (level)
+                {
+                    case screen_client_loglevel_t.SCREEN_CLIENT_LOG_LEVEL_DEBUG:
+                        LogManager.Instance.LogInfo(newMsg);
+                        break;
+
+                    case screen_client_loglevel_t.SCREEN_CLIENT_LOG_LEVEL_INFO:
+                        LogManager.Instance.LogInfo(newMsg);
+                        break;
+
+                    case screen_client_loglevel_t.SCREEN_CLIENT_LOG_LEVEL_TRACE:
+                        LogManager.Instance.LogInfo(newMsg);
+                        break;
+
+                    case screen_client_loglevel_t.SCREEN_CLIENT_LOG_LEVEL_WARNING:
+                        LogManager.Instance.LogWarning(newMsg);
+                        break;
+
+                    case screen_client_loglevel_t.SCREEN_CLIENT_LOG_LEVEL_ERROR:
+                        LogManager.Instance.LogError(newMsg);
+                        break;
+
+                    case screen_client_loglevel_t.SCREEN_CLIENT_LOG_LEVEL_FATAL:
+                        LogManager.Instance.LogError(newMsg);
+                        break;
+                }
+            }));
+        }
+        #endregion Callbacks
+    }
 }
