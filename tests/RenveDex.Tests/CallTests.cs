@@ -15,7 +15,7 @@ namespace RenveDex.Tests
         /// </summary>
         private class Conversation : AbstractConversationViewModel { }
 
-        // Job 40: starting a call creates an ad hoc meeting with the conversation's people and rings out (OutgoingCallEvent).
+        // Starting a call creates an ad hoc meeting with the conversation's people and rings out (OutgoingCallEvent).
         [Fact]
         public void StartingACallCreatesAnAdHocMeetingAndRingsOut()
         {
@@ -34,7 +34,7 @@ namespace RenveDex.Tests
             Assert.False(outgoing.IsMultipersonOrScheduled);
         }
 
-        // Job 41: a meeting created on my device's push channel rings as an incoming call.
+        // A meeting created on my device's push channel rings as an incoming call.
         [Fact]
         public void AMeetingPushedOnMyDeviceRingsAsAnIncomingCall()
         {
@@ -49,7 +49,7 @@ namespace RenveDex.Tests
             Assert.Equal("Bob Ray", incoming.Meeting.Organizer.FullName);
         }
 
-        // Job 42: declining, or saying I'm running late, goes to my own participation in the call.
+        // Declining, or saying I'm running late, goes to my own participation in the call.
         // (Answering can't run here: IncomingCallViewModel has a RosterViewModel field, which has WPF-typed fields.)
         [Fact]
         public void DecliningOrRunningLateReachMyParticipation()

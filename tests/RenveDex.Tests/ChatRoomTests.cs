@@ -27,7 +27,7 @@ namespace RenveDex.Tests
             return Room.Replace("LV", lockVersion.ToString()).Replace("ROLE", myRole);
         }
 
-        // Job 31: the rooms picker lists GET /chat_rooms; opening and closing a room's tab tell the server (open_tab / close_tab).
+        // The rooms picker lists GET /chat_rooms; opening and closing a room's tab tell the server (open_tab / close_tab).
         [Fact]
         public void RoomsAreListedAndTabsOpenedAndClosed()
         {
@@ -47,7 +47,7 @@ namespace RenveDex.Tests
             Server.WaitFor("POST", "/chat_rooms/4/close_tab");
         }
 
-        // Job 32: a new room: POST /chat_rooms {name, client_uuid}, answered with the saved room.
+        // A new room: POST /chat_rooms {name, client_uuid}, answered with the saved room.
         [Fact]
         public void CreateRoomPostsNameAndClientUuid()
         {
@@ -62,7 +62,7 @@ namespace RenveDex.Tests
             Assert.Equal(4, created.Id);
         }
 
-        // Job 33: EditRoomViewModel.SaveCommand: PUT /chat_rooms/{id}/settings {open, name}; it needs a name.
+        // EditRoomViewModel.SaveCommand: PUT /chat_rooms/{id}/settings {open, name}; it needs a name.
         [Fact]
         public void EditRoomPutsTheSettings()
         {
@@ -78,7 +78,7 @@ namespace RenveDex.Tests
             Wait.Until(() => vm.IsNotBusy);
         }
 
-        // Job 33: EditMembersViewModel lists the members with their admin role and demotes one (PUT the role); making an admin PUTs the role too, removing DELETEs the membership.
+        // EditMembersViewModel lists the members with their admin role and demotes one (PUT the role); making an admin PUTs the role too, removing DELETEs the membership.
         // (Make Administrator, Remove and Select All use lambdas the compiler caches beside DoneCommand's, which names a WPF Window:
         // Mono can't load them, so those two go through MembershipAction as the commands do.)
         [Fact]
@@ -106,7 +106,7 @@ namespace RenveDex.Tests
             }, sent);
         }
 
-        // Job 33: adding members POSTs /chat_rooms/{id}/invite {profile_ids} and lists the answer; a room push refreshes the list and my admin state.
+        // Adding members POSTs /chat_rooms/{id}/invite {profile_ids} and lists the answer; a room push refreshes the list and my admin state.
         [Fact]
         public void AddMembersAndRoomPushesRefreshTheList()
         {
@@ -124,7 +124,7 @@ namespace RenveDex.Tests
             Assert.False(vm.IsCurrentUserAdmin);
         }
 
-        // Job 34: leaving DELETEs my membership (403 when I am the last administrator); deleting the room DELETEs /chat_rooms/{id}.
+        // Leaving DELETEs my membership (403 when I am the last administrator); deleting the room DELETEs /chat_rooms/{id}.
         [Fact]
         public void LeaveAndDeleteRoom()
         {
@@ -146,7 +146,7 @@ namespace RenveDex.Tests
             Assert.Equal(403, refused.Code);
         }
 
-        // Job 35: a room message with @mentions (a member, All Members = -1): POST /chat_rooms/{id}/chat_room_messages as form data.
+        // A room message with @mentions (a member, All Members = -1): POST /chat_rooms/{id}/chat_room_messages as form data.
         [Fact]
         public void RoomMessageCarriesItsMentions()
         {
@@ -177,7 +177,7 @@ namespace RenveDex.Tests
             Assert.Equal(MessageState.Sent, saved.State);
         }
 
-        // Job 35 (RoomMessageTextInputBehavior is WPF): the mention popup stays open while the text typed after "@" starts its
+        // RoomMessageTextInputBehavior is WPF: the mention popup stays open while the text typed after "@" starts its
         // @all / @present text, up to the Space that KeyUp turns into the mention ("@all ", "@present ").
         [Fact]
         public void AllAndPresentStayInThePopupUpToTheirSpace()
@@ -188,7 +188,7 @@ namespace RenveDex.Tests
             Assert.Equal("@present ", Properties.Resources.RoomMessageTextInputBehavior_OnChatInputKeyUp__present_);
         }
 
-        // Job 35: a mention pushed on the device channel raises IncomingMentionEvent; reading the room POSTs /chat_rooms/{id}/read.
+        // A mention pushed on the device channel raises IncomingMentionEvent; reading the room POSTs /chat_rooms/{id}/read.
         [Fact]
         public void MentionPushRaisesIncomingMentionAndTheRoomIsRead()
         {

@@ -68,7 +68,7 @@ namespace RenveDex.Tests
             Assert.False(credentials.GetCredentials().AreValid);
         }
 
-        // Job 10 at the next start: the auto-login (job 7) fails with 403 + 3001; App clears the password (ClearPassword) and
+        // Verify-Email at the next start: the auto-login fails with 403 + 3001; App clears the password (ClearPassword) and
         // reopens the Verify-Email step only while the email and password that the step kept are still there.
         [Fact]
         public void UnverifiedAutoLoginKeepsWhatTheVerifyStepReopensWith()

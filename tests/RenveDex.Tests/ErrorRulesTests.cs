@@ -76,7 +76,7 @@ namespace RenveDex.Tests
             Assert.Equal(found, new EvmevoRestRepositoryError { Code = 422, Message = body }.HasErrorCodeForKey(3006, "base"));
         }
 
-        // Rule: each server error code of jobs.md holds only under its own key and with its own HTTP status.
+        // Rule: each server error code holds only under its own key and with its own HTTP status.
         [Theory]
         [InlineData("Session.IsEmailNeedsVerificationError", 403, "base", 3001)]
         [InlineData("Session.IsAccountNotRegisteredError", 403, "base", 3002)]

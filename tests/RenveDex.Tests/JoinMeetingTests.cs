@@ -22,7 +22,7 @@ namespace RenveDex.Tests
             "\"juggernaut_secure\":false,\"juggernaut_uri\":\"/jug\",\"juggernaut_session_uuid\":\"u-7\",\"meeting\":";
         private const string OfflineHost = "{\"id\":8,\"call\":{\"id\":9,\"participations\":[{\"status\":\"hung_up\",\"profile\":{\"id\":70}}]}}}";
 
-        // Job 15: a guest joins by PIN: POST /anonymous_sessions, the push settings of the session, AnonymousLoginEvent
+        // A guest joins by PIN: POST /anonymous_sessions, the push settings of the session, AnonymousLoginEvent
         [Fact]
         public void GuestJoinsByPinWithAnAnonymousSession()
         {
@@ -44,7 +44,7 @@ namespace RenveDex.Tests
             Wait.Until(() => login.IsNotBusy);
         }
 
-        // Rule (job 15): UM.AnonymousLogin refuses a meeting not started, ended, or whose PIN owner is online; server errors pass through
+        // Rule: UM.AnonymousLogin refuses a meeting not started, ended, or whose PIN owner is online; server errors pass through
         [Theory]
         [InlineData(201, Guest + "{\"id\":8}}", 10001)]
         [InlineData(201, Guest + "{\"id\":8,\"ended_at\":\"2026-01-01T10:00:00Z\",\"call\":{\"id\":9,\"participations\":[]}}}", 10002)]
@@ -69,7 +69,7 @@ namespace RenveDex.Tests
             Assert.Empty(Events.Sent.OfType<AnonymousLoginEvent>());
         }
 
-        // Job 16: a guest leaves: DELETE /anonymous_sessions/{id}, and the session is forgotten
+        // A guest leaves: DELETE /anonymous_sessions/{id}, and the session is forgotten
         [Fact]
         public void GuestLeavingDeletesTheAnonymousSession()
         {
@@ -85,7 +85,7 @@ namespace RenveDex.Tests
             Assert.Null(UserManager.Instance.GetUser());
         }
 
-        // Job 17: join while signed in: the Join dialog's PIN goes to POST /pin_joins, and the joinable meeting is answered
+        // Join while signed in: the Join dialog's PIN goes to POST /pin_joins, and the joinable meeting is answered
         // (AnswerCallEvent opens it). The dialog's own callback only closes its window (WindowManager): the join is taken
         // from MeetingPinHelper, as the dialog calls it, so that nothing of it is left running after the test.
         [Fact]
@@ -99,7 +99,7 @@ namespace RenveDex.Tests
             Assert.Equal(8, Events.WaitFor<AnswerCallEvent>().Meeting.Id);
         }
 
-        // Rule (job 17): Join is enabled by a typed PIN, or with upcoming meetings listed and "PIN" unticked, by a ticked meeting
+        // Rule: Join is enabled by a typed PIN, or with upcoming meetings listed and "PIN" unticked, by a ticked meeting
         [Theory]
         [InlineData(false, true, "", false, false)]
         [InlineData(false, true, "123", false, true)]

@@ -52,7 +52,7 @@ namespace RenveDex.Tests
     /// </summary>
     public class MainWindowTests : ProgramTest
     {
-        // Job 18: the main window's data: GET /joinable_meetings, and with none the coach-mark setting of /profile_settings
+        // The main window's data: GET /joinable_meetings, and with none the coach-mark setting of /profile_settings
         [Fact]
         public void MainWindowLoadsJoinableMeetingsThenTheStartupTipsSetting()
         {
@@ -69,7 +69,7 @@ namespace RenveDex.Tests
             Assert.Equal("WindowsDevice", Server.WaitFor("GET", "/profile_settings/5").Query["client_type"]);
         }
 
-        // Job 19: contacts: GET /contacts feeds PresenceManager and the cached list, which leaves out the current user
+        // Contacts: GET /contacts feeds PresenceManager and the cached list, which leaves out the current user
         [Fact]
         public void ContactsLoadSetPresenceAndTheCachedListWithoutMe()
         {
@@ -89,7 +89,7 @@ namespace RenveDex.Tests
             Events.WaitFor<ProfilePresenceEvent>(e => e.ProfilePresenceUpdate.ProfileId == 6);
         }
 
-        // Job 20: idle and lock (through the tray view model) and a manual status reach the server
+        // Idle and lock (through the tray view model) and a manual status reach the server
         [Fact]
         public void IdleLockAndManualStatusReachTheServer()
         {
@@ -106,7 +106,7 @@ namespace RenveDex.Tests
             Assert.Equal("{\"profile\":{\"manual_availability\":\"busy\"}}", Server.WaitFor("PUT", "/profiles/5/manual_availability").Body);
         }
 
-        // Rule (job 20): a device status call is tried 3 times, then its error callback runs
+        // Rule: a device status call is tried 3 times, then its error callback runs
         [Fact]
         public void DeviceStatusIsTriedThreeTimes()
         {
@@ -120,7 +120,7 @@ namespace RenveDex.Tests
             Assert.Equal(3, Server.Requests.Count(r => r.Path == "/profiles/5/windows_devices/9/idle"));
         }
 
-        // Job 21: open tabs come from the server; their saved order and the drafts outlive a restart
+        // Open tabs come from the server; their saved order and the drafts outlive a restart
         [Fact]
         public void OpenTabsAndDraftsComeBackAfterARestart()
         {
@@ -151,7 +151,7 @@ namespace RenveDex.Tests
             }
         }
 
-        // Rule (job 21): closing a conversation tab hides it on the server; room tabs are opened and closed there
+        // Rule: closing a conversation tab hides it on the server; room tabs are opened and closed there
         [Fact]
         public void TabChangesAreSentToTheServer()
         {
@@ -164,7 +164,7 @@ namespace RenveDex.Tests
             Server.WaitFor("POST", "/chat_rooms/31/close_tab");
         }
 
-        // Job 22: favouriting a new conversation creates it (POST /text_conversations), then marks it favourite
+        // Favouriting a new conversation creates it (POST /text_conversations), then marks it favourite
         [Fact]
         public void FavouritingANewConversationCreatesItThenMarksIt()
         {
@@ -181,7 +181,7 @@ namespace RenveDex.Tests
             Server.WaitFor("POST", "/text_conversations/12/favorite");
         }
 
-        // Rule (job 22): unfavourite goes to /unfavorite; a favourite's position is sent one-based
+        // Rule: unfavourite goes to /unfavorite; a favourite's position is sent one-based
         [Fact]
         public void UnfavouriteAndReorderUseTheirOwnResources()
         {

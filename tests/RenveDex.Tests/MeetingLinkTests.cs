@@ -10,7 +10,7 @@ namespace RenveDex.Tests
 {
     public class MeetingLinkTests : MeetingTestBase
     {
-        // Job 52: an instant meeting: the one-time-PIN choice is kept, and the meeting is created unlocked with me as its attendee.
+        // An instant meeting: the one-time-PIN choice is kept, and the meeting is created unlocked with me as its attendee.
         // (StartNewMeetingWithAddCaller is AppWindowViewModel's, which can't load here: the test builds the meeting as it does.)
         [Fact]
         public void AnInstantMeetingIsCreatedUnlockedWithMe()
@@ -31,7 +31,7 @@ namespace RenveDex.Tests
             Assert.Equal("5550001113", created.Passcode);
         }
 
-        // Job 53: the schedule dialog loads the dial-ins (U.S. first and ticked, toll-free apart), writes the invitation, and takes a one-time PIN.
+        // The schedule dialog loads the dial-ins (U.S. first and ticked, toll-free apart), writes the invitation, and takes a one-time PIN.
         [Fact]
         public void ScheduleDialogLoadsDialInsAndWritesTheInvitation()
         {
@@ -59,7 +59,7 @@ namespace RenveDex.Tests
             Assert.Contains("+1 555 0100", dialog.MeetingInformation);
         }
 
-        // Job 54: enabling meet@evmevo tells the server and marks it on my profile.
+        // Enabling meet@evmevo tells the server and marks it on my profile.
         [Fact]
         public void EnablingMeetAtEvmevo()
         {
@@ -72,7 +72,7 @@ namespace RenveDex.Tests
             Assert.True(UserManager.Instance.GetUser().IsMeetAtEvmevoEnabled);
         }
 
-        // Job 55: saving a new personalized link name posts it; a blank name can't be saved.
+        // Saving a new personalized link name posts it; a blank name can't be saved.
         // (The dialog then closes through WindowManager, which can't load here.)
         [Fact]
         public void SavingAPersonalizedLink()

@@ -64,7 +64,7 @@ namespace RenveDex.Tests
         }
 
         /// <summary>
-        /// Signs me in with my device as the sign-in (job 8) leaves them, and takes the push handles as the main window does.
+        /// Signs me in with my device as the sign-in leaves them, and takes the push handles as the main window does.
         /// (UserManager keeps the device in a private field.)
         /// </summary>
         protected void SignInWithDevice()
@@ -90,7 +90,7 @@ namespace RenveDex.Tests
 
     public class MeetingTests : MeetingTestBase
     {
-        // Job 43: the meeting window's participant list: the meeting's people, then the roster pushed on the call's channel.
+        // The meeting window's participant list: the meeting's people, then the roster pushed on the call's channel.
         [Fact]
         public void TheParticipantListFollowsTheRosterPushedOnTheCall()
         {
@@ -117,7 +117,7 @@ namespace RenveDex.Tests
             Assert.True(cy.IsRegistered);
         }
 
-        // Job 44: muting a participant goes to his participation, "mute all" to the call; a mute by another shows who did it.
+        // Muting a participant goes to his participation, "mute all" to the call; a mute by another shows who did it.
         [Fact]
         public void MutingAParticipantOrEveryoneReachesTheServer()
         {
@@ -140,7 +140,7 @@ namespace RenveDex.Tests
             Assert.False(muter.IsCurrentUser);
         }
 
-        // Job 45: host controls: recording starts (and its push is told), the meeting locks, Event Mode saves the settings and mutes on join.
+        // Host controls: recording starts (and its push is told), the meeting locks, Event Mode saves the settings and mutes on join.
         [Fact]
         public void HostControlsReachTheServerAndTheirResultsComeBack()
         {
@@ -169,7 +169,7 @@ namespace RenveDex.Tests
             Assert.Contains("\"disable_record_meeting\":true", Server.WaitFor("POST", "/meetings/70/settings").Body);
         }
 
-        // Job 46: add a caller to the meeting; add presenters chosen among the call's non-speakers.
+        // Add a caller to the meeting; add presenters chosen among the call's non-speakers.
         [Fact]
         public void AddingACallerAndPresenters()
         {
@@ -191,7 +191,7 @@ namespace RenveDex.Tests
             AssertJson("{'participation_ids':[34]}", Server.WaitFor("POST", "/calls/80/add_speakers").Body);
         }
 
-        // Job 47: the meeting's dial-in numbers and PINs, and sending the dial-in info to a participant.
+        // The meeting's dial-in numbers and PINs, and sending the dial-in info to a participant.
         [Fact]
         public void DialInInfoOfTheMeetingAndSendingIt()
         {
@@ -212,7 +212,7 @@ namespace RenveDex.Tests
             AssertJson("{'passcode_reminder':{'profile_id':6}}", Server.WaitFor("POST", "/meetings/70/passcode_reminders").Body);
         }
 
-        // Job 48: ending the meeting; when another ends it the push names him, and the call feedback carries the call and its rating.
+        // Ending the meeting; when another ends it the push names him, and the call feedback carries the call and its rating.
         [Fact]
         public void EndingTheMeetingAndLeavingFeedback()
         {
@@ -241,7 +241,7 @@ namespace RenveDex.Tests
             Assert.Contains("feedback[comments]=Clear audio", feedback);
         }
 
-        // Job 49: computer audio starts once, with the saved devices that are still there (else the system's), and stops on leaving.
+        // Computer audio starts once, with the saved devices that are still there (else the system's), and stops on leaving.
         [Fact]
         public void TheAudioSessionStartsWithTheAvailableDevicesAndStops()
         {
@@ -267,7 +267,7 @@ namespace RenveDex.Tests
             Assert.Null(manager.CurrentSession);
         }
 
-        // Job 50 (video) and job 51 (screen share) can't run here: VideoClient and ScreenClient need MediaClient.dll and
+        // Video and screen share can't run here: VideoClient and ScreenClient need MediaClient.dll and
         // ScreenClient.dll, and their view models (VideoClientViewModel, VideoImageViewModel, ScreenClientViewModel,
         // PresenterControlsViewModel) and RosterViewModel have WPF-typed fields. Their permission checks are in PermissionTests.
 

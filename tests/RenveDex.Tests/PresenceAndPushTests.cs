@@ -86,7 +86,7 @@ namespace RenveDex.Tests
             Assert.Equal(6, typing.From.Id);
         }
 
-        // Rule (job 20): my presence pushed on the session's presence channel reaches PresenceManager; Available asks whether to show the tips
+        // Rule: my presence pushed on the session's presence channel reaches PresenceManager; Available asks whether to show the tips
         [Fact]
         public void MyPresencePushUpdatesPresenceAndStartsOnboarding()
         {
@@ -118,7 +118,7 @@ namespace RenveDex.Tests
             Assert.Equal(3, Events.Sent.OfType<ProfilePresenceEvent>().Count());
         }
 
-        // Rule (job 20): a push disconnect shows known presences (not Away) as unknown; the reconnect puts them back
+        // Rule: a push disconnect shows known presences (not Away) as unknown; the reconnect puts them back
         [Fact]
         public void DisconnectHidesPresenceAndReconnectRestoresIt()
         {

@@ -45,7 +45,7 @@ namespace RenveDex.Tests
                       "{\"push\":[" + string.Join(",", pushUrls.Select(u => "\"" + u + "\"")) + "],\"screen\":[],\"audio\":[]}");
         }
 
-        // Job 57: network diagnostics: the relay answers /reachability_config, the push host it lists
+        // Network diagnostics: the relay answers /reachability_config, the push host it lists
         // connects with its reachability token, and both reach the Contact Support report.
         [Fact]
         public void RelayAndPushHostAreReportedReachable()
@@ -81,7 +81,7 @@ namespace RenveDex.Tests
             Assert.Equal(Resources.ReachabilityErrJuggEffect, result.getErrorEffect());
         }
 
-        // Job 57: the audio and screen hosts are tested by the native media libraries (here their stand-ins): reachable
+        // The audio and screen hosts are tested by the native media libraries (here their stand-ins): reachable
         // while a listener is there, not once it is closed.
         [Fact]
         public void AudioAndScreenHostsAreReachableOnlyWhileListening()

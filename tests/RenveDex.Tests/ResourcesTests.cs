@@ -7,7 +7,7 @@ namespace RenveDex.Tests
 {
     public class ResourcesTests
     {
-        // Issue 3: the designer pieces of Resources read the embedded RenveDex.Properties.Resources manifest.
+        // The designer pieces of Resources read the embedded RenveDex.Properties.Resources manifest.
         [Fact]
         public void DesignerPropertiesReadTheEmbeddedResources()
         {
@@ -18,7 +18,7 @@ namespace RenveDex.Tests
             Assert.Equal(16, icon.Width);
         }
 
-        // Issue 3: ConfigManager.GetEnvironment reads the first label of the relay_url host.
+        // ConfigManager.GetEnvironment reads the first label of the relay_url host.
         [Theory]
         [InlineData("https://api.evmevo.com", ConfigManager.Environment.Production)]
         [InlineData("https://stage.evmevo.com", ConfigManager.Environment.Staging)]

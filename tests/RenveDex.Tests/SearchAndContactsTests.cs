@@ -28,7 +28,7 @@ namespace RenveDex.Tests
             return vm;
         }
 
-        // Job 36: the next page of a search: GET /v1/search_results.json?query=..&page=2; each hit's context messages are listed, the hit marked
+        // The next page of a search: GET /v1/search_results.json?query=..&page=2; each hit's context messages are listed, the hit marked
         // (a hit with two context messages, at a conversation's start or end, is listed too).
         [Fact]
         public void NextSearchPageListsTheHitsInContext()
@@ -55,7 +55,7 @@ namespace RenveDex.Tests
             Assert.Equal(3, vm.ResultNumber);
         }
 
-        // Job 36: a page without hits, or a failed one, leaves the page number where it was; "in:"/"from:" tokens go into the query.
+        // A page without hits, or a failed one, leaves the page number where it was; "in:"/"from:" tokens go into the query.
         [Fact]
         public void EmptyOrFailedSearchPageKeepsThePage()
         {
@@ -77,7 +77,7 @@ namespace RenveDex.Tests
             Assert.Empty(vm.Messages);
         }
 
-        // Job 37: InviteViewModel loads the suggestions (GET /contact_suggestions); CreateInviteCommand, enabled by an email, POSTs /invites {profile:{email}}.
+        // InviteViewModel loads the suggestions (GET /contact_suggestions); CreateInviteCommand, enabled by an email, POSTs /invites {profile:{email}}.
         [Fact]
         public void InviteLoadsSuggestionsAndPostsTheEmail()
         {
@@ -94,7 +94,7 @@ namespace RenveDex.Tests
             Assert.Equal("{\"profile\":{\"email\":\"bob@example.com\"}}", Server.WaitFor("POST", "/invites").Body);
         }
 
-        // Job 38: a suggested contact is invited (POST /invites, then its conversation opens) or removed (POST /rejected_contact_suggestions); a failed row asks for a retry.
+        // A suggested contact is invited (POST /invites, then its conversation opens) or removed (POST /rejected_contact_suggestions); a failed row asks for a retry.
         [Fact]
         public void SuggestedContactsAreInvitedOrRemoved()
         {
@@ -120,7 +120,7 @@ namespace RenveDex.Tests
             Assert.Equal("Failed, please retry", carol.Tips);
         }
 
-        // Job 39: ContactSelectViewModel lists GET /contacts (a message) or /registered_contacts (a room) less me and the excepted, with their presence; Submit hands back the picked profiles.
+        // ContactSelectViewModel lists GET /contacts (a message) or /registered_contacts (a room) less me and the excepted, with their presence; Submit hands back the picked profiles.
         [Fact]
         public void ContactSelectListsAndHandsBackTheSelection()
         {
@@ -140,7 +140,7 @@ namespace RenveDex.Tests
             Assert.Equal(new long?[] { 9 }, vm.SelectedProfiles.Select(p => p.Id));
         }
 
-        // Job 39: ContactsSelectorViewModel lists and keeps the contacts; in a Group Call only registered ones can be ticked; typing a filter POSTs /contact_auto_completes (q).
+        // ContactsSelectorViewModel lists and keeps the contacts; in a Group Call only registered ones can be ticked; typing a filter POSTs /contact_auto_completes (q).
         [Fact]
         public void ContactsSelectorTicksOnlyRegisteredForAGroupCall()
         {

@@ -18,7 +18,7 @@ using Xunit;
 namespace RenveDex.Tests
 {
     // Under Mono: SettingsViewModel's constructor needs AudioClient.dll and MediaClient.dll (device
-    // lists), so job 56 runs from the model calls it makes. The Send commands of Feedback and Contact
+    // lists), so the settings run from the model calls it makes. The Send commands of Feedback and Contact
     // Customer Care close their window through WindowManager first, and attaching the client logs
     // needs Microsoft.VisualBasic 10 (FileLogTraceListener), which Mono here lacks: feedback runs from
     // FeedbackHelper without logs and the logs it would attach from LogHelper; the silent log request
@@ -33,7 +33,7 @@ namespace RenveDex.Tests
             base.Dispose();
         }
 
-        // Job 56: settings: the profile settings load from /profile_settings/{profile} and a change goes back by PUT.
+        // Settings: the profile settings load from /profile_settings/{profile} and a change goes back by PUT.
         [Fact]
         public void ProfileSettingsLoadAndSaveBack()
         {
@@ -64,7 +64,7 @@ namespace RenveDex.Tests
             Assert.Contains("\"preferred_dialin_iso\":\"gb\"", put.Body);
         }
 
-        // Rule (job 56): the email list: add, make primary, remove, resend the verification.
+        // Rule: the email list: add, make primary, remove, resend the verification.
         [Fact]
         public void EmailsAreAddedMadePrimaryRemovedAndReverified()
         {
@@ -88,7 +88,7 @@ namespace RenveDex.Tests
             Assert.True(primary.Primary);
         }
 
-        // Rule (job 56): the plugin install needs the paid InstallPlugin setting and the StartMeeting permission.
+        // Rule: the plugin install needs the paid InstallPlugin setting and the StartMeeting permission.
         [Theory]
         [InlineData(UnpaidAccount + ",\"permissions\":{\"enable_start_meeting\":true}", true, true)]
         [InlineData("\"paywall_settings\":{\"disable_install_plugin\":false},\"permissions\":{\"enable_start_meeting\":false}", false, false)]
@@ -102,7 +102,7 @@ namespace RenveDex.Tests
             Assert.Equal(permitted, user.IsPermissionEnabled(PermissionEnum.StartMeeting));
         }
 
-        // Job 58: contact customer care: the email is kept for next time, and the feedback goes to POST /feedbacks.
+        // Contact customer care: the email is kept for next time, and the feedback goes to POST /feedbacks.
         [Fact]
         public void CustomerCareFeedbackReachesTheServer()
         {
@@ -122,7 +122,7 @@ namespace RenveDex.Tests
             Assert.Equal("ann@example.com", new ContactCustomerCareViewModel().EmailAddress);
         }
 
-        // Job 58: the logs attached to feedback (the request's client_logs part) are the latest log files, gzipped.
+        // The logs attached to feedback (the request's client_logs part) are the latest log files, gzipped.
         [Fact]
         public void AttachedLogsAreTheLogFilesGzipped()
         {
@@ -141,7 +141,7 @@ namespace RenveDex.Tests
             }
         }
 
-        // Rule (job 58): both Send commands are enabled with a comment or with the logs attached.
+        // Rule: both Send commands are enabled with a comment or with the logs attached.
         [Theory]
         [InlineData("", false, false)]
         [InlineData("  ", false, false)]
@@ -156,7 +156,7 @@ namespace RenveDex.Tests
             Assert.Equal(enabled, care.SendCommand.CanExecute(null));
         }
 
-        // Job 59: About loads the Device ID (client whitelist token); it is shown only with device_login_restriction_feature.
+        // About loads the Device ID (client whitelist token); it is shown only with device_login_restriction_feature.
         [Theory]
         [InlineData("[\"device_login_restriction_feature\"]", true)]
         [InlineData("[]", false)]
@@ -173,7 +173,7 @@ namespace RenveDex.Tests
             Assert.Equal(typeof(AboutViewModel).Assembly.GetName().Version.ToString(), about.Version);
         }
 
-        // Job 60: get the mobile app: enabled once a phone number is typed; texts the download link.
+        // Get the mobile app: enabled once a phone number is typed; texts the download link.
         [Fact]
         public void MobileAppLinkIsTextedToThePhone()
         {
@@ -218,7 +218,7 @@ namespace RenveDex.Tests
             return manager;
         }
 
-        // Rule (job 60): only the tasks that are available and not complete, timed out or on screen are shown.
+        // Rule: only the tasks that are available and not complete, timed out or on screen are shown.
         [Fact]
         public void OnlyOpenTasksAreShown()
         {
@@ -234,7 +234,7 @@ namespace RenveDex.Tests
             Assert.All(others, t => Assert.Equal(0, t.Shown));
         }
 
-        // Rule (job 60): tasks show after more than 24 h with coach marks off, or from the developer tab
+        // Rule: tasks show after more than 24 h with coach marks off, or from the developer tab
         // (which leaves LastOnboardTaskCheck alone).
         [Theory]
         [InlineData(25, false, false, true)]
@@ -255,7 +255,7 @@ namespace RenveDex.Tests
             Assert.Equal(shown && !devEvent, ConfigManager.AppSettings.LastOnboardTaskCheck > lastCheck);
         }
 
-        // Rule (job 60): Reset (at logout) clears the check time and each task's stored completion and show count.
+        // Rule: Reset (at logout) clears the check time and each task's stored completion and show count.
         [Fact]
         public void ResetStartsTheTasksAfresh()
         {

@@ -21,7 +21,7 @@ namespace RenveDex.Tests
         private static readonly string AnnBasic = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("ann@example.com:secret"));
 
 
-        // Job 8: sign in with email and password: POST /v2/sessions with Basic auth, then the device; the email is kept, LoginCompletedEvent.
+        // Sign in with email and password: POST /v2/sessions with Basic auth, then the device; the email is kept, LoginCompletedEvent.
         [Fact]
         public void EmailAndPasswordCreateASessionAndTheDevice()
         {
@@ -42,7 +42,7 @@ namespace RenveDex.Tests
             Assert.Equal("ann@example.com", ProtectedStorageHelper.UserName);
         }
 
-        // Job 8: 403 + 3001 turns the Login window to the Verify-Email step (job 10) for the email of the error, kept for the next start.
+        // 403 + 3001 turns the Login window to the Verify-Email step for the email of the error, kept for the next start.
         [Fact]
         public void UnverifiedEmailOpensTheVerifyStep()
         {
@@ -60,7 +60,7 @@ namespace RenveDex.Tests
             Assert.Equal("secret", ProtectedStorageHelper.Password);
         }
 
-        // Job 8: a 401 for an incomplete registration shows the inline error text (no dialog).
+        // A 401 for an incomplete registration shows the inline error text (no dialog).
         [Fact]
         public void IncompleteRegistrationShowsTheInlineError()
         {
@@ -74,7 +74,7 @@ namespace RenveDex.Tests
             Assert.True(login.IsNotBusy);
         }
 
-        // Job 9: create an account: POST /signups with the form (enabled once all five fields are filled), then the Verify-Email step.
+        // Create an account: POST /signups with the form (enabled once all five fields are filled), then the Verify-Email step.
         [Fact]
         public void CreateAccountPostsTheSignUpAndMovesToVerifyEmail()
         {
@@ -93,7 +93,7 @@ namespace RenveDex.Tests
             Assert.Equal("secret", step.Password);
         }
 
-        // Job 10: the Verify-Email step signs in with the new account; once that works it moves on to the Invite step.
+        // The Verify-Email step signs in with the new account; once that works it moves on to the Invite step.
         [Fact]
         public void VerifiedEmailMovesOnToInvite()
         {
@@ -107,7 +107,7 @@ namespace RenveDex.Tests
             Wait.Until(() => verify.IsNotBusy);
         }
 
-        // Job 10: while unverified (403 + 3001) the step stays and is kept for the next start; Resend posts the email's verification message.
+        // While unverified (403 + 3001) the step stays and is kept for the next start; Resend posts the email's verification message.
         [Fact]
         public void UnverifiedEmailStaysAndResendPostsTheVerificationMessage()
         {
@@ -125,7 +125,7 @@ namespace RenveDex.Tests
             Assert.Empty(Events.Sent.OfType<CreateAccountProcessEvent>());
         }
 
-        // Job 11: invite colleagues: one POST /invites {profile:{email}} per filled address, sent without the session id.
+        // Invite colleagues: one POST /invites {profile:{email}} per filled address, sent without the session id.
         [Fact]
         public void InvitesPostOneInvitePerAddressWithoutSessionId()
         {
@@ -145,7 +145,7 @@ namespace RenveDex.Tests
             Assert.All(sent, r => Assert.Null(r.Headers["X-Session-ID"]));
         }
 
-        // Job 11: Skip ends the sign-up as a newly signed-up login with nobody invited.
+        // Skip ends the sign-up as a newly signed-up login with nobody invited.
         [Fact]
         public void SkipInviteCompletesTheLogin()
         {
@@ -156,7 +156,7 @@ namespace RenveDex.Tests
             Assert.Null(done.PeopleInvited);
         }
 
-        // Job 12: SSO: the data of evmevo://sso_session goes to POST /sso_sessions?<data> (App -> UM.SSOLogin), then the session and
+        // SSO: the data of evmevo://sso_session goes to POST /sso_sessions?<data> (App -> UM.SSOLogin), then the session and
         // the device. (SignInWithPingIdentityViewModel only opens a browser, and its dialog and window can't load under Mono.)
         // The session is checked against the stored email, as on a token sign-in: the same user keeps the settings (another
         // user's would reset them and the open conversations and rooms, through their managers).
@@ -183,7 +183,7 @@ namespace RenveDex.Tests
             Assert.True(ConfigManager.AppSettings.ShouldPopOutVideo);
         }
 
-        // Job 12: SSO data the server rejects (403) is an auth error (App: "Auth error", then shutdown), and no session is created.
+        // SSO data the server rejects (403) is an auth error (App: "Auth error", then shutdown), and no session is created.
         [Fact]
         public void RejectedSsoDataIsAnAuthError()
         {
@@ -197,7 +197,7 @@ namespace RenveDex.Tests
             Assert.DoesNotContain(Server.Requests, r => r.Path == "/v2/sessions");
         }
 
-        // Job 13: the proxy credentials typed in ProxySettings are stored protected and reach REST through ProxyHelper
+        // The proxy credentials typed in ProxySettings are stored protected and reach REST through ProxyHelper
         // (closing the window is WindowManager's: it can't load under Mono).
         [Fact]
         public void ProxyCredentialsReachProxyHelper()
@@ -214,7 +214,7 @@ namespace RenveDex.Tests
             Assert.DoesNotContain("proxy-pass", ConfigManager.AppSettings.ProxyPassword);
         }
 
-        // Job 14: the conference-room gate asks the saved account's password before Quit; its submit waits for a password
+        // The conference-room gate asks the saved account's password before Quit; its submit waits for a password
         // (VerifyPassword first closes the gate through WindowManager, which can't load under Mono).
         [Fact]
         public void PasswordGateAsksForTheSavedAccountsPassword()

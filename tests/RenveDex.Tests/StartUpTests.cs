@@ -15,7 +15,7 @@ using Xunit;
 namespace RenveDex.Tests
 {
     // App (System.Windows.Application) can't load under Mono: each job is tested from the deepest part below App that loads.
-    // Job 2 (/Q, /So: NativeHelper.PostMessage, user32) and job 6 (NetworkReachability: wininet) have no such part.
+    // /Q and /So (NativeHelper.PostMessage, user32) and the network check (NetworkReachability: wininet) have no such part.
     public class StartUpTests : AppTest
     {
 
@@ -28,7 +28,7 @@ namespace RenveDex.Tests
             return path;
         }
 
-        // Job 1: at start App removes the logs older than 14 days (LogHelper.RemoveOutOfDateLogs); other files stay.
+        // At start App removes the logs older than 14 days (LogHelper.RemoveOutOfDateLogs); other files stay.
         [Fact]
         public void StartRemovesLogsOlderThanTwoWeeks()
         {
@@ -45,7 +45,7 @@ namespace RenveDex.Tests
             File.Delete(notALog);
         }
 
-        // Job 1: App sets the native media clients up (ScreenClient.Init, VideoClient.Init): here through the stand-ins of
+        // App sets the native media clients up (ScreenClient.Init, VideoClient.Init): here through the stand-ins of
         // ScreenClient.dll and MediaClient.dll (stubs/NativeMedia), built for this machine.
         [Fact]
         public void StartSetsUpTheMediaClients()
@@ -54,7 +54,7 @@ namespace RenveDex.Tests
             VideoClient.Init();
         }
 
-        // Job 3: crash reports at start: dumps over 60 days and archived ones over 14 days go, a dump is gzipped beside itself.
+        // Crash reports at start: dumps over 60 days and archived ones over 14 days go, a dump is gzipped beside itself.
         // The first start runs on the build output as shipped, without the dump folders. (The uploads go to outside services:
         // HockeyApp, S3, Airbrake.)
         [Fact]
@@ -80,7 +80,7 @@ namespace RenveDex.Tests
             Directory.Delete(DumpFilesHelper.GetDumpArchiveFolder(), true);
         }
 
-        // Job 4: App reads the PIN of an evmevo://meeting link with URIExtension.GetParams.
+        // App reads the PIN of an evmevo://meeting link with URIExtension.GetParams.
         [Fact]
         public void MeetingLinkYieldsItsPin()
         {
@@ -92,7 +92,7 @@ namespace RenveDex.Tests
             Assert.Empty(new Uri("evmevo://meeting").GetParams());
         }
 
-        // Job 5: a PIN handed over by a second instance (IPCHelper.JoinMeetingByPIN), nobody signed in, a saved guest name:
+        // A PIN handed over by a second instance (IPCHelper.JoinMeetingByPIN), nobody signed in, a saved guest name:
         // guest join, POST /anonymous_sessions, then AnonymousLoginEvent; an empty PIN is ignored.
         [Fact]
         public void PinFromAnotherInstanceJoinsAsGuest()
@@ -111,7 +111,7 @@ namespace RenveDex.Tests
             Assert.Single(Server.Requests);
         }
 
-        // Job 5: for a signed-in user the handed-over PIN joins the meeting at once: POST /pin_joins, then AnswerCallEvent.
+        // For a signed-in user the handed-over PIN joins the meeting at once: POST /pin_joins, then AnswerCallEvent.
         [Fact]
         public void PinFromAnotherInstanceJoinsForTheSignedInUser()
         {
@@ -124,7 +124,7 @@ namespace RenveDex.Tests
             Events.WaitFor<AnswerCallEvent>();
         }
 
-        // Job 7: auto-login: the saved token goes out as the cookie _relay_session of POST /v2/sessions, then the device; the saved
+        // Auto-login: the saved token goes out as the cookie _relay_session of POST /v2/sessions, then the device; the saved
         // password is cleared, and the local preferences stay for the saved email in any case. (Another email resets them and the
         // open tabs, but TextConversationManager and ChatRoomManager hold WPF view models: they can't load under Mono.)
         [Fact]

@@ -15,14 +15,14 @@ using Xunit;
 namespace RenveDex.Tests
 {
     // ConversationViewModel holds an EvmevoCustomDialog (a WPF window) and Mono can't load it; nor can
-    // TextConversationManager be built (its list of those view models). So jobs 23-28 are tested from the
+    // TextConversationManager be built (its list of those view models). So the conversation jobs are tested from the
     // model calls the view model makes, and the manager's other members on an instance made without its
     // constructor. HandlePush, the retry/limit dialogs and the new-text balloon can't run here.
     public class TextConversationTests : AppTest
     {
         private readonly Profile bob = new Profile { Id = 7, Email = "bob@example.com" };
 
-        // Job 23: a message to an open conversation: POST /text_conversations/{id}/text_messages as form data (text kept as typed), answered with the saved message.
+        // A message to an open conversation: POST /text_conversations/{id}/text_messages as form data (text kept as typed), answered with the saved message.
         [Fact]
         public void MessageToAConversationIsPostedAsFormData()
         {
@@ -41,7 +41,7 @@ namespace RenveDex.Tests
             Assert.Equal(3, saved.TextConversation.Id);
         }
 
-        // Job 23: the first message of a new conversation creates it: POST /text_conversations with the recipients and the message.
+        // The first message of a new conversation creates it: POST /text_conversations with the recipients and the message.
         [Fact]
         public void FirstMessageCreatesTheConversation()
         {
@@ -65,7 +65,7 @@ namespace RenveDex.Tests
             Assert.False(created.IsGroupChat);
         }
 
-        // Job 24: a TextMessage pushed on the device channel (create, then update) raises IncomingTextEvent with the message and its state for me.
+        // A TextMessage pushed on the device channel (create, then update) raises IncomingTextEvent with the message and its state for me.
         [Fact]
         public void PushedTextMessageRaisesIncomingText()
         {
@@ -84,7 +84,7 @@ namespace RenveDex.Tests
             Assert.Equal(MessageState.Read, Events.WaitFor<IncomingTextEvent>(e => !e.IsNew).ReceivedMessage.StateForCurrentUser);
         }
 
-        // Job 25: a message is marked read (POST .../text_messages/{id}/read) and the conversation read (POST /text_conversations/{id}/read).
+        // A message is marked read (POST .../text_messages/{id}/read) and the conversation read (POST /text_conversations/{id}/read).
         [Fact]
         public void ReadReceiptsReachTheServer()
         {
@@ -102,7 +102,7 @@ namespace RenveDex.Tests
             Wait.Until(() => read);
         }
 
-        // Job 26: typing indicators published on the conversation's channel reach its publish actions, with who is typing; other pushes don't.
+        // Typing indicators published on the conversation's channel reach its publish actions, with who is typing; other pushes don't.
         [Fact]
         public void TypingIndicatorsArriveOnTheConversationChannel()
         {
@@ -122,7 +122,7 @@ namespace RenveDex.Tests
             Assert.Same(bob, off.From);
         }
 
-        // Job 27: an attached file goes out multipart as text_message[attachment], with its MIME type. (CheckFileInfo's
+        // An attached file goes out multipart as text_message[attachment], with its MIME type. (CheckFileInfo's
         // checks end in DialogHelper, which Mono can't load: the missing-file, blacklist and size branches can't run here.)
         [Fact]
         public void AttachmentIsUploadedMultipart()
@@ -141,7 +141,7 @@ namespace RenveDex.Tests
             Assert.Contains("name=\"text_message[content]\"\r\n\r\nsee", request.Body);
         }
 
-        // Job 28: history: older pages (?page=n) and the messages before/after one, for conversations and rooms.
+        // History: older pages (?page=n) and the messages before/after one, for conversations and rooms.
         [Fact]
         public void HistoryPagesAndWindows()
         {
@@ -169,7 +169,7 @@ namespace RenveDex.Tests
             }, queries);
         }
 
-        // Job 29: SaveAttachmentViewModel downloads the attachment with the session cookie into the download folder.
+        // SaveAttachmentViewModel downloads the attachment with the session cookie into the download folder.
         [Fact]
         public void SaveAttachmentDownloadsIntoTheDownloadFolder()
         {
@@ -198,7 +198,7 @@ namespace RenveDex.Tests
             }
         }
 
-        // Job 30: the image viewer's download (WindowsImageViewerViewModel holds a WPF BitmapImage and can't load here): relay_url + the attachment URL, with the session cookie.
+        // The image viewer's download (WindowsImageViewerViewModel holds a WPF BitmapImage and can't load here): relay_url + the attachment URL, with the session cookie.
         [Fact]
         public void ImageIsDownloadedWithTheSessionCookie()
         {

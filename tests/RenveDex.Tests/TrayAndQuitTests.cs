@@ -12,14 +12,14 @@ namespace RenveDex.Tests
 {
     // Under Mono: TrayIconViewModel loads, but ShowMainWindow, Signout and LaunchAboutCommand run
     // methods that name WindowManager, and LogoutHelper asks through DialogHelper: neither compiles
-    // without WPF. LaunchHelpCommand would start a browser. Job 62 can't run at all: the roster and
+    // without WPF. LaunchHelpCommand would start a browser. The notifications in a meeting can't run at all: the roster and
     // meeting-chat notification view models derive from BaseNotificationViewModel (a Popup field), and
     // WindowManager raises them. UserManager.Logout's cleanup stops at TextConversationManager and
     // ChatRoomManager (their view-model lists name WPF types), after the session is cleared locally,
     // so its ok callback is not observed here.
     public class TrayAndQuitTests : AppTest
     {
-        // Job 61: the tray icon's view model reports the session lock and unlock for the device.
+        // The tray icon's view model reports the session lock and unlock for the device.
         [Theory]
         [InlineData(true, "/profiles/5/windows_devices/9/locked")]
         [InlineData(false, "/profiles/5/windows_devices/9/available")]
@@ -37,7 +37,7 @@ namespace RenveDex.Tests
             Assert.Single(Server.Requests, r => r.Path == path);
         }
 
-        // Job 63: sign out disables the device, deletes the session and clears the credentials and the local session.
+        // Sign out disables the device, deletes the session and clears the credentials and the local session.
         [Fact]
         public void SignOutDisablesTheDeviceAndDeletesTheSession()
         {
@@ -56,7 +56,7 @@ namespace RenveDex.Tests
             Wait.Until(() => UserManager.Instance.GetUser() == null);
         }
 
-        // Rule (job 63): a failed device update still clears the local session but leaves the server
+        // Rule: a failed device update still clears the local session but leaves the server
         // session alone; a failed session delete is reported and keeps the user signed in.
         [Theory]
         [InlineData(403, 200, false, false)]
@@ -84,7 +84,7 @@ namespace RenveDex.Tests
             Assert.Equal(deleteSent, Server.Requests.Any(r => r.Method == "DELETE"));
         }
 
-        // Job 64: Quit in the tray menu asks the app to shut down.
+        // Quit in the tray menu asks the app to shut down.
         [Fact]
         public void QuitSendsShutdown()
         {
