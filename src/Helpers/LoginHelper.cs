@@ -107,16 +107,16 @@ namespace RenveDex.Helpers
 			{
 				switch (err.Code)
 				{
-					case -1: // Unable to connect.
+					case EvmevoErrorCode.UnknownError: // Unable to connect.
 						DialogHelper.Instance.ShowDialogEx(null, Properties.Resources.LoginHelper_HandleAnonymousLoginError_Unable_to_connect_to_the_internet, Properties.Resources.LoginHelper_HandleAnonymousLoginError_Unable_to_connect_to_the_internet, Properties.Resources.LoginHelper_HandleAnonymousLoginError_No_network_connection_found, new string[] { Properties.Resources.LoginHelper_HandleAnonymousLoginError_OK }, Drawing.SystemIcons.Error, null);
 						break;
-					case 10001:
+					case EvmevoErrorCode.MeetingNotStarted:
 						DialogHelper.Instance.ShowDialogEx(null, Properties.Resources.LoginHelper_HandleAnonymousLoginError_Meeting_Has_Not_Started, Properties.Resources.LoginHelper_HandleAnonymousLoginError_Your_meeting_will_begin_soon__Please_try_to_join_again_in_a_few_minutes_, null, new string[] { Properties.Resources.LoginHelper_HandleAnonymousLoginError_OK }, Drawing.SystemIcons.Exclamation, null);
 						break;
-					case 10002:
+					case EvmevoErrorCode.MeetingHasEnded:
 						DialogHelper.Instance.ShowDialogEx(null, Properties.Resources.LoginHelper_HandleAnonymousLoginError_Meeting_Ended, Properties.Resources.LoginHelper_HandleAnonymousLoginError_This_meeting_has_already_been_ended_, string.Empty, new string[] { Properties.Resources.LoginHelper_HandleAnonymousLoginError_OK }, Drawing.SystemIcons.Exclamation, null);
 						break;
-					case 10003:
+					case EvmevoErrorCode.Pin_In_Use:
 						DialogHelper.Instance.ShowDialogEx(null, Properties.Resources.LoginHelper_HandleAnonymousLoginError_Meeting_ID_in_Use, Properties.Resources.LoginHelper_HandleAnonymousLoginError_This_Meeting_ID_is_already_in_use__Please_contact_the_meeting_organizer_, string.Empty, new string[] { Properties.Resources.LoginHelper_HandleAnonymousLoginError_OK }, Drawing.SystemIcons.Exclamation, null);
 						break;
 					default:
