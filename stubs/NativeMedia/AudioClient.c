@@ -1,6 +1,6 @@
 /* Stand-in for AudioClient.dll, the maker's native audio engine, which can't be had.
- * It exports the entry points that src/ P/Invokes (src/Audio/AudioClient.cs, src/RenveDex/Audio/AudioSessionManager.cs,
- * src/RenveDex/Audio/Reachability.cs), cdecl, with the types and layouts that the C# declarations marshal.
+ * It exports the entry points that src/ P/Invokes (src/Audio/AudioClient.cs, src/Audio/AudioSessionManager.cs,
+ * src/Audio/Reachability.cs), cdecl, with the types and layouts that the C# declarations marshal.
  * No audio flows. There are no devices: the device list is empty and there is no current mic or speaker.
  * The mic mute and presenter flags are kept and read back; cues succeed silently.
  * Callbacks: audio_client_start_session raises the session's state_callback with CONNECTING, then CONNECTED

@@ -1,5 +1,5 @@
 /* Stand-in for MediaClient.dll, the maker's native video engine, which can't be had.
- * It exports the two entry points that src/lib/MediaClients/VideoClient.cs P/Invokes, cdecl;
+ * It exports the two entry points that src/Video/VideoClient.cs P/Invokes, cdecl;
  * video_client_get_interface hands back the table video_client_interface_t, with its members in the same order.
  * No video flows. There are no cameras: the capture device list is empty and there is no current device.
  * The service type and the local pause are kept and read back.

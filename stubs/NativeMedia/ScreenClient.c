@@ -1,6 +1,6 @@
 /* Stand-in for ScreenClient.dll, the maker's native screen-sharing engine, which can't be had.
- * It exports the entry points that src/ P/Invokes (src/EvmevoDesktop/RenveDex/Screen/ScreenClient.cs and
- * src/RenveDex/Evmevo_Desktop_App_v3.10.clean/3.11-Build6208/RenveDex/Screen/Reachability.cs), cdecl.
+ * It exports the entry points that src/ P/Invokes (src/Screen/ScreenClient.cs and
+ * src/Screen/Reachability.cs), cdecl.
  * A screen peer begins with the table screen_client_interface_t (ScreenClientInterop.cs), a reachability peer
  * with screen_client_reachability_s {reachable, destroy}; reachable() answers 1 when a TCP connection to the
  * URL's host and port opens. No screen data flows and there is nothing to share.
