@@ -354,7 +354,7 @@ namespace RenveDex.Models
 
         public static bool IsMeetingNotStartedError(IEvmevoRepositoryError error)
         {
-            return error.IsUnprocessableEntityError() && error.HasErrorCodeForKey(6001, "meeting");
+            return error.IsUnprocessableEntityError() && error.HasErrorCodeForKey(Helpers.AnonymousLoginErrorCodes.PinNotStarted, "meeting");
         }
 
         public static bool IsMeetingLockedByOrganizerError(IEvmevoRepositoryError error)
