@@ -121,11 +121,11 @@ namespace RenveDex.ViewModels {
                 ParseAdmins(call.CallParticipations, meeting.Call.Participations);
                 call.Participations = meeting.Call.Participations;
                 call.Roster = meeting.Call.Roster;
-                meeting.Call = call;
                 var callChanged = false;
                 if (!object.ReferenceEquals(call, meeting.Call)) {
                     callChanged = true;
                 }
+                meeting.Call = call;
                 RaisePropertyChanged(() => CurrentMeeting);
                 AssignCall(call, false, callChanged);
                 IsCurrentUserSpeaker = meeting.ParticipationForCurrentUser.IsSpeaker;
