@@ -276,9 +276,9 @@ namespace RenveDex.Models
             EvmevoRepository<EnableMeetAtEvmevo>.Instance.Create(enableMeetAtEvmevo, ea =>
             {
                 LogManager.Instance.LogInfo("Successfully enabled meet@evmevo.");
+                IsMeetAtEvmevoEnabled = true;
                 if (ok != null)
                 {
-                    IsMeetAtEvmevoEnabled = true;
                     ok(ea);
                 }
             }, err =>

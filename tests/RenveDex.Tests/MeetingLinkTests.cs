@@ -70,6 +70,11 @@ namespace RenveDex.Tests
 
             Server.WaitFor("POST", "/profiles/5/enable_scheduled_meetings");
             Assert.True(UserManager.Instance.GetUser().IsMeetAtEvmevoEnabled);
+
+            // Without a callback it is marked all the same.
+            me.IsMeetAtEvmevoEnabled = false;
+            me.EnableMeetAtEvmevo();
+            Wait.Until(() => me.IsMeetAtEvmevoEnabled);
         }
 
         // Saving a new personalized link name posts it; a blank name can't be saved.
