@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text;
 using RenveDex.Events;
 using RenveDex.Managers;
 using Newtonsoft.Json;
@@ -586,7 +587,7 @@ namespace RenveDex.Audio
             }
         }
 
-        public void GetMicDevice(string buf, int len)
+        public void GetMicDevice(StringBuilder buf, int len)
         {
             audio_client_status_t status = evmevoAudioClient.AudioClientGetMicDevice(peer, buf, len);
             if (status != audio_client_status_t.AUDIO_CLIENT_STATUS_OK)
@@ -615,7 +616,7 @@ namespace RenveDex.Audio
             }
         }
 
-        public void GetSpkDevice(string buf, int len)
+        public void GetSpkDevice(StringBuilder buf, int len)
         {
             audio_client_status_t status = evmevoAudioClient.AudioClientGetSpkDevice(peer, buf, len);
             if (status != audio_client_status_t.AUDIO_CLIENT_STATUS_OK)
@@ -675,9 +676,9 @@ namespace RenveDex.Audio
             int AudioClientStopCue(IntPtr peer, AudioCue n);
             audio_client_status_t AudioClientGetDevices(System.IntPtr peer, ref System.IntPtr devices);
             void AudioClientDestroyDeviceList(System.IntPtr peer, System.IntPtr devices);
-            audio_client_status_t AudioClientGetMicDevice(System.IntPtr peer, string buf, int len);
+            audio_client_status_t AudioClientGetMicDevice(System.IntPtr peer, StringBuilder buf, int len);
             audio_client_status_t AudioClientSetDevices(IntPtr peer, string inputDeviceId, string outputDeviceId);
-            audio_client_status_t AudioClientGetSpkDevice(System.IntPtr peer, string buf, int len);
+            audio_client_status_t AudioClientGetSpkDevice(System.IntPtr peer, StringBuilder buf, int len);
         }
 
         public class EvmevoAudioClient: IEvmevoAudioClient
@@ -730,13 +731,13 @@ namespace RenveDex.Audio
             static extern void audio_client_destroy_device_list(System.IntPtr peer, System.IntPtr devices);
 
             [DllImport("AudioClient.dll", CallingConvention = CallingConvention.Cdecl)]
-            static extern audio_client_status_t audio_client_get_mic_device(System.IntPtr peer, string buf, int len);
+            static extern audio_client_status_t audio_client_get_mic_device(System.IntPtr peer, StringBuilder buf, int len);
 
             [DllImport("AudioClient.dll", CallingConvention = CallingConvention.Cdecl)]
             static extern audio_client_status_t audio_client_set_devices(IntPtr peer, string inputDeviceId, string outputDeviceId);
 
             [DllImport("AudioClient.dll", CallingConvention = CallingConvention.Cdecl)]
-            static extern audio_client_status_t audio_client_get_spk_device(System.IntPtr peer, string buf, int len);
+            static extern audio_client_status_t audio_client_get_spk_device(System.IntPtr peer, StringBuilder buf, int len);
 
             [DllImport("AudioClient.dll", CallingConvention = CallingConvention.Cdecl)]
             static extern audio_client_status_t audio_client_set_devices_event_callback(System.IntPtr peer, audio_client_event_t type, System.IntPtr device, System.IntPtr user_data);
@@ -829,12 +830,12 @@ namespace RenveDex.Audio
                 audio_client_destroy_device_list(peer, devices);
             }
 
-            public audio_client_status_t AudioClientGetMicDevice(System.IntPtr peer, string buf, int len)
+            public audio_client_status_t AudioClientGetMicDevice(System.IntPtr peer, StringBuilder buf, int len)
             {
                 return audio_client_get_mic_device(peer, buf, len);
             }
 
-            public audio_client_status_t AudioClientGetSpkDevice(System.IntPtr peer, string buf, int len)
+            public audio_client_status_t AudioClientGetSpkDevice(System.IntPtr peer, StringBuilder buf, int len)
             {
                 return audio_client_get_spk_device(peer, buf, len);
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Text;
 using System.Threading;
 using System.Windows.Threading;
 using RenveDex.Audio;
@@ -42,7 +43,7 @@ namespace RenveDex.Tests
             GC.KeepAlive(log);
         }
 
-        // Audio: an audio client of AudioClient.dll keeps the mic mute it is given, and lists no devices.
+        // Audio: an audio client of AudioClient.dll keeps the mic mute it is given, lists no devices and names no current one.
         [Fact]
         public void AudioClientKeepsTheMicMute()
         {
@@ -53,6 +54,12 @@ namespace RenveDex.Tests
                 client.Muted = false;
                 Assert.False(client.Muted);
                 Assert.Empty(client.GetAudioDevices());
+                var mic = new StringBuilder("none", 64);
+                client.GetMicDevice(mic, mic.Capacity);
+                Assert.Equal("", mic.ToString());
+                var speaker = new StringBuilder("none", 64);
+                client.GetSpkDevice(speaker, speaker.Capacity);
+                Assert.Equal("", speaker.ToString());
             }
             AudioClient.StaticAudioClient = null;
         }
